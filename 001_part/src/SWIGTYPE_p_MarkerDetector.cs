@@ -1,0 +1,18 @@
+using System;
+using System.Runtime.InteropServices;
+
+public class SWIGTYPE_p_MarkerDetector {
+  private HandleRef swigCPtr;
+
+  internal SWIGTYPE_p_MarkerDetector(IntPtr cPtr, bool futureUse) {
+    swigCPtr = new HandleRef(this, cPtr);
+  }
+
+  protected SWIGTYPE_p_MarkerDetector() {
+    swigCPtr = new HandleRef(null, IntPtr.Zero);
+  }
+
+  internal static HandleRef getCPtr(SWIGTYPE_p_MarkerDetector obj) {
+    return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
+  }
+}

@@ -1,0 +1,59 @@
+using System;
+
+namespace Zalralix.Toolkit.ArucoTK
+{
+    class ArucoTKLocation : Location
+    {
+        private Pattern m_Pattern;
+        private Camera m_Camera;
+        int id;
+        private float[] m_Matrix = new float[16];
+        private int[] testInt_Matrix = new int[16];
+
+
+        public ArucoTKLocation(Pattern pat, float[] matrix)
+        {
+            m_Pattern = pat;
+            m_Matrix = matrix;
+        }
+
+
+
+
+        public ArucoTKLocation(ArucoBossLocation abl)
+        {
+
+            abl.getMatrix(m_Matrix);
+
+            id = abl.getPattern();
+
+            m_Pattern = new ArucoTKPattern();
+        }
+
+
+
+        public ArucoTKLocation(ArucoBossLocation abl, Pattern pat)
+        {
+
+            abl.getMatrix(m_Matrix);
+
+            id = abl.getPattern();
+
+            m_Pattern = pat;
+        }
+
+
+
+
+
+        public Pattern         Pattern         { get {return m_Pattern;}}
+        public Camera          Camera          { get { return m_Camera; } }
+        public float[]         Matrix          { get { return m_Matrix; } }
+        public float[]         MatrixFiltered { get { return m_Matrix; } }
+
+        public float[]         Position        { get { return new float[] { Matrix[12], Matrix[13], Matrix[14]}; } }      
+        public float[]         PositionFiltered {   get {   throw new NotImplementedException();    }    }
+        public float           Confidence      {   get {   throw new NotImplementedException();    }    }  
+
+    }
+}

@@ -1,0 +1,458 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Zalralix.Toolkit;
+
+internal sealed partial class MXRCam
+{
+    // Methods
+    public unsafe void Start()
+    {
+        if (!running)
+        {
+            DSVL_VideoSource* source = graph;
+            if (source != null && Module.VideoSourceRun(source) >= 0)
+            {
+                running = true;
+            }
+        }
+    }
+
+    public unsafe void Stop()
+    {
+        if (running)
+        {
+            DSVL_VideoSource* source = graph;
+            if (source != null && Module.VideoSourceStop(source, false) >= 0)
+            {
+                running = false;
+            }
+        }
+    }
+
+    public static unsafe MXRCam Create(sbyte* device, byte[] param)
+    {
+        MXRCam cam = new MXRCam(device, param);
+        if (!cam.initalised)
+        {
+            cam.Shutdown();
+            return null;
+        }
+        return cam;
+    }
+
+    public float Fov()
+    {
+        return fov;
+    }
+
+    public float Aspect()
+    {
+        return aspect;
+    }
+
+    public int Width()
+    {
+        return width;
+    }
+
+    public int Height()
+    {
+        return height;
+    }
+
+    public void Dispose()
+    {
+        Shutdown();
+    }
+
+    public unsafe void Shutdown()
+    {
+        if (initalised)
+        {
+            if (graph != null)
+            {
+                Module.VideoSourceCheckinBuffer(graph, *memoryHandle, true);
+                Module.VideoSourceStop(graph, false);
+                Module.VideoSourceDisableBuffer(graph);
+                Module.VideoSourceReleaseGraph(graph);
+                if (graph != null)
+                {
+                    Module.VideoSourceDelete(graph, 1u);
+                }
+            }
+            Module.FreeMemory(cont);
+            if (mxrImg != null)
+            {
+                Module.ImageDelete(mxrImg, 1u);
+            }
+            Module.delete(mxrCam);
+            Module.delete(memoryHandle);
+            memoryHandle = null;
+            mxrCam = null;
+            mxrImg = null;
+            cont = null;
+            graph = null;
+            initalised = false;
+        }
+    }
+
+    public unsafe void UnlockFrame()
+    {
+        DSVL_VideoSource* source = graph;
+        if (source != null)
+        {
+            Module.VideoSourceCheckinBuffer(source, *memoryHandle, false);
+        }
+    }
+
+    // Fields
+    public unsafe CMxrCalibrator* calib;
+    public unsafe MemoryBufferHandle* memoryHandle;
+    public unsafe DSVL_VideoSource* graph;
+    public unsafe mxrImage* mxrImg;
+    public unsafe mxrCamera* mxrCam;
+    public bool initalised;
+    public int width;
+    public int height;
+    public float aspect;
+    public float fov;
+    public bool running;
+    public unsafe mxrContour* cont;
+}
+
+namespace Zalralix.Toolkit.MXRToolKit
+{
+	public sealed partial class Camera : Zalralix.Toolkit.Camera
+	{
+		// Methods
+		public byte Threashold
+		{
+			get { return (byte)thresh; }
+			set { thresh = value; }
+		}
+
+		public bool NewFrameAvaliable
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				if (newFrame)
+				{
+					newFrame = false;
+					return true;
+				}
+				return false;
+			}
+		}
+
+		public unsafe byte[] Frame
+		{
+			get
+			{
+				parent.@lock();
+				byte[] frame = new byte[ysize * xsize * 3];
+				byte* buffer = previousBuffer;
+				if (buffer != null)
+				{
+					Marshal.Copy(new IntPtr(buffer), frame, 0, frame.Length);
+				}
+				parent.unlock();
+				return frame;
+			}
+		}
+
+		public byte[] FramePower2
+		{
+			get
+			{
+				byte[] frame = Frame;
+				int paddedWidth = global::Module.highestPowerOf2(xsize);
+				byte[] padded = new byte[global::Module.highestPowerOf2(ysize) * paddedWidth * 3];
+				for (int row = 0; row < ysize; row++)
+				{
+					Array.Copy(frame, row * xsize * 3, padded, row * paddedWidth * 3, xsize * 3);
+				}
+				return padded;
+			}
+		}
+
+		public int Width
+		{
+			get { return xsize; }
+		}
+
+		public int Height
+		{
+			get { return ysize; }
+		}
+
+		public int WidthPower2
+		{
+			get { return global::Module.highestPowerOf2(xsize); }
+		}
+
+		public int HeightPower2
+		{
+			get { return global::Module.highestPowerOf2(ysize); }
+		}
+
+		public float Fov
+		{
+			get { return fov; }
+		}
+
+		public float[] Matrix
+		{
+			get { return projection; }
+		}
+
+		public float Aspect
+		{
+			get { return aspect; }
+		}
+
+		public bool TrackingEnabled
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get { return enableTracking; }
+			[param: MarshalAs(UnmanagedType.U1)]
+			set
+			{
+				MXRCam cam = _camera;
+				if (cam != null)
+				{
+					enableTracking = value;
+					if (value)
+					{
+						cam.Start();
+					}
+					else
+					{
+						cam.Stop();
+					}
+				}
+			}
+		}
+
+		public Location[] VisiblePatterns
+		{
+			get
+			{
+				parent.@lock();
+				Monitor.Enter(this);
+				Location[] locations = (Location[])visiblePatterns.ToArray(typeof(Location));
+				Monitor.Exit(this);
+				parent.unlock();
+				return locations;
+			}
+		}
+
+		public void Shutdown()
+		{
+			stopCamera = true;
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool PatternVisible(Zalralix.Toolkit.Pattern pattern, ref Location outLocation)
+		{
+			bool found = false;
+			Location best = null;
+			parent.@lock();
+			for (int i = 0; i < visiblePatterns.Count; i++)
+			{
+				Location location = (Location)visiblePatterns[i];
+				if (object.ReferenceEquals(location.Pattern, pattern))
+				{
+					if (best != null && best.Confidence > location.Confidence)
+					{
+						continue;
+					}
+					found = true;
+					best = location;
+					if (!location.Pattern.AllowMultipleCopies)
+					{
+						break;
+					}
+				}
+			}
+			outLocation = best;
+			parent.unlock();
+			return found;
+		}
+
+		public CameraConfigurator GetConfigurator()
+		{
+			return new MXRConfig(this);
+		}
+
+		protected internal object camera
+		{
+			get { return _camera; }
+			set { _camera = (MXRCam)value; }
+		}
+
+		protected internal Camera()
+		{
+		}
+
+		protected internal int stop()
+		{
+			if (shutdown != 0)
+			{
+				return 0;
+			}
+			MXRCam cam = _camera;
+			if (cam != null)
+			{
+				cam.Shutdown();
+				_camera = null;
+			}
+			shutdown = 1;
+			parent = null;
+			return 0;
+		}
+
+		protected internal int isShutdown()
+		{
+			return shutdown;
+		}
+
+		public void Dispose()
+		{
+			GC.SuppressFinalize(this);
+			ReleaseResources();
+		}
+
+		// Fields
+		private MXRCam _camera;
+		protected internal bool stopCamera;
+		protected internal int shutdown;
+		protected internal int accessingFrame;
+		protected internal int prev_num;
+		protected internal unsafe Internal.Matrix* prev_markers;
+		protected internal float[] projection;
+		protected internal unsafe int* prev_frames;
+		protected internal int prev_markers_count;
+		protected internal unsafe int* marker_resetTime;
+		protected internal int marker_num;
+		protected internal MatrixHistory previousMatrices;
+		protected internal ArrayList visiblePatterns;
+		protected internal bool newFrame;
+		protected internal int xsize;
+		protected internal int ysize;
+		protected internal int id;
+		protected internal bool created;
+		protected internal int thresh;
+		protected internal string hardwareName;
+		protected internal float aspect;
+		protected internal float fov;
+		protected internal MXR parent;
+		protected internal unsafe byte* previousBuffer;
+		protected internal bool enableTracking;
+	}
+
+	public class Pattern : Zalralix.Toolkit.Pattern
+	{
+		// Methods
+		public virtual bool AllowMultipleCopies
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get { return allowMultiple; }
+			[param: MarshalAs(UnmanagedType.U1)]
+			set { allowMultiple = value; }
+		}
+
+		public virtual double MinimumConfidence
+		{
+			get { return minimumConfidence; }
+			set
+			{
+				if (value >= 0d && value <= 1d)
+				{
+					minimumConfidence = value;
+				}
+				else
+				{
+					throw new InvalidOperationException("Invalud confidence value");
+				}
+			}
+		}
+
+		public virtual double Width
+		{
+			get { return width; }
+			set
+			{
+				if (value >= 0d)
+				{
+					width = value;
+				}
+				else
+				{
+					throw new InvalidOperationException("Invalud width value");
+				}
+			}
+		}
+
+		protected internal Pattern()
+		{
+		}
+
+		// Fields
+		protected internal MXR parent;
+		protected internal int internalId;
+		protected internal double width;
+		protected internal bool allowMultiple;
+		protected internal double minimumConfidence;
+		protected internal unsafe mxrFrame* mxr_frame;
+		protected internal unsafe mxrMarker* mxr_marker;
+		protected internal bool frameSet;
+	}
+
+	internal sealed class MXRConfig : CameraConfigurator
+	{
+		// Methods
+		public unsafe MXRConfig(Camera dev)
+		{
+			CMxrCalibrator* memory = (CMxrCalibrator*)global::Module.@new(392u);
+			bool constructed = false;
+			CMxrCalibrator* calibrator;
+			try
+			{
+				calibrator = memory != null ? global::Module.CalibratorConstruct(memory) : null;
+				constructed = true;
+			}
+			finally
+			{
+				if (!constructed)
+				{
+					global::Module.delete(memory);
+				}
+			}
+			calib = calibrator;
+			cam = dev;
+			global::Module.CalibratorInit(calib, dev.Width, dev.Height);
+			((MXRCam)cam.camera).calib = calib;
+		}
+
+		public unsafe bool CongigurationComplete
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				CMxrCalibrator* calibrator = calib;
+				if (calibrator == null)
+				{
+					return false;
+				}
+				return *(double*)((byte*)calibrator + 16) > 0.75 && *(double*)((byte*)calibrator + 8) > 0.75;
+			}
+		}
+
+		// Fields
+		private unsafe CMxrCalibrator* calib;
+		private Camera cam;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zalralix.Unleashed.Core.Logic
+{
+    public enum AlphaAnimationType
+    {
+        linear
+    }
+}

@@ -1,0 +1,14 @@
+using Axiom.MathLib;
+
+namespace Zalralix.Unleashed.Core.Logic
+{
+	/// <summary>
+	/// Interface to a particle system in a portal.
+	/// </summary>
+	public interface IParticleSystem {
+		bool Visible { get; set; }
+		Vector3 Position { get; set; }
+		Quaternion Rotation { get; set; }
+		Vector3 RotationAngles { get; set; }
+	}
+}
