@@ -34,7 +34,7 @@ namespace Zalralix.Video {
 
         [SuppressUnmanagedCodeSecurity]
         [DllImport("user32.dll", CharSet = CharSet.Ansi)]
-        private static extern int EnumDisplaySettings([MarshalAs(UnmanagedType.AnsiBStr)] string deviceName, int modeNum, ref DEVMODE devMode);
+        private static extern int EnumDisplaySettings(string deviceName, int modeNum, ref DEVMODE devMode);
         [SuppressUnmanagedCodeSecurity]
         [DllImport("user32.dll", CharSet = CharSet.Ansi)]
         private static extern int ChangeDisplaySettingsEx(string device, ref DEVMODE devMode, int hwnd, int flags, IntPtr param);

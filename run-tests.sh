@@ -1,0 +1,14 @@
+#!/usr/bin/env bash
+# Builds the whole solution and runs every test under Mono in a virtual X display.
+set -eo pipefail
+cd "$(dirname "$0")"
+dotnet build Zalralix.sln -nologo -v quiet
+export MONO_IOMAP=all
+runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+cd bin
+xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" Zalralix.Tests.dll -parallel none -noshadow -xml ../bin/test-results.xml
+python3 - <<'PY'
+import xml.etree.ElementTree as E
+a = E.parse("test-results.xml").getroot().find("assembly")
+print(f"{int(a.get('passed'))} passed, {int(a.get('failed')) + int(a.get('errors', 0))} failed, {a.get('skipped')} skipped")
+PY
