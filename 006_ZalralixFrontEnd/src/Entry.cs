@@ -44,7 +44,7 @@ namespace Zalralix.FrontEnd
 
                             Assembly asm = Assembly.ReflectionOnlyLoad(data);
 
-                            memoryAssemblies.Add(asm.GetName().FullName, Assembly.Load(data, null, asm.Evidence));
+                            memoryAssemblies.Add(asm.GetName().FullName, Assembly.Load(data));
                         }
                     }
                 }

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Zalralix.Toolkit;
+using Zalralix.Languages;
 using Zalralix.Data;
 using System.Drawing.Drawing2D;
 
@@ -292,9 +292,9 @@ namespace Zalralix.FrontEnd
             if (DateTime.Now - p.Date < new TimeSpan(14, 0, 0, 0,0))
             {
                 Image ss = null;
-                if(Language.CurrentLanguage == "eng")
+                if(ResourceLanguage.CurrentLanguage == "eng")
                 {
-                    ss = global::Frontend2_res.new_module;
+                    ss = global::Zalralix.FrontEnd.Frontend2_res.new_module;
                 }
 
                 if (ss != null)

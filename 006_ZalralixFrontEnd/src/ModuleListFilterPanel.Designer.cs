@@ -6,10 +6,7 @@ using System.Drawing.Text;
 using Zalralix.Data;
 
 using Zalralix.UI;
-using Zalralix.UI.Effects;
-using Zalralix.UI.Sound;
-using Zalralix.Systems.CameraSelect;
-using Zalralix.Toolkit;
+using Zalralix.Languages;
 using Zalralix.FrontEnd;
 using System.Collections.Generic;
 using Zalralix.Systems.HelpSystem;
@@ -62,19 +59,19 @@ namespace Zalralix.FrontEnd
                     return;
                 else if (control is TextElement)
                 {
-                    string s = Language.Translate(((TextElement)control).TextValue);
+                    string s = ResourceLanguage.Translate(((TextElement)control).TextValue);
                     if (s != null)
                         ((TextElement)control).TextValue = s;
                 }
                 else if (control is SkinnedButton)
                 {
-                    string s = Language.Translate(((SkinnedButton)control).ButtonText);
+                    string s = ResourceLanguage.Translate(((SkinnedButton)control).ButtonText);
                     if (s != null)
                         ((SkinnedButton)control).ButtonText = s;
                 }
                 else
                 {
-                    string s = Language.Translate(control.Text);
+                    string s = ResourceLanguage.Translate(control.Text);
                     if (s != null)
                         control.Text = s;
                 }
@@ -84,7 +81,7 @@ namespace Zalralix.FrontEnd
 
         static string Trans(string t)
         {
-            string s = Language.Translate(t);
+            string s = ResourceLanguage.Translate(t);
             return s == null ? t : s;
         }
 

@@ -31,7 +31,7 @@ namespace Zalralix.FrontEnd
             ShowIcon = false;
             ShowInTaskbar = false;
             StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-            Text = Toolkit.Language.Translate("Splash");
+            Text = Zalralix.Languages.ResourceLanguage.Translate("Splash");
 
             this.ResumeLayout(false);
         }

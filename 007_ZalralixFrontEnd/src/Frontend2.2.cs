@@ -487,6 +487,19 @@ namespace Zalralix.FrontEnd
 
         private void ShowFilterDialog(MouseEventArgs e)
         {
+            ModuleListFilterPanel filter = new ModuleListFilterPanel();
+            filter.Initialise();
+            filter.AlignForPopup(this, ClientSize.Width / 800f);
+            Form popup = new Form();
+            popup.FormBorderStyle = FormBorderStyle.None;
+            popup.ShowInTaskbar = false;
+            popup.StartPosition = FormStartPosition.Manual;
+            popup.Location = Control.MousePosition;
+            popup.ClientSize = filter.Size;
+            filter.Location = new Point(0, 0);
+            popup.Controls.Add(filter);
+            popup.Deactivate += delegate { popup.Close(); };
+            popup.Show(this);
         }
 
         private void Frontend2_Load(object sender, EventArgs e)

@@ -7,9 +7,7 @@ using Zalralix.Resources;
 using System.Drawing.Drawing2D;
 using System.Threading;
 using Zalralix.Unleashed.Core.Logic;
-using Zalralix.Toolkit.Extensions;
 using System.Drawing;
-using ControlsExtensions = Zalralix.Toolkit.Extensions.ControlsExtensions;
 using Microsoft.VisualBasic.Devices;
 
 

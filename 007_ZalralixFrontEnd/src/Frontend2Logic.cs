@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Zalralix.Unleashed.Core.Application;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Zalralix.Data;
@@ -407,6 +406,8 @@ namespace Zalralix.FrontEnd
             
             // PULLS EXECUTABLE ASSEMBLY FROM PRODUCT OBJECT
             System.Reflection.Assembly roAsm = product.GetAssembly(ImgPersistance.Instance.UserID);
+            if (roAsm == null)
+                return null;
             // DETERMINES WHETHER ASSEMBLY CONTAINS EXACTLY ONE CLASS, AND WHETHER IT IS A MODULE
             Type[] exportedTypes = roAsm.GetExportedTypes();
             if(exportedTypes.Length == 1

@@ -237,10 +237,9 @@ namespace Zalralix.FrontEnd
 		{
 			set
 			{
-				// Every Load method sets this to true first, which shuts down and removes all four
-				// panels so only one is ever shown. The paddle panel is not removed here, only in
-				// Shutdown. filterPanel.Save uses portal, so SetParent should come before any
-				// load.
+				// Every Load method sets this to true first, which shuts down and removes all five
+				// panels so only one is ever shown. filterPanel.Save uses portal, so SetParent
+				// should come before any load.
 				if (value == true)
 				{
                     cameraPanel.ShutdownCamera();
@@ -251,6 +250,7 @@ namespace Zalralix.FrontEnd
                     Controls.Remove(filterPanel);
                     videoPanel.Shutdown();
                     Controls.Remove(videoPanel);
+                    Controls.Remove(paddlePanel);
 				}
 				// The error line is hidden on both true and false. That is why SetError must make
 				// it visible after calling this setter.
@@ -378,6 +378,8 @@ namespace Zalralix.FrontEnd
 
         public bool LoadPaddlePanel()
         {
+            LoadingVisible = true;
+            LoadingVisible = false;
             Controls.Add(paddlePanel);
             paddlePanel.Visible = true;
 

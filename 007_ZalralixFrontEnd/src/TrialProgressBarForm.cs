@@ -178,7 +178,7 @@ namespace Zalralix.FrontEnd
         {
             public string guid { get; set; }
         };
-        private CommandLineArguments GetCommandLineArgumentsFromStringArray(string[] args)
+        internal CommandLineArguments GetCommandLineArgumentsFromStringArray(string[] args)
         {
             List<string> ls = new List<string>();
             for (int i = 0; i < args.Length; i++)
@@ -186,7 +186,7 @@ namespace Zalralix.FrontEnd
                 string s = args[i];
                 if (args[i].StartsWith("zalralix://"))
                 {
-                    s = args[i].Substring(14);
+                    s = args[i].Substring("zalralix://".Length);
                 }
                 // Pieces are split on "--" with empty ones dropped, for example "GUID=x--a=1"
                 // gives "GUID=x" and "a=1".
