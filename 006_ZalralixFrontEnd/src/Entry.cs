@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Zalralix.Systems.HelpSystem;
 using Zalralix.Data;
-using System.Deployment.Application;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -92,7 +91,7 @@ namespace Zalralix.FrontEnd
 
                 Application.Run(app);
             }
-            catch (InvalidDeploymentException)
+            catch (Exception ex) when (ex.GetType().Name == "InvalidDeploymentException") // a ClickOnce type that Mono lacks
             {
             }
         }

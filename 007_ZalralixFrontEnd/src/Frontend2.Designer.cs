@@ -18,6 +18,7 @@ namespace Zalralix.FrontEnd
         {
             InitializeComponent();
 
+            setUpZalralixLogger();
             logic = new Frontend2Logic(this);
             productSorter = new ProductSort();
             videoControl = new VideoSampleControl(videoBrowser);
@@ -40,12 +41,12 @@ namespace Zalralix.FrontEnd
             Disposed += delegate { Application.Idle -= Application_Idle; };
 
             CollectSizeData(this);
-            setUpZalralixLogger();
             pnlSignUp.Visible = !ImgPersistance.UserLoggedIn;
             if (ImgPersistance.UserLoggedIn && !ImgPersistance.UserLoggedInWithoutPassword)
                 HideLogOffButton();
             SelectedTab = 0;
             AddProducts(logic.GetInitialProducts());
+            CreateHandle(); // the refresh hands its results back through BeginInvoke
             logic.ModulesRefresh(true);
         }
 
