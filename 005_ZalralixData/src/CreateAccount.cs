@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Zalralix.UI;
-using Zalralix.Server.API;
 using Zalralix.Languages;
 
 namespace Zalralix.Data {

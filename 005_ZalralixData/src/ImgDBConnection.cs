@@ -12,10 +12,7 @@ namespace Zalralix.Data
     using System.Globalization;
 
     using Zalralix.Toolkit;
-    using Zalralix.Toolkit.Extensions;
-    using Zalralix.Toolkit.Module;
     using Zalralix.Platform;
-    using Zalralix.UI.Controls;
 
     using ICSharpCode.SharpZipLib.Zip;
 

@@ -6,8 +6,6 @@ using System.Threading;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using ICSharpCode.SharpZipLib.Zip;
-using Zalralix.Toolkit.Deserialization;
-using Zalralix.Toolkit.Serialization;
 using System.IO.Compression;
 using System.Diagnostics;
 using System.Security.Cryptography;
