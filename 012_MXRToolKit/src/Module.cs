@@ -101,6 +101,9 @@ class Module
 	public static extern unsafe int VideoSourcePause(DSVL_VideoSource* source);
 	
 	[DllImport("Zalralix.Toolkit.MXR.dll",CallingConvention=CallingConvention.ThisCall,SetLastError=true)]
+	public static extern unsafe int VideoSourceDisableMemoryBuffer(DSVL_VideoSource* source);
+	
+	[DllImport("Zalralix.Toolkit.MXR.dll",CallingConvention=CallingConvention.ThisCall,SetLastError=true)]
 	public static extern unsafe uint VideoSourceWaitForNextSample(DSVL_VideoSource* source, int timeout);
 	
 	[DllImport("Zalralix.Toolkit.MXR.dll",CallingConvention=CallingConvention.ThisCall,SetLastError=true)]

@@ -103,8 +103,8 @@ namespace Zalralix.Toolkit.MXRToolKit
 			{
 				Thread newThread = new Thread(new ThreadStart(this.logicLoop));
 				this.thread = newThread;
-				newThread.Start();
 				this.mutex = new Mutex();
+				newThread.Start();
 			}
 			Monitor.Enter(this.mutex);
 			return 0;

@@ -73,19 +73,19 @@ internal sealed partial class MXRCam
         {
             if (graph != null)
             {
-                Module.VideoSourceCheckinBuffer(graph, *memoryHandle, true);
+                Module.VideoSourceCheckinMemoryBuffer(graph, *memoryHandle, true);
                 Module.VideoSourceStop(graph, false);
-                Module.VideoSourceDisableBuffer(graph);
+                Module.VideoSourceDisableMemoryBuffer(graph);
                 Module.VideoSourceReleaseGraph(graph);
                 if (graph != null)
                 {
-                    Module.VideoSourceDelete(graph, 1u);
+                    Module.DeleteVideoSource(graph, 1u);
                 }
             }
-            Module.FreeMemory(cont);
+            Module.DeleteMemory(cont);
             if (mxrImg != null)
             {
-                Module.ImageDelete(mxrImg, 1u);
+                Module.DeleteImage(mxrImg, 1u);
             }
             Module.delete(mxrCam);
             Module.delete(memoryHandle);
@@ -103,7 +103,7 @@ internal sealed partial class MXRCam
         DSVL_VideoSource* source = graph;
         if (source != null)
         {
-            Module.VideoSourceCheckinBuffer(source, *memoryHandle, false);
+            Module.VideoSourceCheckinMemoryBuffer(source, *memoryHandle, false);
         }
     }
 
@@ -236,7 +236,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 			}
 		}
 
-		public Location[] VisiblePatterns
+		public Zalralix.Toolkit.Location[] VisiblePatterns
 		{
 			get
 			{
@@ -255,7 +255,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public bool PatternVisible(Zalralix.Toolkit.Pattern pattern, ref Location outLocation)
+		public bool PatternVisible(Zalralix.Toolkit.Pattern pattern, ref Zalralix.Toolkit.Location outLocation)
 		{
 			bool found = false;
 			Location best = null;
@@ -353,7 +353,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 		protected internal bool enableTracking;
 	}
 
-	public class Pattern : Zalralix.Toolkit.Pattern
+	public class Pattern : Zalralix.Toolkit.Pattern, IDisposable
 	{
 		// Methods
 		public virtual bool AllowMultipleCopies
@@ -400,6 +400,14 @@ namespace Zalralix.Toolkit.MXRToolKit
 		{
 		}
 
+		/// <summary>Lets go of the template, which the toolkit owns and deletes.</summary>
+		public unsafe void Dispose()
+		{
+			mxr_frame = null;
+			mxr_marker = null;
+			frameSet = false;
+		}
+
 		// Fields
 		protected internal MXR parent;
 		protected internal int internalId;
@@ -416,7 +424,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 		// Methods
 		public unsafe MXRConfig(Camera dev)
 		{
-			CMxrCalibrator* memory = (CMxrCalibrator*)global::Module.@new(392u);
+			CMxrCalibrator* memory = (CMxrCalibrator*)global::Module.new_(392u);
 			bool constructed = false;
 			CMxrCalibrator* calibrator;
 			try
@@ -433,7 +441,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 			}
 			calib = calibrator;
 			cam = dev;
-			global::Module.CalibratorInit(calib, dev.Width, dev.Height);
+			global::Module.CalibratorSetup(calib, dev.Width, dev.Height);
 			((MXRCam)cam.camera).calib = calib;
 		}
 
@@ -449,6 +457,61 @@ namespace Zalralix.Toolkit.MXRToolKit
 				}
 				return *(double*)((byte*)calibrator + 16) > 0.75 && *(double*)((byte*)calibrator + 8) > 0.75;
 			}
+		}
+
+		/// <summary>Shows the calibrator a frame of the camera.</summary>
+		public unsafe void ProcessFrame(System.Drawing.Bitmap frame)
+		{
+			MXRCam device = (MXRCam)cam.camera;
+			if (calib != null && device != null && frame != null)
+			{
+				LoadImage(device.mxrImg, frame);
+				global::Module.CalibratorAddImage(calib, device.mxrImg);
+			}
+		}
+
+		/// <summary>
+		/// Ends the calibration, writing the camera parameters found to the stream unless it is null.
+		/// </summary>
+		public unsafe void Finish(System.IO.Stream calibration)
+		{
+			if (calib == null)
+			{
+				return;
+			}
+			if (calibration != null)
+			{
+				byte[] parameters = new byte[sizeof(mxrCamera)];
+				Marshal.Copy(new IntPtr((byte*)calib + 32), parameters, 0, parameters.Length);
+				calibration.Write(parameters, 0, parameters.Length);
+			}
+			MXRCam device = (MXRCam)cam.camera;
+			if (device != null)
+			{
+				device.calib = null;
+			}
+			global::Module.DeleteCalibrator(calib, 1u);
+			calib = null;
+		}
+
+		/// <summary>Copies a bitmap into a native image as 24-bit pixels, rows without padding.</summary>
+		internal static unsafe void LoadImage(mxrImage* image, System.Drawing.Bitmap bitmap)
+		{
+			int w = bitmap.Width, h = bitmap.Height;
+			if (image->data == null || image->width != w || image->height != h)
+			{
+				global::Module.DeleteMemory(image->data);
+				image->data = (byte*)global::Module.NewArray((uint)(w * h * 3));
+			}
+			image->width = w;
+			image->height = h;
+			image->channels = 3;
+			System.Drawing.Imaging.BitmapData data = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, w, h), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			for (int y = 0; y < h; y++)
+			{
+				Buffer.MemoryCopy((byte*)data.Scan0 + y * data.Stride, image->data + y * w * 3, w * 3, w * 3);
+			}
+			bitmap.UnlockBits(data);
 		}
 
 		// Fields
