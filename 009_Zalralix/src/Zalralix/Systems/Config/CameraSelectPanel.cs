@@ -3,11 +3,9 @@ using System.Windows.Forms;
 using Zalralix.Data;
 using Zalralix.Video;
 using Zalralix.Toolkit;
-using Zalralix.Toolkit.CameraConfig;
-using Zalralix.Platform.Threads;
-using Zalralix.Platform.SystemState;
 using System.Drawing;
 using Zalralix.Systems.HelpSystem;
+using Help = Zalralix.Systems.HelpSystem.Help;
 using Zalralix.Systems.CameraCalib;
 
 namespace Zalralix.Systems.Config
@@ -417,7 +415,6 @@ namespace Zalralix.Systems.Config
             this.ConfigManual.TabIndex = 27;
             this.ConfigManual.Tag = "128, 30";
             this.ConfigManual.Underlined = false;
-            this.ConfigManual.Click += new System.EventHandler(this.ConfigManual_Click);
             // 
             // Help1
             // 
@@ -476,7 +473,6 @@ namespace Zalralix.Systems.Config
             this.Configurations.Size = new System.Drawing.Size(240, 21);
             this.Configurations.TabIndex = 8;
             this.Configurations.Tag = "240, 21";
-            this.Configurations.SelectedIndexChanged += new System.EventHandler(this.Configurations_SelectedIndexChanged);
             // 
             // CameraDevices
             // 

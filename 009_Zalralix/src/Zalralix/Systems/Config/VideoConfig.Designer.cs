@@ -70,7 +70,7 @@ namespace Zalralix.Systems.Config {
 			this.ColorCheck.ButtonFont = null;
 			this.ColorCheck.ButtonText = null;
 			this.ColorCheck.Checked = true;
-			this.ColorCheck.CheckText = this.FullscreenTxt;
+			this.ColorCheck.CheckText = this.textElement1;
 			this.ColorCheck.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.ColorCheck.DisableFade = true;
 			this.ColorCheck.Location = new System.Drawing.Point(15, 264);
