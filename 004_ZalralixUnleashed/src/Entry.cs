@@ -5,6 +5,7 @@ using Axiom.Core;
 using System.IO;
 using System.Windows.Forms;
 using Zalralix.Systems.HelpSystem;
+using Help = Zalralix.Systems.HelpSystem.Help;
 
 namespace Zalralix.Unleashed
 {

@@ -1,17 +1,12 @@
 using Axiom.Core;
 using Axiom.Graphics;
 using Axiom.Input;
-using Axiom.Configuration;
-using Axiom.Overlays;
-using Axiom.RenderSystems.OpenGL;
-using Axiom.Gichi;
 using Zalralix.Maths;
 using Zalralix.Toolkit;
 using Zalralix.Data;
 using Zalralix.Unleashed.Core.Logic;
 using Animation = Axiom.Animating.Animation;
 
-using Zalralix.Toolkit.MXRnet;
 
 namespace Zalralix.Unleashed.Core
 {

@@ -115,7 +115,7 @@ namespace Zalralix.Unleashed.Core
                     }
                 }
             }
-            if ( closest != 0 && !equal )
+            if ( closest > 0 && !equal )
             {
                 m1 = models [ ind1 ];
                 m2 = models [ ind2 ];
@@ -129,6 +129,8 @@ namespace Zalralix.Unleashed.Core
             }
 
         }
+
+        public void DebugOutput ( string value ) => DebugOutput<string> ( value );
 
         public void DebugOutput<T> ( T value )
         {

@@ -6,7 +6,7 @@ using Zalralix.Unleashed.Core.Logic;
 
 namespace Zalralix.Unleashed.Core
 {
-    class ModelMaterial : IMaterial
+    class ModelMaterial : IMaterial1
     {
         private InteractionApplication app;
         private Material material;

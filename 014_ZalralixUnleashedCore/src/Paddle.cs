@@ -6,23 +6,23 @@ using Axiom.Graphics;
 
 namespace Zalralix.Unleashed.Core
 {
-    class Paddle : IPaddle
+    public class Paddle : IPaddle1
     {
-        protected IPortalLoader ai;
-        protected IModel m_baseNeither;
-        protected IModel m_baseInfo;
-        private IModel m_baseBoth;
-        private IModel m_baseActive;
-        private IModel m_paddleMesh;
+        protected IPortalLoader1 ai;
+        protected IModel1 m_baseNeither;
+        protected IModel1 m_baseInfo;
+        private IModel1 m_baseBoth;
+        private IModel1 m_baseActive;
+        private IModel1 m_paddleMesh;
         private string m_paddleFont;
         private string m_paddlePattern;
         private string m_basePrefix;
         private bool m_highlightInfo;
         private bool m_highlightActive;
         private bool m_basesVisible;
-        private List<IModel> m_models; //Does not include basemodels, paddlemesh, etc
+        private List<IModel1> m_models; //Does not include basemodels, paddlemesh, etc
         protected static List<TexturesToModel> modelInfoTextures = new List<TexturesToModel>();
-        internal class TexturesToModel
+        protected internal class TexturesToModel
         {
             private string m_modelName;
             private string[] m_textures;
@@ -46,26 +46,26 @@ namespace Zalralix.Unleashed.Core
 
         public Paddle()
         {}
-        public Paddle(IPortalLoader loader, string basePrefix, string paddlePattern)
+        public Paddle(IPortalLoader1 loader, string basePrefix, string paddlePattern)
         {
             this.ai = loader;
             this.m_basePrefix = basePrefix;
             this.m_paddlePattern = paddlePattern;
             this.m_paddleFont = "Arial";
-            m_models = new List<IModel>();
+            m_models = new List<IModel1>();
             m_models.Clear();
 
 			if(basePrefix == "base")
 				basePrefix = "base-ExtraTextToAvoidClashes72961-";
 
-            m_baseNeither = (IModel)loader.AddModel(basePrefix + "0.mesh", null, paddlePattern);
-            m_baseInfo = (IModel)loader.AddModel(basePrefix + "1.mesh", null, paddlePattern);
-            m_baseActive = (IModel)loader.AddModel(basePrefix + "2.mesh", null, paddlePattern);
-            m_baseBoth = (IModel)loader.AddModel(basePrefix + "3.mesh", null, paddlePattern);
+            m_baseNeither = (IModel1)loader.AddModel(basePrefix + "0.mesh", null, paddlePattern);
+            m_baseInfo = (IModel1)loader.AddModel(basePrefix + "1.mesh", null, paddlePattern);
+            m_baseActive = (IModel1)loader.AddModel(basePrefix + "2.mesh", null, paddlePattern);
+            m_baseBoth = (IModel1)loader.AddModel(basePrefix + "3.mesh", null, paddlePattern);
             basesVisible = true;
             if (loader.ARInterface)
             {
-                m_paddleMesh = (IModel)loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
+                m_paddleMesh = (IModel1)loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
                 (m_paddleMesh as MarkerModel).PositionOffset = new Vector3(0f, -1f, 0f);
                 (m_paddleMesh as MarkerModel).PrivateModel = true;
                 foreach (Axiom.Core.SubEntity subEntity in (m_paddleMesh as MarkerModel).SubEntities)
@@ -80,7 +80,7 @@ namespace Zalralix.Unleashed.Core
             }
             else
             {
-                m_paddleMesh = (IModel)loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
+                m_paddleMesh = (IModel1)loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
                 (m_paddleMesh as MarkerModel).PositionOffset = new Vector3(0f, -2f, 0f);
             }
             m_baseNeither.Translation = Vector3.UnitY;
@@ -114,9 +114,9 @@ namespace Zalralix.Unleashed.Core
             highlightActive = false;
         }
 
-        public IModel getModelByName(string name)
+        public IModel1 getModelByName(string name)
         {
-            foreach (IModel potentialMatch in this.models)
+            foreach (IModel1 potentialMatch in this.models)
             {
                 if (potentialMatch.Name.Equals(name))
                 {
@@ -140,31 +140,31 @@ namespace Zalralix.Unleashed.Core
             set { m_basePrefix = value; }
         }
 
-        public IModel baseNeither
+        public IModel1 baseNeither
         {
             get { return m_baseNeither; }
             set { m_baseNeither = value; }
         }
 
-        public IModel baseInfo
+        public IModel1 baseInfo
         {
             get { return m_baseInfo; }
             set { m_baseInfo = value; }
         }
 
-        public IModel baseActive
+        public IModel1 baseActive
         {
             get { return m_baseActive; }
             set { m_baseActive = value; }
         }
 
-        public IModel baseBoth
+        public IModel1 baseBoth
         {
             get { return m_baseBoth; }
             set { m_baseBoth = value; }
         }
 
-        public IModel paddleMesh
+        public IModel1 paddleMesh
         {
             get { return m_paddleMesh; }
             set { m_paddleMesh = value; }
@@ -218,7 +218,7 @@ namespace Zalralix.Unleashed.Core
             set { m_highlightActive = value; }
         }
 
-        public List<IModel> models
+        public List<IModel1> models
         {
             get
             {
@@ -241,22 +241,22 @@ namespace Zalralix.Unleashed.Core
         public IModel2 addModel(string meshName, string name, int textIndex)
         {
             IModel2 mod = (IModel2)ai.AddModel(meshName, name, this.paddlePattern);
-            models.Add((IModel)mod);
+            models.Add((IModel1)mod);
             string[] text = new string[] { ai.GenerateTextureFromText(ai.LanguageTranslation(textIndex), this.PaddleFont, 1024), ai.GenerateTextureFromText(" ", this.PaddleFont) };
-            modelInfoTextures.Add(new TexturesToModel(((IModel)mod).Name, text));
+            modelInfoTextures.Add(new TexturesToModel(((IModel1)mod).Name, text));
             return mod;
         }
 
         public IModel2 addModel(string meshName, string name)
         {
             IModel2 mod = (IModel2)ai.AddModel(meshName, name, this.paddlePattern);
-            models.Add((IModel)mod);
+            models.Add((IModel1)mod);
             return mod;
         }
 
-        private void changeBaseTexture(IModel baseModel, string basePrefix)
+        private void changeBaseTexture(IModel1 baseModel, string basePrefix)
         {
-            baseModel.SetMaterials(new IMaterial[] { ai.DuplicateMaterial(baseNeither.GetMaterials()[0]) });
+            baseModel.SetMaterials(new IMaterial1[] { ai.DuplicateMaterial(baseNeither.GetMaterials()[0]) });
             baseModel.GetMaterials()[0].SetTextures(new string[] { basePrefix });
         }
 
@@ -289,11 +289,11 @@ namespace Zalralix.Unleashed.Core
 
         internal class PaddleLabel
         {
-            public IModel model;
-            public PaddleLabel(IPortalLoader loader, string meshFileName, string basePrefix, string paddlePattern)
+            public IModel1 model;
+            public PaddleLabel(IPortalLoader1 loader, string meshFileName, string basePrefix, string paddlePattern)
             {
-                model = (IModel)loader.AddModel(meshFileName, null, paddlePattern);
-                model.SetMaterials(new IMaterial[] { loader.DuplicateMaterial(model.GetMaterials()[0]) });
+                model = (IModel1)loader.AddModel(meshFileName, null, paddlePattern);
+                model.SetMaterials(new IMaterial1[] { loader.DuplicateMaterial(model.GetMaterials()[0]) });
                 model.GetMaterials()[0].SetTextures(new string[] { basePrefix });
                 model.Selectable = false;
 

@@ -1,21 +1,16 @@
 using Axiom.Core;
 using Axiom.Graphics;
 using Axiom.Input;
-using Axiom.Configuration;
-using Axiom.Overlays;
-using Axiom.RenderSystems.OpenGL;
-using Axiom.Gichi;
 using Zalralix.Maths;
 using Zalralix.Toolkit;
 using Zalralix.Data;
 using Zalralix.Unleashed.Core.Logic;
 using Animation = Axiom.Animating.Animation;
 
-using Zalralix.Toolkit.MXRnet;
 
 namespace Zalralix.Unleashed.Core
 {
-    class ParticleSystemWrapper: IParticleSystem
+    class ParticleSystemWrapper: IParticleSystem1
     {
         public InteractionApplication app;
         public int system;

@@ -7,12 +7,19 @@ namespace Zalralix.Unleashed.Core.Logic
 		AdditiveSaturate = 3,
 		Modulate = 4,
 		ModulateX2 = 5,
-		Custom = 6
+		Custom = 6,
+		Normal = None,
+		Multiply = Modulate,
+		Multiply2X = ModulateX2,
+		Screen = 7
 	}
 
 	public enum CullMode {
 		None = 0,
 		Clockwise = 1,
-		CounterClockwise = 2
+		CounterClockwise = 2,
+		NONE = None,
+		CLOCKWISE = Clockwise,
+		COUNTER_CLOCKWISE = CounterClockwise
 	}
 }

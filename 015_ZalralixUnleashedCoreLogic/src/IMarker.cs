@@ -1,4 +1,4 @@
-using Axiom.MathLib;
+using Zalralix.Maths;
 
 namespace Zalralix.Unleashed.Core.Logic
 {

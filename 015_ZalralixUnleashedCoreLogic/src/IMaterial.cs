@@ -6,7 +6,7 @@ namespace Zalralix.Unleashed.Core.Logic
 	/// <remarks>
 	/// This interface is more abstract than it should be as technically it encapsulates multiple other Axiom classes.
 	/// </remarks>
-	public interface IMaterial {
+	public interface IMaterial1 {
 		string[] GetTextures();
 		void SetTextures(string[] textures);
 

@@ -1,11 +1,11 @@
-using Axiom.MathLib;
+using Zalralix.Maths;
 
 namespace Zalralix.Unleashed.Core.Logic
 {
 	/// <summary>
 	/// Interface to a model in a portal.
 	/// </summary>
-	public interface IModel {
+	public interface IModel1 {
 		// Properties
 		IMarker Marker { get; }
 		bool Selectable { get; set; }
@@ -24,15 +24,15 @@ namespace Zalralix.Unleashed.Core.Logic
 		/// <summary>
 		/// Model closest to the position of this model's marker.
 		/// </summary>
-		IModel ClosestModel { get; }
+		IModel1 ClosestModel { get; }
 
 		/// <summary>
 		/// The model's visible state.
 		/// </summary>
 		bool Visible { get; set; }
 
-		IMaterial[] GetMaterials();
-		void SetMaterials(IMaterial[] materials);
+		IMaterial1[] GetMaterials();
+		void SetMaterials(params IMaterial1[] materials);
 
 		/// <summary>
 		/// Play an animation or stop playing that animation.
@@ -70,18 +70,18 @@ namespace Zalralix.Unleashed.Core.Logic
 		/// Calculate distance between the model and a specified model.
 		/// </summary>
 		/// <param name="model">Model to measure distance from.</param>
-		float Distance(IModel model);
+		float Distance(IModel1 model);
 
 		/// <summary>
 		/// Calculate distance between the model and a specified model.
 		/// </summary>
 		/// <param name="model">Model to measure distance from.</param>
 		/// <param name="offset">Offset applied to measurement.</param>
-		float Distance(IModel model, Vector3 offset);
+		float Distance(IModel1 model, Vector3 offset);
 
-		ISound PlaySound(string name, float volume);
+		ISound1 PlaySound(string name, float volume);
 
-		ISound PlayLoopingSound(string name, float volume);
+		ISound1 PlayLoopingSound(string name, float volume);
 
 		/// <summary>
 		/// Rotation of model in rendering.

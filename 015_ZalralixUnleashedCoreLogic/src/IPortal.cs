@@ -1,14 +1,14 @@
 using System;
-using Axiom.MathLib;
+using Zalralix.Maths;
 
 namespace Zalralix.Unleashed.Core.Logic
 {
 	/// <summary>
 	/// Interface to a portal.
 	/// </summary>
-	public interface IPortal {
-		IModel this[string name] { get; }
-		IModel this[int id] { get; }
+	public interface IPortal1 {
+		IModel1 this[string name] { get; }
+		IModel1 this[int id] { get; }
 		int ModelCount { get; }
 
 		bool ARInterface { get; }
@@ -31,20 +31,20 @@ namespace Zalralix.Unleashed.Core.Logic
 		/// <param name="models">Array of models to consider.</param>
 		/// <param name="m1">First model of the closest pair.</param>
 		/// <param name="m2">Second model of the closest pair.</param>
-		bool GetClosestPair(IModel[] models, out IModel m1, out IModel m2);
+		bool GetClosestPair(IModel1[] models, out IModel1 m1, out IModel1 m2);
 
 		/// <summary>
 		/// Find closest pair of selected models.
 		/// </summary>
 		/// <param name="m1">First model of the closest pair.</param>
 		/// <param name="m2">Second model of the closest pair.</param>
-		bool GetClosestPair(out IModel m1, out IModel m2);
+		bool GetClosestPair(out IModel1 m1, out IModel1 m2);
 
 		void DebugOutput(string value);
 
-		ISound PlaySound(string name, float volume);
+		ISound1 PlaySound(string name, float volume);
 
-		ISound PlayLoopingSound(string name, float volume);
+		ISound1 PlayLoopingSound(string name, float volume);
 
 		void StopAllSounds();
 
@@ -81,9 +81,9 @@ namespace Zalralix.Unleashed.Core.Logic
 		/// <summary>
 		/// Load a material from the portal. Mainly used to create limited duplicates.
 		/// </summary>
-		IMaterial LoadMaterial(string name);
+		IMaterial1 LoadMaterial(string name);
 
-		IMaterial DuplicateMaterial(IMaterial material);
+		IMaterial1 DuplicateMaterial(IMaterial1 material);
 
         /// <summary>
 		/// Generate a texture from the text specified.
@@ -111,6 +111,6 @@ namespace Zalralix.Unleashed.Core.Logic
 		/// <summary>
 		/// Sets on/off state of scene light with the specified "name" to the specified colour at the specified model's position with the specified attenuation.
 		/// </summary>
-		void SetSceneLightState(string light, Vector3 colour, Vector3 position, IModel model, float brightness);
+		void SetSceneLightState(string light, Vector3 colour, Vector3 position, IModel1 model, float brightness);
 	}
 }

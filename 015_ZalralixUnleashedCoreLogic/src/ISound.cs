@@ -3,7 +3,7 @@ namespace Zalralix.Unleashed.Core.Logic
 	/// <summary>
 	/// Interface to a sound in a portal.
 	/// </summary>
-	public interface ISound {
+	public interface ISound1 {
 		float Volume { get; set; }
 		void StopPlaying();
 	}

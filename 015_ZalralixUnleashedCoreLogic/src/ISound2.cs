@@ -4,7 +4,10 @@ namespace Zalralix.Unleashed.Core.Logic
     {
         Loop,
         Stop,
-        WaitUntilReset
+        WaitUntilReset,
+        StopLoop = Stop,
+        PlayOnce = WaitUntilReset,
+        RESUMELOOP = Loop
     }
 
     public interface ISound2: ISound1

@@ -5,7 +5,7 @@ namespace Zalralix.Unleashed.Core.Logic
 	/// <summary>
 	/// Interface to a UI element in a portal.
 	/// </summary>
-	public interface IUserInterfaceElement {
+	public interface IUserInterfaceElement1 {
 		bool Visible { get; set; }
 		string GetTextValue(string element);
 		void SetTextValue(string element, string text);

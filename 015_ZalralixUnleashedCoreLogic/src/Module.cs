@@ -3,8 +3,8 @@ namespace Zalralix.Unleashed.Core.Logic
 	/// <summary>
 	/// Interface class for logic modules. These implement application logic and behaviour.
 	/// </summary>
-	public abstract class Module {
-		public abstract void Initalise(IPortalLoader loader);
+	public abstract class Module1 {
+		public abstract void Initalise(IPortalLoader1 loader);
 
 		/// <summary>
 		/// Process logic.
@@ -14,7 +14,7 @@ namespace Zalralix.Unleashed.Core.Logic
 		/// logic loop will not be precise.
 		/// </remarks>
 		/// <param name="deltaTime">An interval since the last logic update.</param>
-		public abstract void Process(float deltaTime, IPortal models);
+		public abstract void Process(float deltaTime, IPortal1 models);
 
 		/// <summary>
 		/// Key state change event.

@@ -4,6 +4,7 @@ using System.IO;
 using Zalralix.Unleashed.Core.Logic;
 using System.Windows.Forms;
 using Zalralix.Systems.HelpSystem;
+using Help = Zalralix.Systems.HelpSystem.Help;
 
 namespace Zalralix.Unleashed.Core
 {

@@ -1,0 +1,17 @@
+namespace Zalralix.Maths
+{
+    /// <summary>
+    /// A two dimensional vector.
+    /// </summary>
+    public struct Vector2
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+    }
+}
