@@ -7,8 +7,8 @@ namespace Zalralix.Examples
 {
     /// <summary>
     /// Runs the sample module the way the front end runs a module once its key is accepted: the
-    /// module, its package stream (a zip whose password is the module's id, holding module.dll and
-    /// its sounds) and the display settings go to Entry.EntryPoint.
+    /// module, its package stream (a zip whose password is the module's id, holding module.dll,
+    /// its sounds and its marker pattern) and the display settings go to Entry.EntryPoint.
     /// </summary>
     public static class SampleStart
     {
@@ -35,7 +35,7 @@ namespace Zalralix.Examples
             MemoryStream package = new MemoryStream();
             using (ZipOutputStream zip = new ZipOutputStream(package) { Password = Uid, IsStreamOwner = false })
             {
-                foreach (string[] file in new[] { new[] { "module.dll", "SampleModule.dll" }, new[] { "chime.ogg", "chime.ogg" } })
+                foreach (string[] file in new[] { new[] { "module.dll", "SampleModule.dll" }, new[] { "chime.ogg", "chime.ogg" }, new[] { "Patterns/1.xpat", "Patterns/1.xpat" } })
                 {
                     zip.PutNextEntry(new ZipEntry(file[0]));
                     byte[] data = File.ReadAllBytes(Path.Combine(dir, file[1]));

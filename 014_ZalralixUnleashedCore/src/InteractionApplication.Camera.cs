@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Axiom.Core;
+using Zalralix.Maths;
+using Zalralix.Toolkit;
+
+namespace Zalralix.Unleashed.Core
+{
+    /// <summary>
+    /// The camera and marker tracking: the toolkit's camera on the device that Camera Setup chose,
+    /// and a pattern for each marker that the module's models stand on.
+    /// </summary>
+    public partial class InteractionApplication
+    {
+        private Toolkit.Toolkit toolkit;
+        private Toolkit.Camera camera;
+        private readonly Dictionary<string, Pattern> patterns = new Dictionary<string, Pattern>();
+        private readonly Dictionary<string, MarkerCache> markerCaches = new Dictionary<string, MarkerCache>();
+
+        /// <summary>
+        /// Opens the chosen camera device in the low resolution profile that ships beside the program.
+        /// </summary>
+        partial void OpenCamera()
+        {
+            int deviceIndex = CameraDevice();
+            if (deviceIndex < 0)
+                return;
+            toolkit = new Toolkit.MXRToolKit.MXR();
+            Device[] devices = toolkit.Devices;
+            if (devices.Length == 0)
+                return;
+            if (deviceIndex >= devices.Length)
+                deviceIndex = 0;
+            string profile = toolkit.RGBA ? "Cameras/cameraLow32.xcam" : "Cameras/cameraLow.xcam";
+            camera = File.Exists(profile)
+                ? toolkit.AddCamera(devices[deviceIndex], null, File.ReadAllText(profile), true)
+                : toolkit.AddCamera(devices[deviceIndex], null);
+            if (camera != null)
+                axiomCamera.FieldOfView = Utility.DegreesToRadians(camera.Fov);
+        }
+
+        /// <summary>
+        /// Tracks a marker pattern: the image Patterns/&lt;pattern&gt;.xpat of the module's package.
+        /// </summary>
+        partial void AddPattern(string pattern)
+        {
+            Stream image = ResourceManager.FindCommonResourceData("Patterns/" + pattern + ".xpat");
+            if (toolkit == null || image == null)
+            {
+                DebugOutput("Pattern " + pattern + " is not tracked");
+                return;
+            }
+            patterns[pattern] = toolkit.AddPattern(image);
+            markerCaches[pattern] = new MarkerCache();
+        }
+
+        /// <summary>
+        /// The pose in which the camera last saw the pattern, or null while it is out of view.
+        /// </summary>
+        partial void ReadMarkerPose(string pattern, ref float[] pose)
+        {
+            Pattern p;
+            if (camera == null || !patterns.TryGetValue(pattern, out p))
+                return;
+            MarkerCache cache = markerCaches[pattern];
+            cache.visible = camera.PatternVisible(p, ref cache.location);
+            if (cache.visible)
+                Array.Copy(cache.location.Matrix, cache.matrix, 16);
+            pose = cache.visible ? cache.matrix : null;
+        }
+
+        partial void CloseCamera()
+        {
+            if (toolkit != null)
+                toolkit.Shutdown();
+            toolkit = null;
+            camera = null;
+        }
+    }
+}
