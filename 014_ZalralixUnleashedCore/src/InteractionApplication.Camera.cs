@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Xml;
 using Axiom.Core;
+using Zalralix.Data;
 using Zalralix.Maths;
 using Zalralix.Toolkit;
 
@@ -68,6 +71,24 @@ namespace Zalralix.Unleashed.Core
             if (cache.visible)
                 Array.Copy(cache.location.Matrix, cache.matrix, 16);
             pose = cache.visible ? cache.matrix : null;
+        }
+
+        /// <summary>
+        /// The camera device that Camera Setup saved in pub_cameras.xcam (the first when none was
+        /// chosen), or -1 when the camera is switched off there.
+        /// </summary>
+        private int CameraDevice()
+        {
+            ImgPersistance persistence = ImgPersistance.Instance;
+            if (!persistence.PublicMachineFileExists("pub_cameras.xcam"))
+                return 0;
+            XmlDocument config = new XmlDocument();
+            using (Stream stream = persistence.OpenMachinePublicFile("pub_cameras.xcam"))
+                config.Load(stream);
+            XmlAttribute enabled = config["cameras"].Attributes["cameraEnabled"];
+            if (enabled != null && !bool.Parse(enabled.Value))
+                return -1;
+            return Math.Max(0, int.Parse(config["cameras"].Attributes["device"].Value, CultureInfo.InvariantCulture));
         }
 
         partial void CloseCamera()

@@ -38,7 +38,7 @@ namespace Zalralix.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    if (module.Frames >= 5 || ++ticks > 200)
+                    if ((module.Frames >= 5 && module.SeenModel.Marker.Visible) || ++ticks > 200)
                         foreach (RenderWindow w in Application.OpenForms.OfType<RenderWindow>().ToList())
                             w.Close();
                 };
@@ -47,6 +47,7 @@ namespace Zalralix.Tests
             }
             Assert.True(module.Frames >= 5);
             Assert.Equal("sample", module.SeenModel.Name);
+            Assert.True(module.SeenModel.Marker.Visible);
         }
 
         [Fact]
