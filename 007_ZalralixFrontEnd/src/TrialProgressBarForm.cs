@@ -62,6 +62,31 @@ namespace Zalralix.FrontEnd
             this.guid = guid;
             new System.Threading.Thread(() =>
             {
+                // The trial is the catalogue's product whose UID, without dashes, is the guid; its
+                // module comes down from the server and loads only with the user's module key.
+                Product trial = null;
+                foreach (Product p in ImgPersistance.Instance.AllProducts)
+                    if (string.Equals(p.UID.Replace("-", ""), guid, StringComparison.OrdinalIgnoreCase))
+                        trial = p;
+                if (trial == null)
+                {
+                    Finished(false, ResourceLanguage.Translate("Trial not found") ?? "Trial not found");
+                    return;
+                }
+                ModulePackage package = trial.InstallModule;
+                while (package != null && !package.Completed && !package.Failed)
+                {
+                    if (!Progress((int)package.DownloadPercent))
+                    {
+                        ModulePackage.TerminateDownload = true;
+                        Finished(false, ResourceLanguage.Translate("Cancelled") ?? "Cancelled");
+                        return;
+                    }
+                    System.Threading.Thread.Sleep(100);
+                }
+                Assembly assembly = trial.GetAssembly(ImgPersistance.Instance.UserID);
+                AssemblyDone(assembly);
+                Finished(assembly != null, ResourceLanguage.Translate("The module could not be loaded, it may be corrupt.") ?? "The module could not be loaded, it may be corrupt.");
             }).Start();
         }
 
