@@ -4,9 +4,9 @@
 set -e
 cd "$(dirname "$0")/.."
 [ -f bin/Zalralix.FrontEnd.exe ] || dotnet build Zalralix.sln -nologo -v quiet
-python3 stubs/server/server.py & server=$!
+bash stubs/server/start.sh & server=$!
 trap 'kill $server' EXIT
-sleep 1
+sleep 3
 export PATH="$PWD/stubs/browser:$PATH" MONO_IOMAP=all
 cd bin
 if [ -n "$DISPLAY" ]; then mono Zalralix.FrontEnd.exe "$@"
