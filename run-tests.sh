@@ -3,6 +3,10 @@
 set -eo pipefail
 cd "$(dirname "$0")"
 dotnet build Zalralix.sln -nologo -v quiet
+# the account and catalogue server stand-in, with a fresh accounts file, for the length of the run
+mono bin/ServerStandIn.exe "$(mktemp)" >/dev/null & server=$!
+trap 'kill $server' EXIT
+for _ in {1..50}; do (exec 3<>/dev/tcp/localhost/8642) 2>/dev/null && break; sleep 0.2; done
 export MONO_IOMAP=all
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 cd bin

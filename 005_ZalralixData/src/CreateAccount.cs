@@ -1159,6 +1159,8 @@ namespace Zalralix.Data {
 				// canceled starts true, and this is the only place it becomes false. Closing with
 				// the title bar button therefore reads as a cancel.
 				canceled = false;
+				// OK_Click disabled the form, and Mono ignores Close on a disabled form.
+				Enabled = true;
 				Close();
 			} finally {
 				// This runs on every exit, including the validation returns and rethrown worker

@@ -1,12 +1,62 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 using Zalralix.Data;
 
 namespace Zalralix.Tests
 {
+    /// <summary>The data layer against the server stand-in that run-tests.sh starts.</summary>
     public class DataTests
     {
+        const string Password = "Abc123";
         static ImgPersistance Data { get { return ImgPersistance.Instance; } }
+
+        static string NewAccount(out string uid)
+        {
+            string email = "t" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@school.test", error, salt;
+            Assert.True(new ImgDBConnection(null, null, null).CreateNewUser(email, Password, "Test School", out error, out uid, out salt), error);
+            return email;
+        }
+
+        /// <summary>Logs a new account in through the login form, filled and clicked once it shows.</summary>
+        static string LogIn(out bool loggedIn)
+        {
+            string uid, email = NewAccount(out uid);
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form form = Application.OpenForms.OfType<CreateAccount>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                timer.Dispose();
+                form.Controls.Find("R_Email", true)[0].Text = email;
+                form.Controls.Find("R_Password", true)[0].Text = Password;
+                // The skinned button can't take focus, so PerformClick would not click it.
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form.Controls.Find("OK", true)[0], new object[] { EventArgs.Empty });
+            };
+            timer.Start();
+            loggedIn = Data.UserLogin();
+            return uid;
+        }
+
+        static Product Find(string name)
+        {
+            return Data.AllProducts.Single(p => p.Name == name);
+        }
+
+        /// <summary>What the front end's browser posts to the store page.</summary>
+        static void Store(string method, Product p)
+        {
+            using (WebClient web = new WebClient())
+                web.UploadString(Data.Server, "lang=eng&method=" + method + "&product=" + p.UID + "&user=" + Data.UserID + "&ivpw=0&version=1");
+            Data.UpdateAccountProducts();
+        }
 
         [Fact]
         public void CreateTruncatesAPublicFileThatIsOpenForReading()
@@ -22,6 +72,87 @@ namespace Zalralix.Tests
             }
             Data.DeleteMachinePublicFile("pub_test.dat");
             Assert.False(Data.PublicMachineFileExists("pub_test.dat"));
+        }
+
+        [Fact]
+        public void AnAccountIsCreatedOnceForAnEmail()
+        {
+            string uid, error, uid2, salt, email = NewAccount(out uid);
+            Assert.Equal(36, uid.Length);
+            Assert.False(new ImgDBConnection(null, null, null).CreateNewUser(email, Password, "Other", out error, out uid2, out salt));
+            Assert.Contains(email, error);
+        }
+
+        [Fact]
+        public void TheLoginFormLogsTheAccountIn()
+        {
+            bool loggedIn;
+            string uid = LogIn(out loggedIn);
+            Assert.True(loggedIn && ImgPersistance.UserLoggedIn && !ImgPersistance.UserLoggedInWithoutPassword);
+            Assert.Equal(uid, Data.UserID);
+            Assert.Equal("Test School", Data.UserName);
+        }
+
+        [Fact]
+        public void AWrongPasswordIsRefused()
+        {
+            string uid, error, email = NewAccount(out uid);
+            ImgDBConnection connection = new ImgDBConnection(null, null, null);
+            Assert.NotNull(connection.RecoverUserSalt(email, out error));
+            Assert.Null(connection.RecoverUserIdent(email, "Wrong123", 0, out error));
+            Assert.Null(connection.UserID);
+        }
+
+        [Fact]
+        public void TheCatalogueIsReadIntoProducts()
+        {
+            Data.UpdateAllProducts();
+            Assert.Equal(4, Data.AllProducts.Length);
+            Product volcanoes = Find("Volcanoes");
+            Assert.Equal(4.99m, volcanoes.Price);
+            Assert.Equal(new Version(2, 0, 1, 0), volcanoes.MetadataVersion);
+            Assert.Equal(new DateTime(2014, 11, 20), volcanoes.Date);
+            Assert.Equal("Earth Science", volcanoes.CategoryMinor);
+            Assert.Equal("Lorrevex Learning", volcanoes.GetAuthorName());
+            Assert.True(volcanoes.VideoAvaliable && !volcanoes.LessonAvaliable && volcanoes.Official);
+            Assert.Equal(AndroidVersion.ICE_CREAM_SANDWICH, Find("Human Heart").Paddles);
+            Assert.True(Find("BUILD data").ProductIsHardware);
+        }
+
+        [Fact]
+        public void AFreeModuleInstallsWithItsProgressButGetsNoKey()
+        {
+            bool loggedIn;
+            LogIn(out loggedIn);
+            Product solar = Find("Solar System");
+            solar.DeleteDownloadDirectory();
+            Store("download", solar);
+            Assert.True(solar.Owned);
+
+            List<int> progress = new List<int>();
+            ManualResetEvent done = new ManualResetEvent(false);
+            ModulePackage package = solar.InstallModule;
+            package.ProgressUpdated += (s, e) => { progress.Add(package.DownloadPercent); if (package.Completed || package.Failed) done.Set(); };
+            Assert.True(done.WaitOne(20000));
+            Assert.True(package.Completed && solar.ModuleInstalled);
+            Assert.True(progress.Count > 2 && progress.Last() == 100);
+            Assert.Equal(solar.MetadataVersion, solar.InstalledVersion);
+
+            Assert.False(solar.ValidProductKeyInstalled());
+            Assert.Null(solar.GetModuleStream(Data.UserID));
+        }
+
+        [Fact]
+        public void APaidProductIsNeverOwned()
+        {
+            bool loggedIn;
+            LogIn(out loggedIn);
+            Product volcanoes = Find("Volcanoes");
+            Store("purchase", volcanoes);
+            Store("download", volcanoes);
+            Assert.False(volcanoes.Owned);
+            Assert.Null(volcanoes.InstallModule);
+            Assert.Null(Data.GetDownloadURL(volcanoes.UID));
         }
     }
 }
