@@ -31,8 +31,23 @@ namespace Zalralix.Data
         [Serializable]
         class SavedState
         {
-            public string Language, UserID, UserName, UserEmail, Salt, Password;
+            public string Language;
+            public Account User;
             public Product[] Products;
+        }
+
+        /// <summary>The account that is logged in, as the login form found it.</summary>
+        [Serializable]
+        class Account
+        {
+            public string ID, Name, Email, Salt, Password;
+
+            public Account WithoutPassword()
+            {
+                Account copy = (Account)MemberwiseClone();
+                copy.Password = null;
+                return copy;
+            }
         }
 
         static ImgPersistance instance;
@@ -98,7 +113,7 @@ namespace Zalralix.Data
         Dictionary<string, string[]> authors;
         IWebProxy proxy = WebRequest.DefaultWebProxy;
         string server;
-        string userID, userName, userEmail, salt, password;
+        Account user = new Account();
         bool storeUser, storePassword, userSubscription, loggedIn, loggedInWithoutPassword;
 
         ImgPersistance()
@@ -136,17 +151,13 @@ namespace Zalralix.Data
             }
             ResourceLanguage.CurrentLanguage = language;
 
-            if (state != null && state.UserID != null)
+            if (state != null && state.User != null)
             {
-                userID = state.UserID;
-                userName = state.UserName;
-                userEmail = state.UserEmail;
-                salt = state.Salt;
-                password = state.Password;
+                user = state.User;
                 storeUser = true;
-                storePassword = password != null;
-                connection = new ImgDBConnection(userID, password, salt);
-                loggedIn = password != null && connection.Login();
+                storePassword = user.Password != null;
+                connection = new ImgDBConnection(user.ID, user.Password, user.Salt);
+                loggedIn = user.Password != null && connection.Login();
                 loggedInWithoutPassword = !loggedIn;
             }
             if (state != null && state.Products != null)
@@ -176,8 +187,8 @@ namespace Zalralix.Data
         public string Server { get { return server; } }
         public IWebProxy Proxy { get { return proxy; } }
         public Dictionary<string, string> QueryCache { get { return queryCache; } }
-        public string UserID { get { return userID; } }
-        public string UserName { get { return userName; } }
+        public string UserID { get { return user.ID; } }
+        public string UserName { get { return user.Name; } }
         public bool UserSubscription { get { return userSubscription; } }
         public bool CancelInitalise { get; private set; }
         public double EngineVersion { get { return Properties.Settings.Default.EngineVersion; } }
@@ -211,7 +222,7 @@ namespace Zalralix.Data
         /// <summary>Asks again for the password of the account that is logged in.</summary>
         public bool ValidateAccount()
         {
-            return ShowLogin(false, userID);
+            return ShowLogin(false, user.ID);
         }
 
         bool ShowLogin(bool createAccount, string requiredUser)
@@ -226,11 +237,7 @@ namespace Zalralix.Data
                 if (requiredUser != null && form.UserID != requiredUser)
                     return false;
                 connection = form.DBConnection;
-                userID = form.UserID;
-                userName = form.UserName;
-                userEmail = form.UserEmail;
-                salt = form.UserSalt;
-                password = form.UserPassword;
+                user = new Account { ID = form.UserID, Name = form.UserName, Email = form.UserEmail, Salt = form.UserSalt, Password = form.UserPassword };
                 storeUser = form.UserStoreAll;
                 storePassword = form.UserStorePassword;
                 userSubscription = form.UserSubscription;
@@ -285,7 +292,7 @@ namespace Zalralix.Data
             if (!loggedIn)
                 return new Product[0];
             string error;
-            string[][] owned = connection.GetUserProducts(password, out error);
+            string[][] owned = connection.GetUserProducts(user.Password, out error);
             if (owned == null)
                 return new Product[0];
             Dictionary<string, string> keys = new Dictionary<string, string>();
@@ -365,7 +372,7 @@ namespace Zalralix.Data
 
         public void AddAllModulesToUser()
         {
-            connection.ADD_ALL_MODULES_TO_USER(userID);
+            connection.ADD_ALL_MODULES_TO_USER(user.ID);
         }
 
         public string GetDownloadURL(string uid)
@@ -406,13 +413,7 @@ namespace Zalralix.Data
         {
             SavedState state = new SavedState { Language = ResourceLanguage.CurrentLanguage, Products = AllProducts };
             if (storeUser)
-            {
-                state.UserID = userID;
-                state.UserName = userName;
-                state.UserEmail = userEmail;
-                state.Salt = salt;
-                state.Password = storePassword ? password : null;
-            }
+                state.User = storePassword ? user : user.WithoutPassword();
             Product[] live = new Product[state.Products.Length];
             for (int i = 0; i < live.Length; i++)
             {

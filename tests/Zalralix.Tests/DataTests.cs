@@ -154,5 +154,18 @@ namespace Zalralix.Tests
             Assert.Null(volcanoes.InstallModule);
             Assert.Null(Data.GetDownloadURL(volcanoes.UID));
         }
+
+        [Fact]
+        public void TheSavedStateRestoresTheAccountAndCatalogueWithoutThePassword()
+        {
+            bool loggedIn;
+            string uid = LogIn(out loggedIn);
+            Data.WriteChangesToFile();
+            ImgPersistance restored = (ImgPersistance)Activator.CreateInstance(typeof(ImgPersistance), true);
+            typeof(ImgPersistance).GetMethod("Initialise", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(restored, null);
+            Data.DeleteSettingsFile();
+            Assert.Equal(uid, restored.UserID);
+            Assert.Equal(Data.AllProducts.Select(p => p.UID), restored.AllProducts.Select(p => p.UID));
+        }
     }
 }
