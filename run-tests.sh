@@ -11,7 +11,7 @@ for _ in {1..50}; do (exec 3<>/dev/tcp/localhost/8642) 2>/dev/null && break; sle
 export MONO_IOMAP=all XDG_CONFIG_HOME="$(mktemp -d)"
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 cd bin
-xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" Zalralix.Tests.dll -parallel none -noshadow -xml ../bin/test-results.xml
+xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" Zalralix.Tests.dll -parallel none -noshadow -noappdomain -xml ../bin/test-results.xml
 python3 - <<'PY'
 import xml.etree.ElementTree as E
 a = E.parse("test-results.xml").getroot().find("assembly")

@@ -31,7 +31,7 @@ namespace Zalralix.Examples
         /// </summary>
         public static Stream Package()
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            string dir = Path.GetDirectoryName(typeof(SampleStart).Assembly.Location);
             MemoryStream package = new MemoryStream();
             using (ZipOutputStream zip = new ZipOutputStream(package) { Password = Uid, IsStreamOwner = false })
             {
