@@ -29,6 +29,7 @@ namespace Zalralix.FrontEnd
         private static bool modem = false;
         private static bool updateInProgress = false;
         private static bool frontEndClosing = false;
+        private bool updating = false;
 
         protected override void Dispose(bool disposing)
         {
@@ -224,11 +225,11 @@ namespace Zalralix.FrontEnd
             if (!Initalise(out error))
             {
                 UpdateButton.Enabled = false;
-                UpdateAvaliable.Text = "No Update at this time";
+                UpdateAvaliable.Text = Trans("No Update at this time");
             }
             else
             {
-                UpdateAvaliable.Text = "Update available. Play will restart when update completed.";
+                UpdateAvaliable.Text = Trans("Update available. Play will restart when update completed.");
                 UpdateButton.Enabled = true;
             }
             InitaliseModules();
@@ -408,12 +409,30 @@ namespace Zalralix.FrontEnd
 
         private void UpdateButton_Click(object sender, EventArgs e)
         {
+            if (updating)
+            {
+                VersionString.Text = Trans("Canceling Update");
+                UpdateButton.Enabled = false;
+                Application.DoEvents();
+                updating = false;
+                deploy.UpdateAsyncCancel();
+                updateInProgress = false;
+                System.Threading.Thread.Sleep(5000);
+                UpdateButton.Enabled = true;
+                UpdateButton.ButtonText = Trans("Update");
+                VersionString.Text = Trans("Update Canceled");
+                return;
+            }
             // The version in the registry is logged before the update starts, so the log shows the
             // version being replaced.
             ZalralixLog.getInstance().writeToLogFile("update", "app", ImgPersistance.Instance.GetVersionFromRegistry(), "");
             ZalralixPlatformManager.Installer.BeginUpdatePlay();    
+            updateInProgress = true;
+            deploy.UpdateProgressChanged += deploy_UpdateProgressChanged;
+            deploy.UpdateCompleted += deploy_UpdateCompleted;
             UpdateButton.Enabled = false;
             UpdateButton.ButtonText = Trans("Cancel");
+            updating = true;
             VersionString.Text = Trans("Initalising Update"); 
             UpdateAvaliable.Text = "";
         }
@@ -432,6 +451,7 @@ namespace Zalralix.FrontEnd
             u.Invoke(new EventHandler((s, a) =>
             {
                 u.UpdateButton.ButtonText = Trans("Update");
+                u.updating = false;
                 u.VersionString.Text = Trans("Update Complete");
                 u.UpdateAvaliable.Text = "";
                 // CurrentVersion.ToString(4) logs all four version components, for example
@@ -439,6 +459,25 @@ namespace Zalralix.FrontEnd
                 ZalralixLog.getInstance().writeToLogFile("update", "app", deploy.CurrentVersion.ToString(4), "");
                 u.UpdateButton.Enabled = false;
                 Info("The application must be restarted", "Information");
+            }));
+        }
+
+        private static void deploy_UpdateProgressChanged(object sender, DeploymentProgressChangedEventArgs e)
+        {
+            if (frontEndClosing)
+                return;
+            UpdateManagerPanel u = instance;
+            if (u == null)
+                return;
+            u.Invoke(new EventHandler((s, a) =>
+            {
+                // The first progress makes the button a Cancel button.
+                u.UpdateButton.Enabled = true;
+                u.UpdateButton.ButtonText = Trans("Cancel");
+                u.updating = true;
+                u.VersionString.Text = Trans("Downloading Update");
+                int c = e.BytesTotal == 0 ? 0 : e.ProgressPercentage;
+                u.UpdateAvaliable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", c * 0.01f);
             }));
         }
 

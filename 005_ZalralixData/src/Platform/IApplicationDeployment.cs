@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 namespace Zalralix.Platform
 {
@@ -13,5 +14,20 @@ namespace Zalralix.Platform
         Version CurrentVersion { get; }
         bool CheckForUpdatePlay(out string error);
         void BeginUpdatePlay();
+        void UpdateAsyncCancel();
+        event EventHandler<DeploymentProgressChangedEventArgs> UpdateProgressChanged;
+        event AsyncCompletedEventHandler UpdateCompleted;
+    }
+
+    /// <summary>How far the download of an application update has come.</summary>
+    public class DeploymentProgressChangedEventArgs : ProgressChangedEventArgs
+    {
+        public DeploymentProgressChangedEventArgs(int progressPercentage, long bytesTotal)
+            : base(progressPercentage, null)
+        {
+            BytesTotal = bytesTotal;
+        }
+
+        public long BytesTotal { get; private set; }
     }
 }

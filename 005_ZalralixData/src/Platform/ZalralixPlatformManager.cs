@@ -44,6 +44,10 @@ namespace Zalralix.Platform
                 return false;
             }
             public void BeginUpdatePlay() { }
+            // With no update source no update runs, so there is nothing to cancel or report.
+            public void UpdateAsyncCancel() { }
+            public event EventHandler<DeploymentProgressChangedEventArgs> UpdateProgressChanged { add { } remove { } }
+            public event System.ComponentModel.AsyncCompletedEventHandler UpdateCompleted { add { } remove { } }
         }
     }
 }
