@@ -96,7 +96,7 @@ namespace Zalralix.FrontEnd
         {
             p.ImageDownloadedThumb -= p_ImageDownloaded;
             eventHooked = false;
-            if (this.InvokeRequired)
+            if (this.InvokeRequired && !this.IsDisposed)
             {
                 this.BeginInvoke((EventHandler)delegate(object c, EventArgs f)
                 {

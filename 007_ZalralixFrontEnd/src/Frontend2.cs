@@ -302,7 +302,7 @@ namespace Zalralix.FrontEnd
 		}
         private void p_ImageDownloaded(object sender, EventArgs e)
         {
-            if (this.InvokeRequired)
+            if (this.InvokeRequired && !this.IsDisposed)
 				this.BeginInvoke(new EventHandler((sender2, e2) =>
                         {
                             if (displayProduct != null) ModuleInfoImage.BackgroundImage = displayProduct.Image;

@@ -14,10 +14,10 @@ namespace Zalralix.Tests
     /// <summary>The data layer against the server stand-in that run-tests.sh starts.</summary>
     public class DataTests
     {
-        const string Password = "Abc123";
+        internal const string Password = "Abc123";
         static ImgPersistance Data { get { return ImgPersistance.Instance; } }
 
-        static string NewAccount(out string uid)
+        internal static string NewAccount(out string uid)
         {
             string email = "t" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@school.test", error, salt;
             Assert.True(new ImgDBConnection(null, null, null).CreateNewUser(email, Password, "Test School", out error, out uid, out salt), error);
@@ -51,7 +51,7 @@ namespace Zalralix.Tests
         }
 
         /// <summary>What the front end's browser posts to the store page.</summary>
-        static void Store(string method, Product p)
+        internal static void Store(string method, Product p)
         {
             using (WebClient web = new WebClient())
                 web.UploadString(Data.Server, "lang=eng&method=" + method + "&product=" + p.UID + "&user=" + Data.UserID + "&ivpw=0&version=1");
