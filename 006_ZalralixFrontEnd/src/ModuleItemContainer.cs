@@ -235,6 +235,23 @@ namespace Zalralix.FrontEnd
         }
 
         /// <summary>
+        /// Mono's DrawToBitmap draws a control without the controls on it, which .NET's draws too:
+        /// draws them, back to front, where they lie on the image.
+        /// </summary>
+        static void DrawControlsOn(Control parent, Bitmap image, Point offset)
+        {
+            for (int i = parent.Controls.Count - 1; i >= 0; i--)
+            {
+                Control c = parent.Controls[i];
+                if (!c.Visible)
+                    continue;
+                Rectangle bounds = new Rectangle(offset.X + c.Left, offset.Y + c.Top, c.Width, c.Height);
+                c.DrawToBitmap(image, bounds);
+                DrawControlsOn(c, image, bounds.Location);
+            }
+        }
+
+        /// <summary>
         /// Renders the row offscreen into a bitmap. While downloading, the ModuleItem2 is reused
         /// unless the size changed; otherwise a new one is built each time.
         /// </summary>
@@ -288,6 +305,8 @@ namespace Zalralix.FrontEnd
             image = new Bitmap(Width, Height);
             imageRefreshed = true;
             ni.DrawToBitmap(image, this.ClientRectangle);
+            if (Type.GetType("Mono.Runtime") != null)
+                DrawControlsOn(ni, image, Point.Empty);
             // The badge marks products dated within the last 14 days and exists only for English.
             if (DateTime.Now - p.Date < new TimeSpan(14, 0, 0, 0,0))
             {

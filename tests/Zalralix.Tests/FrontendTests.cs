@@ -123,6 +123,9 @@ namespace Zalralix.Tests
             {
                 Assert.Equal(Catalogue.OrderBy(n => n), Names(front).OrderBy(n => n));
                 Assert.Same(ImgPersistance.Instance.AllProducts.Single(p => p.Name == "Volcanoes"), Rows(front).Single(r => r.Product.Name == "Volcanoes").Product);
+                // a row is drawn with the name on it: a line through the name crosses many shades
+                System.Drawing.Bitmap drawn = (System.Drawing.Bitmap)Rows(front)[0].BackgroundImage;
+                Assert.True(Enumerable.Range(0, drawn.Width).Select(x => drawn.GetPixel(x, drawn.Height / 3)).Distinct().Count() > 5);
             }
         }
 
