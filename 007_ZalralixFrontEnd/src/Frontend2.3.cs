@@ -174,7 +174,8 @@ namespace Zalralix.FrontEnd
 
         private void updateSetupButton_Click(object sender, EventArgs e)
         {
-            // The update is for the administrator, as the Teacher Guide is.
+            // Online Update sits behind the "Administrator Login" that the engine-update notice names
+            // (Frontend2Logic); its password is asked as the Teacher Guide asks it.
             if (ImgPersistance.UserLoggedInWithoutPassword && !ImgPersistance.Instance.ValidateAccount())
                 return;
             setupMenu.LoadUpdatePanel();
