@@ -7,8 +7,8 @@ dotnet build Zalralix.sln -nologo -v quiet
 mono bin/ServerStandIn.exe "$(mktemp)" >/dev/null & server=$!
 trap 'kill $server' EXIT
 for _ in {1..50}; do (exec 3<>/dev/tcp/localhost/8642) 2>/dev/null && break; sleep 0.2; done
-# a fresh application-data folder, so the file stores start empty
-export MONO_IOMAP=all XDG_CONFIG_HOME="$(mktemp -d)"
+# fresh application-data folders, so the file stores and user settings start empty
+export MONO_IOMAP=all XDG_CONFIG_HOME="$(mktemp -d)" XDG_DATA_HOME="$(mktemp -d)"
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 cd bin
 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" Zalralix.Tests.dll -parallel none -noshadow -noappdomain -xml ../bin/test-results.xml
