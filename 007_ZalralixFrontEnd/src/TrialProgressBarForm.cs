@@ -70,7 +70,7 @@ namespace Zalralix.FrontEnd
                         trial = p;
                 if (trial == null)
                 {
-                    Finished(false, ResourceLanguage.Translate("Trial not found") ?? "Trial not found");
+                    Finished(false, ResourceLanguage.Translate("Trial not found"));
                     return;
                 }
                 ModulePackage package = trial.InstallModule;
@@ -79,14 +79,14 @@ namespace Zalralix.FrontEnd
                     if (!Progress((int)package.DownloadPercent))
                     {
                         ModulePackage.TerminateDownload = true;
-                        Finished(false, ResourceLanguage.Translate("Cancelled") ?? "Cancelled");
+                        Finished(false, ResourceLanguage.Translate("Cancelled"));
                         return;
                     }
                     System.Threading.Thread.Sleep(100);
                 }
                 Assembly assembly = trial.GetAssembly(ImgPersistance.Instance.UserID);
                 AssemblyDone(assembly);
-                Finished(assembly != null, ResourceLanguage.Translate("The module could not be loaded, it may be corrupt.") ?? "The module could not be loaded, it may be corrupt.");
+                Finished(assembly != null, ResourceLanguage.Translate("The module could not be loaded, it may be corrupt."));
             }).Start();
         }
 
