@@ -95,15 +95,10 @@ namespace Zalralix.FrontEnd
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(new MemoryStream(Zalralix.Resources.ResourceManager.GetHelpFile()));
-            string text = Trans(doc.DocumentElement.GetAttribute("name"));
+            string text = ResourceLanguage.Translate(doc.DocumentElement.GetAttribute("name"));
             foreach (XmlElement page in doc.DocumentElement.GetElementsByTagName("page"))
-                text += Environment.NewLine + Environment.NewLine + Trans(page.GetAttribute("text"));
+                text += Environment.NewLine + Environment.NewLine + ResourceLanguage.Translate(page.GetAttribute("text"));
             helpText.Text = text;
-        }
-
-        static string Trans(string text)
-        {
-            return ResourceLanguage.Translate(text) ?? text;
         }
 
         /// <summary>

@@ -96,8 +96,7 @@ namespace Zalralix.FrontEnd
                 if (!value)
                 {
                     // Leaving the tab shuts the open panel (and the camera) down.
-                    setupMenu.LoadingVisible = true;
-                    setupMenu.LoadingVisible = false;
+                    setupMenu.Shutdown();
                 }
                 setupPanel.Visible = value;
             }
