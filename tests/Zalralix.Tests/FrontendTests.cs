@@ -104,16 +104,17 @@ namespace Zalralix.Tests
                 form.Controls.Find(namesAndTexts[i], true)[0].Text = namesAndTexts[i + 1];
         }
 
-        /// <summary>Logs a new account in through the sign-up strip's Log In.</summary>
-        static void LogIn(Frontend2 front)
+        /// <summary>Logs a new account in through the login form that open brings up, by default the sign-up strip's Log In.</summary>
+        static List<string> LogIn(Frontend2 front, Action open = null)
         {
             string uid, email = DataTests.NewAccount(out uid);
-            Answering(() => Click(Field<Control>(front, "btnLogin")), form =>
+            List<string> messages = Answering(open ?? (() => Click(Field<Control>(front, "btnLogin"))), form =>
             {
                 FillIn(form, "R_Email", email, "R_Password", DataTests.Password);
                 Click(form.Controls.Find("OK", true)[0]);
             });
             Assert.True(ImgPersistance.UserLoggedIn);
+            return messages;
         }
 
         [Fact]
@@ -188,6 +189,21 @@ namespace Zalralix.Tests
                 Wait(() => Field<TextElement>(front, "ModuleInfoCopyright").TextValue.EndsWith("2014 Lorrevex Learning"));
                 Assert.True(Field<Control>(front, "ModuleVideoDemoButton").Enabled && !Field<Control>(front, "moduleLessonsButton").Enabled);
                 Assert.True(Field<Control>(front, "ModuleInstallButton").Enabled && !Field<Control>(front, "ModuleRunButton").Enabled);
+            }
+        }
+
+        [Fact]
+        public void ADoubleClickWhileLoggedOutOnAFirstStartLogsInThenOpensTheStorePage()
+        {
+            LogOut();
+            // a first start: the registry holds no computer name yet
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Zalralix"))
+                key.DeleteValue("ComputerName", false);
+            using (Frontend2 front = Start())
+            {
+                ModuleItemContainer volcanoes = Rows(front).Single(r => r.Product.Name == "Volcanoes");
+                Assert.Empty(LogIn(front, () => Raise(volcanoes, "OnDoubleClick", EventArgs.Empty)));
+                Assert.True(Field<WebBrowser>(front, "ModulesWebBrowser").Visible);
             }
         }
 
