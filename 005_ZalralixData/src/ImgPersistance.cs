@@ -112,7 +112,7 @@ namespace Zalralix.Data
         readonly Dictionary<string, string> queryCache = new Dictionary<string, string>();
         Dictionary<string, string[]> authors;
         IWebProxy proxy = WebRequest.DefaultWebProxy;
-        string server;
+        string server = ResourceManager.GetHomeURL();
         Account user = new Account();
         bool storeUser, storePassword, userSubscription, loggedIn, loggedInWithoutPassword;
 

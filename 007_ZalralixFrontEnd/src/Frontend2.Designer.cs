@@ -42,8 +42,6 @@ namespace Zalralix.FrontEnd
 
             CollectSizeData(this);
             pnlSignUp.Visible = !ImgPersistance.UserLoggedIn;
-            if (ImgPersistance.UserLoggedIn && !ImgPersistance.UserLoggedInWithoutPassword)
-                HideLogOffButton();
             SelectedTab = 0;
             AddProducts(logic.GetInitialProducts());
             CreateHandle(); // the refresh hands its results back through BeginInvoke
@@ -333,10 +331,10 @@ namespace Zalralix.FrontEnd
             SetUpText(this.UserWelcomeText, 5, 6, 195, 14, "", small, link);
             SetUpText(this.LogOffButton, 722, 10, 50, 14, "Log Off", small, link);
             this.LogOffButton.Cursor = Cursors.Hand;
-            this.LogOffButton.Click += new EventHandler(this.LogOffButton_Click);
+            this.LogOffButton.Click += new EventHandler(this.LogOffButton_Click_key);
             this.LogOffButton.KeyClick += new EventHandler(this.LogOffButton_Click_key);
             SetUpPanel(this.LogOffPopButton, 774, 8, 18, 18, Frontend2_res.log_out_button);
-            this.LogOffPopButton.Click += new EventHandler(this.LogOffButton_Click);
+            this.LogOffPopButton.Click += new EventHandler(this.LogOffButton_Click_key);
             foreach (Control c in new Control[] { this.LogOffButton, this.LogOffPopButton })
             {
                 c.MouseEnter += new EventHandler(this.LogOffButton_MouseEnter);

@@ -4,7 +4,8 @@
 // catalogue.txt and from the accounts it creates and keeps in an accounts file. It also stands in
 // for sign-in and billing: an account it created logs in, a purchase is never paid, no account
 // holds a subscription, and GET_PRODUCT_KEY always refuses, so no module key is ever made.
-// Thumbnails and images are blank, and a package is a blank file of the product's size.
+// Thumbnails and images are blank, a package is a blank file of the product's size, and the
+// printable paddles PDF has one blank page.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -132,6 +133,8 @@ namespace ServerStandIn
                 Reply(context, Page("Worksheet: " + targetName), "text/html");
             else if (targetName != null && path == "/product/video/Video.html")
                 Reply(context, Page("Video: " + targetName), "text/html");
+            else if (path == "/product/markers.pdf")
+                Reply(context, PaddlesPdf(), "application/pdf");
             else if (path == "/privacy.php")
                 Reply(context, Page("Privacy: accounts hold a name, an email address, a password hash and the products taken."), "text/html");
             else
@@ -360,6 +363,22 @@ namespace ServerStandIn
                 blank.Save(jpeg, ImageFormat.Jpeg);
                 Reply(context, jpeg.ToArray(), "image/jpeg");
             }
+        }
+
+        /// <summary>The printable paddles: a valid PDF of one blank A4 page, a placeholder for the paddle sheets.</summary>
+        static byte[] PaddlesPdf()
+        {
+            string[] objects = { "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Count 1 /Kids [3 0 R] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] >>" };
+            StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
+            StringBuilder xref = new StringBuilder("xref\n0 " + (objects.Length + 1) + "\n0000000000 65535 f \n");
+            for (int i = 0; i < objects.Length; i++)
+            {
+                xref.Append(pdf.Length.ToString("D10") + " 00000 n \n");
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            xref.Append("trailer\n<< /Size " + (objects.Length + 1) + " /Root 1 0 R >>\nstartxref\n" + pdf.Length + "\n%%EOF\n");
+            return Encoding.ASCII.GetBytes(pdf.Append(xref).ToString());
         }
 
         static void PackageReply(HttpListenerContext context, string id, string user)

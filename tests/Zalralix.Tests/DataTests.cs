@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -166,6 +167,66 @@ namespace Zalralix.Tests
             Data.DeleteSettingsFile();
             Assert.Equal(uid, restored.UserID);
             Assert.Equal(Data.AllProducts.Select(p => p.UID), restored.AllProducts.Select(p => p.UID));
+        }
+
+        /// <summary>A system proxy for every address; a WebProxy never proxies the loopback address of the server stand-in.</summary>
+        class Asking : IWebProxy
+        {
+            readonly Uri address;
+            public Asking(Uri address) { this.address = address; }
+            public ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri destination) { return address; }
+            public bool IsBypassed(Uri host) { return false; }
+        }
+
+        [Fact]
+        public void AProxyAskedForAtTheFirstCallOfAStartIsCheckedAtTheHomeServer()
+        {
+            // a system proxy that answers every request with 407
+            TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (TcpClient client = proxy.AcceptTcpClient())
+                        {
+                            StreamReader request = new StreamReader(client.GetStream());
+                            while (request.ReadLine().Length > 0) { }
+                            byte[] reply = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"x\"\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                            client.GetStream().Write(reply, 0, reply.Length);
+                        }
+                }
+                catch (SocketException) { }
+            }) { IsBackground = true }.Start();
+            FieldInfo instance = typeof(ImgPersistance).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+            object running = instance.GetValue(null);
+            IWebProxy system = WebRequest.DefaultWebProxy;
+            string reason = null;
+            try
+            {
+                WebRequest.DefaultWebProxy = new Asking(new Uri("http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port));
+                instance.SetValue(null, null);
+                // the proxy typed in bypasses local addresses, so the check reaches the server directly
+                List<string> messages = FrontendTests.Answering(() => Assert.NotNull(ImgPersistance.Instance), form =>
+                {
+                    reason = form.Controls.Find("proxyTextWarning", true)[0].Text;
+                    FrontendTests.FillIn(form, "ProxyText", "http://127.0.0.1:1");
+                    FrontendTests.Click(form.Controls.Find("OK", true)[0]);
+                    if (form.Visible)
+                        FrontendTests.Click(form.Controls.Find("Cancel", true)[0]);
+                });
+                Assert.Empty(messages);
+                Assert.Equal("A proxy server is needed to reach the internet.", reason);
+                Assert.IsType<WebProxy>(ImgPersistance.Instance.Proxy);
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = system;
+                instance.SetValue(null, running);
+                proxy.Stop();
+            }
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Zalralix.Tests
             c.GetType().GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
         }
 
-        static void Click(Control c)
+        internal static void Click(Control c)
         {
             Raise(c, "OnClick", EventArgs.Empty);
         }
@@ -70,10 +70,10 @@ namespace Zalralix.Tests
 
         /// <summary>
         /// Runs action while a timer answers what it opens: each message box is noted and closed
-        /// (with Yes where it asks), and the login form is handed to fill once it shows, after the
+        /// (with Yes where it asks), and the login or proxy form is handed to fill once it shows, after the
         /// tick, so that the message boxes that fill brings up are answered too.
         /// </summary>
-        static List<string> Answering(Action action, Action<Form> fill = null)
+        internal static List<string> Answering(Action action, Action<Form> fill = null)
         {
             List<string> messages = new List<string>();
             HashSet<Form> answered = new HashSet<Form>();
@@ -88,7 +88,7 @@ namespace Zalralix.Tests
                             messages.Add(Field<string>(f, "msgbox_text"));
                             f.DialogResult = DialogResult.Yes;
                         }
-                        else if (f is CreateAccount && fill != null && answered.Add(f))
+                        else if ((f is CreateAccount || f is ProxySetup) && fill != null && answered.Add(f))
                             f.BeginInvoke(new Action(() => fill(f)));
                     }
                 };
@@ -98,7 +98,7 @@ namespace Zalralix.Tests
             return messages;
         }
 
-        static void FillIn(Form form, params string[] namesAndTexts)
+        internal static void FillIn(Form form, params string[] namesAndTexts)
         {
             for (int i = 0; i < namesAndTexts.Length; i += 2)
                 form.Controls.Find(namesAndTexts[i], true)[0].Text = namesAndTexts[i + 1];
@@ -278,13 +278,16 @@ namespace Zalralix.Tests
         }
 
         [Fact]
-        public void LogOffAsksThenClosesAndForgetsTheSavedLogin()
+        public void LogOffShowsOnTheNextStartAndAsksThenClosesAndForgetsTheSavedLogin()
         {
             LogOut();
-            Frontend2 front = Start();
-            LogIn(front);
+            using (Frontend2 first = Start())
+                LogIn(first);
             Assert.True(ImgPersistance.Instance.PrivateFileExists("settings.dat"));
-            List<string> asked = Answering(() => Raise(Field<Control>(front, "LogOffButton"), "OnKeyPress", new KeyPressEventArgs('\r')));
+            Frontend2 front = Start();
+            Control link = Field<Control>(front, "LogOffButton");
+            Assert.True(link.Visible);
+            List<string> asked = Answering(() => Click(link));
             Assert.Equal(new[] { "Logoff Zalralix Frontend?" }, asked);
             Assert.True(front.IsDisposed);
             Assert.False(ImgPersistance.Instance.PrivateFileExists("settings.dat"));
