@@ -22,11 +22,13 @@ namespace Zalralix.Unleashed.Core
         private readonly Dictionary<string, MarkerCache> markerCaches = new Dictionary<string, MarkerCache>();
 
         /// <summary>
-        /// Opens the chosen camera device in the low resolution profile that ships beside the program.
+        /// Opens the chosen camera device in the profile that ships beside the program: the low
+        /// resolution one when Camera Setup saved "lower resolution" for it, the high one otherwise.
         /// </summary>
         partial void OpenCamera()
         {
-            int deviceIndex = CameraDevice();
+            bool lowRes;
+            int deviceIndex = CameraDevice(out lowRes);
             if (deviceIndex < 0)
                 return;
             toolkit = new Toolkit.MXRToolKit.MXR();
@@ -35,7 +37,8 @@ namespace Zalralix.Unleashed.Core
                 return;
             if (deviceIndex >= devices.Length)
                 deviceIndex = 0;
-            string profile = toolkit.RGBA ? "Cameras/cameraLow32.xcam" : "Cameras/cameraLow.xcam";
+            string profile = lowRes ? (toolkit.RGBA ? "Cameras/cameraLow32.xcam" : "Cameras/cameraLow.xcam")
+                : (toolkit.RGBA ? "Cameras/cameraHigh32.xcam" : "Cameras/cameraHigh.xcam");
             camera = File.Exists(profile)
                 ? toolkit.AddCamera(devices[deviceIndex], null, File.ReadAllText(profile), true)
                 : toolkit.AddCamera(devices[deviceIndex], null);
@@ -75,10 +78,12 @@ namespace Zalralix.Unleashed.Core
 
         /// <summary>
         /// The camera device that Camera Setup saved in pub_cameras.xcam (the first when none was
-        /// chosen), or -1 when the camera is switched off there.
+        /// chosen), or -1 when the camera is switched off there; lowRes is the "lowres" of the chosen
+        /// device's camera entry, as CameraSelector.CameraLowRes reads it.
         /// </summary>
-        private int CameraDevice()
+        private int CameraDevice(out bool lowRes)
         {
+            lowRes = false;
             ImgPersistance persistence = ImgPersistance.Instance;
             if (!persistence.PublicMachineFileExists("pub_cameras.xcam"))
                 return 0;
@@ -88,7 +93,10 @@ namespace Zalralix.Unleashed.Core
             XmlAttribute enabled = config["cameras"].Attributes["cameraEnabled"];
             if (enabled != null && !bool.Parse(enabled.Value))
                 return -1;
-            return Math.Max(0, int.Parse(config["cameras"].Attributes["device"].Value, CultureInfo.InvariantCulture));
+            int device = int.Parse(config["cameras"].Attributes["device"].Value, CultureInfo.InvariantCulture);
+            XmlNode entry = config["cameras"].GetElementsByTagName("camera")[device];
+            lowRes = entry != null && entry.Attributes["lowres"] != null && bool.Parse(entry.Attributes["lowres"].Value);
+            return Math.Max(0, device);
         }
 
         partial void CloseCamera()

@@ -1,9 +1,11 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Axiom.Core;
 using Xunit;
 using Zalralix.Examples;
 using Zalralix.Maths;
+using Zalralix.Systems.Config;
 using Zalralix.Unleashed.Core;
 using Zalralix.Unleashed.Core.Interaction;
 using Zalralix.Unleashed.Core.Logic;
@@ -48,6 +50,31 @@ namespace Zalralix.Tests
             Assert.True(module.Frames >= 5);
             Assert.Equal("sample", module.SeenModel.Name);
             Assert.True(module.SeenModel.Marker.Visible);
+        }
+
+        [Fact]
+        public void CameraOpensAtTheResolutionCameraSetupSaved()
+        {
+            foreach (bool lowRes in new[] { true, false })
+            {
+                using (CameraSelector setup = new CameraSelector { DisablePreview = true })
+                {
+                    setup.CheckDeviceCount();
+                    setup.CameraDeviceSelection = 0;
+                    setup.CameraLowRes = lowRes;
+                    setup.Save();
+                }
+                SampleModule module = new SampleModule();
+                using (InteractionApplication app = NewApp(module))
+                using (Timer timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += (s, e) => Application.OpenForms.OfType<RenderWindow>().ToList().ForEach(w => w.Close());
+                    timer.Start();
+                    app.Start(module, null);
+                    Toolkit.Camera camera = (Toolkit.Camera)typeof(InteractionApplication).GetField("camera", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app);
+                    Assert.Equal(lowRes ? new[] { 320, 240 } : new[] { 640, 480 }, new[] { camera.Width, camera.Height });
+                }
+            }
         }
 
         [Fact]
