@@ -9,6 +9,7 @@ using Xunit;
 using Zalralix.Data;
 using Zalralix.Languages;
 using Zalralix.Systems.Config;
+using Zalralix.UI;
 using Zalralix.Video;
 using Help = Zalralix.Systems.HelpSystem.Help;
 
@@ -99,6 +100,32 @@ namespace Zalralix.Tests
             ConfigurationManager read = new ConfigurationManager();
             Assert.False(read.FullScreen);
             Assert.Equal(new[] { 800, 600, 32 }, new[] { read.VideoWidth, read.VideoHeight, read.BPP });
+        }
+
+        [Fact]
+        public void DisplaySetupShowsTheSavedDepthAndModeWhenReopened()
+        {
+            Forget("pub_VideoConfig.xvid");
+            foreach (int[] saved in new[] { new[] { 640, 480, 16 }, new[] { 800, 600, 32 } })
+            {
+                VideoConfig config = new VideoConfig();
+                using (Host(config))
+                {
+                    config.Initalise();
+                    Find<SkinnedCheckBox>(config, "ColorCheck").Checked = saved[2] == 32;
+                    ComboBox modes = Find<ComboBox>(config, "modes");
+                    modes.SelectedItem = modes.Items.Cast<VideoMode>().First(m => m.Width == saved[0] && m.Height == saved[1]);
+                    config.Shutdown();
+                }
+                config = new VideoConfig();
+                using (Host(config))
+                {
+                    config.Initalise();
+                    Assert.Equal(saved[2] == 32, Find<SkinnedCheckBox>(config, "ColorCheck").Checked);
+                    VideoMode shown = (VideoMode)Find<ComboBox>(config, "modes").SelectedItem;
+                    Assert.Equal(saved, new[] { shown.Width, shown.Height, shown.Bpp });
+                }
+            }
         }
 
         [Fact]

@@ -89,8 +89,10 @@ namespace Zalralix.Systems.Config {
 
 		public void Initalise() {
 			canSaveData = true;
+			// Set while displayDevices is null, so the list below is built once, at the saved depth.
+			ColorCheck.Checked = m_Config.BPP == 32;
 			// Must be assigned before a device is selected below. Selecting raises
-			// displayDevices_SelectedIndexChanged, which fills videoModes for the loop further
+			// displayDevices_SelectedIndexChanged, which fills the mode list for the loop further
 			// down and returns early while this is null.
 			displayDevices = VideoDevice.Devices;
 			int currentId = m_Config.DisplayDevice;
@@ -109,7 +111,7 @@ namespace Zalralix.Systems.Config {
 			if (!m_Config.FullScreen) {
 				// An exact width/height match wins. 800x600 is taken only while nothing is
 				// selected yet.
-				foreach (VideoMode mode in this.videoModes) {
+				foreach (VideoMode mode in modes.Items) {
 					if (mode.Height == m_Config.VideoHeight && mode.Width == m_Config.VideoWidth) {
 						modes.SelectedItem = mode;
 					} else if (mode.Height == 600 && mode.Width == 800 && modes.SelectedItem == null) {
