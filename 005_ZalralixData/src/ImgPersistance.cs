@@ -414,22 +414,11 @@ namespace Zalralix.Data
             SavedState state = new SavedState { Language = ResourceLanguage.CurrentLanguage, Products = AllProducts };
             if (storeUser)
                 state.User = storePassword ? user : user.WithoutPassword();
-            Product[] live = new Product[state.Products.Length];
-            for (int i = 0; i < live.Length; i++)
-            {
-                live[i] = new Product(state.Products[i]);
-                state.Products[i].PrepareSerialize();
-            }
-            try
-            {
-                using (Stream file = CreatePrivateFile(SettingsFile))
-                    new BinaryFormatter().Serialize(file, state);
-            }
-            finally
-            {
-                for (int i = 0; i < live.Length; i++)
-                    state.Products[i].SetNonSerializedValues(live[i]);
-            }
+            // Copies are prepared, so that the rows and downloads keep the live products' downloads.
+            for (int i = 0; i < state.Products.Length; i++)
+                state.Products[i] = state.Products[i].SerializableCopy();
+            using (Stream file = CreatePrivateFile(SettingsFile))
+                new BinaryFormatter().Serialize(file, state);
         }
 
         #endregion

@@ -293,6 +293,14 @@ namespace Zalralix.Data
             picture = null;
         }
 
+        /// <summary>A copy with every serialized field, prepared for serializing.</summary>
+        internal Product SerializableCopy()
+        {
+            Product copy = (Product)MemberwiseClone();
+            copy.PrepareSerialize();
+            return copy;
+        }
+
         public void SetNonSerializedValues(Product p)
         {
             this.downloadThread = p.downloadThread;

@@ -386,9 +386,9 @@ namespace Zalralix.FrontEnd
             this.sortPanel.Controls.Add(this.priceSort);
             this.sortPanel.Controls.Add(this.modulesRefreshButton);
             SetUpLabel(this.descriptionSort, 8, 5, 150, 16, "Name", this.descriptionSort_Click);
-            SetUpLabel(this.categorySort, 170, 5, 110, 16, "Category", this.categorySort_Click);
-            SetUpLabel(this.dateSort, 290, 5, 90, 16, "Date", this.dateSort_Click);
-            SetUpLabel(this.priceSort, 390, 5, 80, 16, "Price", this.priceSort_Click);
+            SetUpLabel(this.categorySort, 361, 5, 67, 16, "Category", this.categorySort_Click);
+            SetUpLabel(this.dateSort, 430, 5, 44, 16, "Date", this.dateSort_Click);
+            SetUpLabel(this.priceSort, 292, 5, 67, 16, "Price", this.priceSort_Click);
             SetUpPanel(this.modulesRefreshButton, 474, 2, 20, 20, Frontend2_res.refresh);
             this.modulesRefreshButton.Cursor = Cursors.Hand;
             // the module list: ModulesLeftPanel holds one row per product and is scrolled

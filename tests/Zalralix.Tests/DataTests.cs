@@ -143,6 +143,27 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void SavingTheStateLeavesARunningDownloadToItsProduct()
+        {
+            bool loggedIn;
+            LogIn(out loggedIn);
+            Product solar = Find("Solar System");
+            solar.DeleteDownloadDirectory();
+            Store("download", solar);
+            ManualResetEvent done = new ManualResetEvent(false);
+            ModulePackage package = solar.InstallModule;
+            package.ProgressUpdated += (s, e) => { if (package.Completed || package.Failed) done.Set(); };
+            // the list refresh saves on its worker thread while the rows read the download
+            Thread saving = new Thread(() => { while (!done.WaitOne(0)) Data.WriteChangesToFile(); });
+            saving.Start();
+            while (saving.IsAlive)
+                Assert.Same(package, solar.InstallModule);
+            Data.DeleteSettingsFile();
+            Assert.True(package.Completed);
+            Assert.Equal(solar.MetadataVersion, solar.InstalledVersion);
+        }
+
+        [Fact]
         public void APaidProductIsNeverOwned()
         {
             bool loggedIn;
