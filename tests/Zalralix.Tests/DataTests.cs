@@ -154,8 +154,10 @@ namespace Zalralix.Tests
             ManualResetEvent done = new ManualResetEvent(false);
             ModulePackage package = solar.InstallModule;
             package.ProgressUpdated += (s, e) => { if (package.Completed || package.Failed) done.Set(); };
+            if (package.Completed || package.Failed)
+                done.Set();
             // the list refresh saves on its worker thread while the rows read the download
-            Thread saving = new Thread(() => { while (!done.WaitOne(0)) Data.WriteChangesToFile(); });
+            Thread saving = new Thread(() => { while (!done.WaitOne(0)) Data.WriteChangesToFile(); }) { IsBackground = true };
             saving.Start();
             while (saving.IsAlive)
                 Assert.Same(package, solar.InstallModule);
