@@ -163,7 +163,7 @@ namespace Zalralix.Data
             if (state != null && state.Products != null)
                 products.AddRange(state.Products);
 
-            server = connection.GetWebUrl() ?? ResourceManager.GetHomeURL();
+            server = connection.GetWebUrl() ?? server;
 
             if (products.Count == 0)
             {
