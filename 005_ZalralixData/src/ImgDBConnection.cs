@@ -479,9 +479,9 @@ namespace Zalralix.Data
             if (lastEx != null)
                 throw new Exception("Inner exception", lastEx);
 
-            if (cache)
+            if (cache && ImgDBConnection.error == null)
             {
-                // bung in cache
+                // bung in cache, unless the call failed, so that it is asked again
                 if (!ImgPersistance.Instance.QueryCache.ContainsKey(key))
                     ImgPersistance.Instance.QueryCache.Add(key, output);
                 else

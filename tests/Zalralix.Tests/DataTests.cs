@@ -105,6 +105,24 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void AQueryThatFailedIsAskedAgainOnceTheServerAnswers()
+        {
+            string server = ImgDBConnection.db_server;
+            Data.QueryCache.Clear();
+            ImgDBConnection.db_server = "http://localhost:1/";
+            try
+            {
+                Assert.False(Data.GetVideoDetails());
+            }
+            finally
+            {
+                ImgDBConnection.db_server = server;
+            }
+            Assert.True(Data.GetVideoDetails());
+            Assert.True(Find("Volcanoes").VideoAvaliable);
+        }
+
+        [Fact]
         public void TheCatalogueIsReadIntoProducts()
         {
             Data.UpdateAllProducts();
