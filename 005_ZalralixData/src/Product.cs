@@ -903,10 +903,15 @@ namespace Zalralix.Data
                         {
                             WebRequest request = HttpWebRequest.Create(ImgPersistance.Instance.Server + "product/thumb/" + uid + ".jpg");
                             request.Proxy = ImgPersistance.Instance.Proxy;
-                            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                            System.IO.Stream stream = response.GetResponseStream();
-                            thumb = Image.FromStream(stream);
-                            stream.Close();
+                            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                            {
+                                System.IO.Stream stream = response.GetResponseStream();
+                                // The image reads its stream as long as it lives, so it gets a copy that stays open.
+                                MemoryStream data = new MemoryStream();
+                                stream.CopyTo(data);
+                                thumb = Image.FromStream(data);
+                                stream.Close();
+                            }
                         }
                         catch (WebException ex)
                         {
@@ -995,10 +1000,15 @@ namespace Zalralix.Data
                         {
                             WebRequest request = HttpWebRequest.Create(ImgPersistance.Instance.Server + "product/image/" + uid + ".jpg");
                             request.Proxy = ImgPersistance.Instance.Proxy;
-                            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                            System.IO.Stream stream = response.GetResponseStream();
-                            picture = Image.FromStream(stream);
-                            stream.Close();
+                            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                            {
+                                System.IO.Stream stream = response.GetResponseStream();
+                                // The image reads its stream as long as it lives, so it gets a copy that stays open.
+                                MemoryStream data = new MemoryStream();
+                                stream.CopyTo(data);
+                                picture = Image.FromStream(data);
+                                stream.Close();
+                            }
                         }
                         catch (WebException ex)
                         {
