@@ -946,11 +946,15 @@ namespace Zalralix.Data {
 			//Lowercase the email addresses
 			C_Email.Text = C_Email.Text.ToLower(); R_Email.Text = R_Email.Text.ToLower();
 			animateTimer.Start();
-			ProcessOKLogic();
-			lock(this) {
-				animateTimer.Stop();
-				Enabled = true;
-				Focus();
+			try {
+				ProcessOKLogic();
+			} finally {
+				// Also when a server call's error is rethrown, so that a later OK is not refused.
+				lock(this) {
+					animateTimer.Stop();
+					Enabled = true;
+					Focus();
+				}
 			}
 			WorkingBar.Refresh();
 		}
