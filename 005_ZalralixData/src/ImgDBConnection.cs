@@ -764,7 +764,7 @@ namespace Zalralix.Data
                 "version", this.serializationVersion.ToString(),
                 "lang", Zalralix.Languages.ResourceLanguage.CurrentLanguage);
 
-            if (ImgDBConnection.error != null)
+            if (ImgDBConnection.error != null || results.Length == 0)
                 return null;
             return results[0];
         }
@@ -788,7 +788,7 @@ namespace Zalralix.Data
                     decimal.Parse(results[8], formatter), productID, new Version(results[9]),
                     results[1], results[3], results[4], int.Parse(results[7], formatter),
                     (int.Parse(results[6], formatter) & 1) == 1 ? (AndroidVersion.ICE_CREAM_SANDWICH) : (AndroidVersion.FROYO),
-                    results[10], results[11], Convert.ToDouble(results[12])
+                    results[10], results[11], Convert.ToDouble(results[12], CultureInfo.InvariantCulture)
                 );
             }
 
