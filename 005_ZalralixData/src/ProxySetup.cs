@@ -75,6 +75,11 @@ namespace Zalralix.Data
             this.connection = connection;
             // Enter in the address box runs the same check as the OK button.
             ProxyText.KeyPress += new KeyPressEventHandler(PasswordText_KeyPress);
+            // Escape in any box closes the dialog as a cancel.
+            ProxyText.KeyUp += new KeyEventHandler(PasswordText_KeyUp);
+            UserNameBox.KeyUp += new KeyEventHandler(PasswordText_KeyUp);
+            PasswordBox.KeyUp += new KeyEventHandler(PasswordText_KeyUp);
+            DomainBox.KeyUp += new KeyEventHandler(PasswordText_KeyUp);
             if (!showReason) proxyTextWarning.Visible = false;
             try
             {
