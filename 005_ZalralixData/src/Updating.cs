@@ -105,6 +105,7 @@ namespace Zalralix.Data {
 
 				g.DrawImage(b, 0, 0);
 				g.Dispose();
+				b.Dispose();
 
 
 				updateBarIterator += 5;
