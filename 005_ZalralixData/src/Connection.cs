@@ -65,7 +65,7 @@ namespace Zalralix.Data
 
 		public static void UsingConnection()
 		{
-			if (connectionUseCount++ == 0)
+			if (System.Threading.Interlocked.Increment(ref connectionUseCount) == 1)
 				if (ConnectionInUse != null) ConnectionInUse(null, EventArgs.Empty);
 		}
 
@@ -75,7 +75,7 @@ namespace Zalralix.Data
 
 		public static void NoLongerUsingConnection()
 		{
-			if (--connectionUseCount == 0)
+			if (System.Threading.Interlocked.Decrement(ref connectionUseCount) == 0)
 				if (ConnectionNoLongerInUse != null) ConnectionNoLongerInUse(null, EventArgs.Empty);
 		}
 
