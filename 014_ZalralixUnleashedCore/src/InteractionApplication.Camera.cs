@@ -79,7 +79,7 @@ namespace Zalralix.Unleashed.Core
         /// <summary>
         /// The camera device that Camera Setup saved in pub_cameras.xcam (the first when none was
         /// chosen), or -1 when the camera is switched off there; lowRes is the "lowres" of the chosen
-        /// device's camera entry, as CameraSelector.CameraLowRes reads it.
+        /// configuration's camera entry, as CameraSelector.CameraLowRes reads it.
         /// </summary>
         private int CameraDevice(out bool lowRes)
         {
@@ -94,7 +94,7 @@ namespace Zalralix.Unleashed.Core
             if (enabled != null && !bool.Parse(enabled.Value))
                 return -1;
             int device = int.Parse(config["cameras"].Attributes["device"].Value, CultureInfo.InvariantCulture);
-            XmlNode entry = config["cameras"].GetElementsByTagName("camera")[device];
+            XmlNode entry = config["cameras"].GetElementsByTagName("camera")[int.Parse(config["cameras"].Attributes["config"].Value, CultureInfo.InvariantCulture)];
             lowRes = entry != null && entry.Attributes["lowres"] != null && bool.Parse(entry.Attributes["lowres"].Value);
             return Math.Max(0, device);
         }

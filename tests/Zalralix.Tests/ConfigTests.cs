@@ -83,6 +83,26 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void CameraSelectorClosesTheCameraWhenTheSelectionIsClearedAndReopensItWhenDevicesAreCountedAgain()
+        {
+            Forget("pub_cameras.xcam");
+            using (CameraSelector selector = new CameraSelector())
+            {
+                Assert.True(selector.CheckDeviceCount());
+                selector.CameraDeviceSelection = 0;
+                selector.CameraDeviceSelection = -1;
+                Assert.Equal(-1, selector.CameraDeviceSelection);
+                Assert.False(selector.NewFrameAvaliable);
+
+                selector.CameraDeviceSelection = 0;
+                Assert.True(selector.CheckDeviceCount());
+                Assert.Equal(0, selector.CameraDeviceSelection);
+                Pump(300);
+                Assert.True(selector.NewFrameAvaliable);
+            }
+        }
+
+        [Fact]
         public void DisplaySetupListsTheModesAndSavesTheChosenOne()
         {
             Forget("pub_VideoConfig.xvid");

@@ -81,7 +81,10 @@ namespace CameraSelect
 			logic = new CameraSelectLogic();
 			//check for video devices
 			if(!logic.CheckDeviceCount())
+			{
+				logic = null;
 				return false;
+			}
 			return true;
 		}
 
@@ -216,6 +219,7 @@ namespace CameraSelect
 			// This also runs when code sets SelectedIndex during initialisation, device change and
 			// after manual calibration.
 			logic.Configuration = Configurations.SelectedIndex;
+			LowResCheck.Checked = logic.CameraLowRes;
 		}
 
 		/// <summary>
@@ -257,9 +261,15 @@ namespace CameraSelect
 				Application.DoEvents();
 
 			// An exception left unhandled on the worker thread would end the process. It is
-			// captured there and rethrown here on the UI thread instead.
+			// captured there and rethrown here on the UI thread instead, once the panel is usable
+			// again.
 			if (throwex != null)
+			{
+				Zalralix.Systems.HelpSystem.Help.LoadingDialog = false;
+				this.Enabled = true;
+				timer.Start();
 				throw new Exception("Inner exception", throwex);
+			}
 
 			Zalralix.Systems.HelpSystem.Help.LoadingDialog = false;
 
@@ -289,7 +299,8 @@ namespace CameraSelect
 		{
 			// Enable elements
 			this.fancyLabel2.Enabled = this.CameraOpCheck.Checked;
-			// Every device-dependent control follows the enable checkbox.
+			// Every device-dependent control follows the enable checkbox, except ConfigManual,
+			// which the designer keeps disabled like Help1 and Help2.
 			this.VideoDevices.Enabled = this.CameraOpCheck.Checked;
 			this.ConfigCamera.Enabled = this.CameraOpCheck.Checked;
 			this.LowResCheck.Enabled = this.CameraOpCheck.Checked;

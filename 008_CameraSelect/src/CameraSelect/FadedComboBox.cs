@@ -12,6 +12,8 @@ namespace CameraSelect
 		{
 			if(this.Enabled)
 			{
+				if(image != null)
+					image.Dispose();
 				image = null;
 
 				// reset double buffered rendering to be default for windows forms

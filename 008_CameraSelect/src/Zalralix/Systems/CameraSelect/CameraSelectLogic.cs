@@ -298,12 +298,12 @@ namespace Zalralix.Systems.CameraSelect
             {
                 XmlNodeList nodelist = this.config["cameras"].GetElementsByTagName("camera");
 
-                // DeviceSelection is used here as a position among camera elements. At -1 or past
+                // The flag belongs to the selected configuration's camera element. At -1 or past
                 // the end, the getter reads false and the setter ignores writes.
-                if (nodelist == null || nodelist.Count <= this.DeviceSelection || this.DeviceSelection == -1)
+                if (nodelist == null || nodelist.Count <= this.Configuration || this.Configuration == -1)
                     return false;
 
-                XmlNode node = nodelist[this.DeviceSelection];
+                XmlNode node = nodelist[this.Configuration];
                 if ( node.Attributes["lowres"] == null )
                     return false;
 
@@ -314,10 +314,10 @@ namespace Zalralix.Systems.CameraSelect
             {
                 XmlNodeList nodelist = this.config["cameras"].GetElementsByTagName("camera");
 
-                if (nodelist == null || nodelist.Count <= this.DeviceSelection || this.DeviceSelection == -1)
+                if (nodelist == null || nodelist.Count <= this.Configuration || this.Configuration == -1)
                     return;
 
-                XmlNode node = nodelist[this.DeviceSelection];
+                XmlNode node = nodelist[this.Configuration];
                 if (node.Attributes["lowres"] == null)
                 {
                     XmlAttribute lowres_attr = this.config.CreateAttribute("lowres");
@@ -376,11 +376,14 @@ namespace Zalralix.Systems.CameraSelect
             }
             Device[] devices = this.toolkit.Devices;
 
+            // A camera opened by an earlier check is closed before its array is replaced.
+            this.DeviceSelection = -1;
             this.cameras = new Camera[devices.Length];
             this.ignored = new bool[devices.Length];
             this.reindex = new int[devices.Length];
             int count = 0;
             int x;
+            this.deviceCount = 0;
             // Devices ending in " (VFW)" are skipped, and the rest are packed to the front of
             // reindex while the tail stays -1. Example: A, "B (VFW)", C gives reindex [0, 2, -1].
             for (x = 0; x < devices.Length; x++)
@@ -395,8 +398,9 @@ namespace Zalralix.Systems.CameraSelect
                 }
             }
             // The saved selection is applied only after cameras and reindex are rebuilt, because
-            // the DeviceSelection setter indexes both.
-            this.DeviceSelection = int.Parse(this.config["cameras"].Attributes["device"].Value, CultureInfo.InvariantCulture);
+            // the DeviceSelection setter indexes both. The saved raw index is turned back into its
+            // position in Devices; a VFW or missing device restores none.
+            this.DeviceSelection = Array.IndexOf(this.reindex, int.Parse(this.config["cameras"].Attributes["device"].Value, CultureInfo.InvariantCulture));
             // This replaces the configuration the DeviceSelection setter just picked by name, so
             // the stored choice wins.
             this.Configuration = int.Parse(this.config["cameras"].Attributes["config"].Value, CultureInfo.InvariantCulture);
@@ -476,7 +480,7 @@ namespace Zalralix.Systems.CameraSelect
             // deviceId -1 leaves device null, so only the priority-1 fallback can match.
             string device = null;
             if (deviceId != -1)
-                device = Devices[deviceId];
+                device = toolkit.Devices[deviceId].Name;
             int found = -1;
             string[] cfgs = this.Configurations;
             int[] priorities = this.Priorities;
@@ -523,13 +527,13 @@ namespace Zalralix.Systems.CameraSelect
         {
             get
             {
-                return this.device;
+                return this.device == -1 ? -1 : Array.IndexOf(this.reindex, this.device);
             }
             set
             {
                 // The setter takes a position in Devices and maps it through reindex to the
-                // toolkit's raw index, which is what device holds and the getter returns. A
-                // position past reindex becomes -1.
+                // toolkit's raw index, which is what device holds; the getter maps it back to the
+                // position in Devices. A position past reindex becomes -1.
                 if (value != -1)
                 {
                     if (value >= this.reindex.Length)
@@ -541,7 +545,7 @@ namespace Zalralix.Systems.CameraSelect
                 {
                     // An out-of-range selection clears device and returns before the config is
                     // touched.
-                    if (value >= this.deviceCount)
+                    if (value >= this.reindex.Length)
                     {
                         this.device = -1;
                         return;
@@ -556,6 +560,9 @@ namespace Zalralix.Systems.CameraSelect
                     }
                     this.highRes = false;
                     this.device = value;
+                    // Clearing the selection only closes the camera; the config is left unchanged.
+                    if (value == -1)
+                        return;
                     
                     // With preview disabled no camera is opened, but the choice is still written
                     // to the config.
@@ -596,7 +603,7 @@ namespace Zalralix.Systems.CameraSelect
                     // priority-1 entry.
                     this.Configuration = this.GetConfiguration(this.device);
 
-                    this.config["cameras"].Attributes["deviceName"].Value = this.Devices[value];
+                    this.config["cameras"].Attributes["deviceName"].Value = this.toolkit.Devices[value].Name;
                 }
             }
         }

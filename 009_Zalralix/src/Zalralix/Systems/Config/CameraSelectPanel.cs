@@ -49,7 +49,10 @@ namespace Zalralix.Systems.Config
             logic = new CameraSelector();
 
             if (!logic.CheckDeviceCount())
+            {
+                logic = null;
                 return false;
+            }
 
             return true;
         }
@@ -138,9 +141,14 @@ namespace Zalralix.Systems.Config
             while (!thr.Join(25))
                 Application.DoEvents();
             // Any exception from the worker is thrown again here on the UI thread, with the
-            // original kept as the inner exception.
+            // original kept as the inner exception, once the panel is usable again.
             if (ex != null)
+            {
+                Help.LoadingDialog = false;
+                Enabled = true;
+                timer.Start();
                 throw new System.Exception("Inner exception", ex);
+            }
             Help.LoadingDialog = false;
             de.ShowDialog();
             Enabled = true;
@@ -157,6 +165,7 @@ namespace Zalralix.Systems.Config
         void Configurations_SelectedIndexChanged(object sender, EventArgs e)
         {
             logic.Configuration = this.Configurations.SelectedIndex;
+            LowResCheck.Checked = logic.CameraLowRes;
         }
 
         void CameraDevices_SelectedIndexChanged(object sender, EventArgs e)

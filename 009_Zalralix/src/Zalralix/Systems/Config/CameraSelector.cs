@@ -350,15 +350,14 @@ namespace Zalralix.Systems.Config
             {
                 XmlNodeList nodes = config["cameras"].GetElementsByTagName("camera");
                                 
-                // Reads the camera node at the position given by the selected device index.
-                // Returns false when there is no such node, no selection, or no "lowres"
-                // attribute.
-                if (nodes == null || nodes.Count <= CameraDeviceSelection || CameraDeviceSelection == -1)
+                // Reads the camera node of the selected configuration. Returns false when there
+                // is no such node, no selection, or no "lowres" attribute.
+                if (nodes == null || nodes.Count <= Configuration || Configuration == -1)
                 {
                     return false;
                 }
 
-                XmlNode nodo = nodes[CameraDeviceSelection];
+                XmlNode nodo = nodes[Configuration];
 
                 if (nodo.Attributes["lowres"] == null)
                 {
@@ -371,12 +370,12 @@ namespace Zalralix.Systems.Config
             {
                 XmlNodeList nodes = config["cameras"].GetElementsByTagName("camera");
 
-                if (nodes == null || nodes.Count <= CameraDeviceSelection || CameraDeviceSelection == -1)
+                if (nodes == null || nodes.Count <= Configuration || Configuration == -1)
                 {
                     return;
                 }
 
-                XmlNode nodo = nodes[CameraDeviceSelection];
+                XmlNode nodo = nodes[Configuration];
 
                 if (nodo.Attributes["lowres"] == null)
                 {
@@ -476,6 +475,8 @@ namespace Zalralix.Systems.Config
             {
                 var devices = toolkit.Devices;
 
+                // A camera opened by an earlier count is closed before its array is replaced.
+                this.CameraDeviceSelection = -1;
                 this.cameras = new Camera[devices.Length];
 
                 this.ignored = new bool[devices.Length];
@@ -507,8 +508,9 @@ namespace Zalralix.Systems.Config
                 #endregion
 
                 // Restores the saved selection through the CameraDeviceSelection setter, which may
-                // open the camera unless preview is disabled.
-                this.CameraDeviceSelection = int.Parse(this.config["cameras"].Attributes["device"].Value, System.Globalization.CultureInfo.InvariantCulture);
+                // open the camera unless preview is disabled. The saved toolkit index is turned
+                // back into its visible position; a hidden or missing device restores none.
+                this.CameraDeviceSelection = Array.IndexOf(this.reindex, int.Parse(this.config["cameras"].Attributes["device"].Value, System.Globalization.CultureInfo.InvariantCulture));
                 this.Configuration = int.Parse(this.config["cameras"].Attributes["config"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
                 if (this.config["cameras"].Attributes["cameraEnabled"] != null)
@@ -615,7 +617,7 @@ namespace Zalralix.Systems.Config
 
             if (deviceId != -1)
             {
-                deviceName = this.CameraDevices[deviceId];
+                deviceName = toolkit.Devices[deviceId].Name;
             }
             
             int def = -1;
@@ -672,13 +674,13 @@ namespace Zalralix.Systems.Config
         {
             get
             {
-                return this.cameraDeviceIndex;
+                return this.cameraDeviceIndex == -1 ? -1 : Array.IndexOf(this.reindex, this.cameraDeviceIndex);
             }
             set
             {
                 // The incoming value is a visible position and is translated through reindex to a
-                // toolkit index, which is what the getter returns and what is stored in "device".
-                // A position past the table becomes -1.
+                // toolkit index, which is what cameras and "device" hold; the getter turns it back
+                // into the visible position. A position past the table becomes -1.
                 if (value != -1)
                 {
                     if (value >= this.reindex.Length)
@@ -693,7 +695,7 @@ namespace Zalralix.Systems.Config
 
                 if (value != this.cameraDeviceIndex)
                 {
-                    if (value >= this.deviceCount)
+                    if (value >= this.reindex.Length)
                     {
                         this.cameraDeviceIndex = -1;
                         return; 
@@ -710,6 +712,13 @@ namespace Zalralix.Systems.Config
                     // high-resolution flag is reset to match.
                     this.highRes = false;
                     this.cameraDeviceIndex = value;
+
+                    // Clearing the selection only closes the camera; the settings file entries are
+                    // left unchanged.
+                    if (value == -1)
+                    {
+                        return;
+                    }
 
                     // With preview disabled, no camera is opened, but the selection is still
                     // recorded and persisted below.
@@ -764,7 +773,7 @@ namespace Zalralix.Systems.Config
                     this.changed = true;
 
                     this.Configuration = this.GetConfiguration(cameraDeviceIndex);
-                    this.config["cameras"].Attributes["deviceName"].Value = this.CameraDevices[value];
+                    this.config["cameras"].Attributes["deviceName"].Value = toolkit.Devices[value].Name;
                 }
             }
         }
@@ -812,7 +821,7 @@ namespace Zalralix.Systems.Config
                 if (toolkit.RGBA)
                 {
                     bmpData = frame.LockBits(new Rectangle(0, 0, camera.Width, camera.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
-                    System.Runtime.InteropServices.Marshal.Copy(camera.Frame, 0, bmpData.Scan0, camera.Width * camera.Height * 3);
+                    System.Runtime.InteropServices.Marshal.Copy(camera.Frame, 0, bmpData.Scan0, camera.Width * camera.Height * 4);
                 }
                 else
                 {

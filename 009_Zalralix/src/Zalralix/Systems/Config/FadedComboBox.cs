@@ -12,6 +12,8 @@ namespace Zalralix.Systems.Config
         {
             if (Enabled)
             {
+                if (image != null)
+                    image.Dispose();
                 image = null;
                 this.SetStyle(ControlStyles.UserPaint, false);
             }
