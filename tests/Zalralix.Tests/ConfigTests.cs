@@ -103,6 +103,16 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void DisplaySettingsAreRebuiltFromTheDefaultsWhenTheFileIsDamaged()
+        {
+            Forget("pub_VideoConfig.xvid");
+            using (StreamWriter file = new StreamWriter(ImgPersistance.Instance.CreateMachinePublicFile("pub_VideoConfig.xvid")))
+                file.Write("<VideoConfig fullScreen=\"false\" videoWidth=\"640\" videoHeight=\"480\" BPP=\"16\" />ityMode=\"true\" />");
+            Assert.Equal(32, new ConfigurationManager().BPP);
+            Assert.True(new ConfigurationManager().FullScreen);
+        }
+
+        [Fact]
         public void DisplaySetupListsTheModesAndSavesTheChosenOne()
         {
             Forget("pub_VideoConfig.xvid");

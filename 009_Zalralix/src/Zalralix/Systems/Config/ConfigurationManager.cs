@@ -40,6 +40,10 @@ namespace Zalralix.Systems.Config
                     }
                     catch
                     {
+                        // The damaged file is closed and whatever it had loaded dropped before
+                        // the defaults are built and written over it.
+                        fIn.Close();
+                        m_Config.RemoveAll();
                         setUpDefaults(pers);
                     }
                 }

@@ -119,7 +119,7 @@ namespace Zalralix.Systems.Config {
 					}
 				}
 			} else {
-				modes.SelectedIndex = 0;
+				modes.SelectedIndex = modes.Items.Count > 0 ? 0 : -1;
 			}
 
 			FullscreenCheck.Checked = m_Config.FullScreen;
@@ -233,8 +233,8 @@ namespace Zalralix.Systems.Config {
 			if (FullscreenCheck.Checked) {
 				modes.SelectedIndexChanged -= videoMode_SelectedIndexChanged;
 				// Detached so this change does not re-run the fullscreen check in
-				// videoMode_SelectedIndexChanged.
-				modes.SelectedIndex = 0;
+				// videoMode_SelectedIndexChanged. An empty list stays without a selection.
+				modes.SelectedIndex = modes.Items.Count > 0 ? 0 : -1;
 				selectedMode = (VideoMode)modes.SelectedItem;
 
 				modes.SelectedIndexChanged += videoMode_SelectedIndexChanged;
@@ -247,7 +247,7 @@ namespace Zalralix.Systems.Config {
 					modes.SelectedIndex = modes.Items.Count - 2;
 				else
 					modes.SelectedIndex = modes.Items.Count - 1;
-				selectedMode = (VideoMode)modes.Items[modes.SelectedIndex];
+				selectedMode = (VideoMode)modes.SelectedItem;
 
 				modes.SelectedIndexChanged += videoMode_SelectedIndexChanged;
 				modes.Enabled = true;
