@@ -131,7 +131,7 @@ namespace Zalralix.Tests
         [Fact]
         public void HelpDialogPagesThroughTheFileAndRemembersDoNotShowAgain()
         {
-            string help = Path.Combine(Path.GetTempPath(), "camera" + Guid.NewGuid().ToString("N") + ".png");
+            string help = Path.Combine(Path.GetTempPath(), "1 camera " + Guid.NewGuid().ToString("N") + ".png");
             File.WriteAllText(help + ".eng", "<help name=\"Camera Setup\"><page text=\"First page\"/><page text=\"Second page\"/></help>");
             Func<Form> open = () => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Help System");
 

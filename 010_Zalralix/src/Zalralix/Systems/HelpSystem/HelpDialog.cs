@@ -42,8 +42,9 @@ namespace Zalralix.Systems.HelpSystem
 		private System.ComponentModel.Container components = null;
 
 		/// <summary>
-		/// Machine-wide hide list: a root 'hideHelp' with one attribute per help file name. 'True'
-		/// means show, and 'False' means the user chose not to see that help again.
+		/// Machine-wide hide list: a root 'hideHelp' with one attribute per help file name (XML-encoded,
+		/// so 'my help.png' is 'my_x0020_help.png'). 'True' means show, and 'False' means the user
+		/// chose not to see that help again.
 		/// </summary>
 		private static string helpHideFile = "pub_help.xml";
 
@@ -88,26 +89,26 @@ namespace Zalralix.Systems.HelpSystem
 		{
 			get
 			{
-				if (helpHideList.Attributes[file] == null)
+				if (helpHideList.Attributes[XmlConvert.EncodeLocalName(file)] == null)
 				{
 					return false;
 				}
 				else
 				{
 					// Boolean.Parse throws for any value other than True or False.
-					return !System.Boolean.Parse(helpHideList.Attributes[file].Value);
+					return !System.Boolean.Parse(helpHideList.Attributes[XmlConvert.EncodeLocalName(file)].Value);
 				}
 			}
 			// Every change rewrites the whole file.
 			set
 			{
-				if (helpHideList.Attributes[file] != null)
+				if (helpHideList.Attributes[XmlConvert.EncodeLocalName(file)] != null)
 				{
-					helpHideList.Attributes[file].Value = (!value).ToString();
+					helpHideList.Attributes[XmlConvert.EncodeLocalName(file)].Value = (!value).ToString();
 				}
 				else
 				{
-					XmlAttribute a = helpHideList.OwnerDocument.CreateAttribute(file);
+					XmlAttribute a = helpHideList.OwnerDocument.CreateAttribute(XmlConvert.EncodeLocalName(file));
 					a.Value = (!value).ToString();
 					helpHideList.Attributes.Append(a);
 				}
