@@ -100,12 +100,13 @@ namespace Zalralix.Tests
         {
             using (InteractionApplication app = NewApp(new SampleModule()))
             {
+                IModel1 m1, m2;
+                IPortal1 portal = app.models;
+                Assert.False(portal.GetClosestPair(out m1, out m2));
                 IModel1 a = app.AddModel("a.mesh", "a", "1"), b = app.AddModel("b.mesh", "b", "2"), c = app.AddModel("c.mesh", "c", "3");
                 See(a, Pose(0, 0, 0));
                 See(b, Pose(5, 0, 0));
                 See(c, Pose(50, 0, 0));
-                IModel1 m1, m2;
-                IPortal1 portal = app.models;
                 Assert.True(portal.GetClosestPair(out m1, out m2));
                 Assert.Equal(new[] { "a", "b" }, new[] { m1.Name, m2.Name }.OrderBy(n => n));
                 See(b, null);
