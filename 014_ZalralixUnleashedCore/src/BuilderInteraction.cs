@@ -30,7 +30,8 @@ namespace Zalralix.Unleashed.Core
             buffer = 10;
             this.showParticleSystem = showParticleSystem;
             this.particleSystem = particleSystem;
-            this.particleSystem.Rotation *= new Quaternion((Real)(System.Math.PI / 2), 1, 0, 0);
+            if (particleSystem != null)
+                this.particleSystem.Rotation *= new Quaternion((Real)(System.Math.PI / 2), 1, 0, 0);
             this.rotateModels180Degrees = false;
             this.masterPaddlePattern = masterPaddlePattern;
             this.loader = loader;

@@ -171,6 +171,9 @@ namespace Zalralix.Tests
                 Assert.Equal(near.defaultMat, near.XrayMaster.GetMaterials());
                 Assert.Equal(0f, far.closeScale);
                 Assert.True(far.SolidModel.Visible);
+                // A builder without a particle system.
+                new BuilderInteraction(app, app.AddModel("arrow.mesh", null, "4"), "4", null, false, info,
+                    app.AddModel("ring.mesh", null, "4"), "BuilderRingGreen", "BuilderRingGray", null, null);
             }
         }
     }
