@@ -28,7 +28,7 @@ namespace Zalralix.Toolkit.ArucoTK
         public Camera AddCamera(Device device, byte[] cameraParamFile, string vconf, bool enableTracking)
         {
             m_Devices.Add(device);
-            Camera newCam = new ArucoTKCamera(device, this,"/Users/user/Desktop/Mercurial/Source/ArucoSwig/OSX/out_camera_data.yml");
+            Camera newCam = cameraParamFile == null ? new ArucoTKCamera(device, this) : new ArucoTKCamera(device, this, ParamFile(cameraParamFile));
             m_Cameras.Add(newCam);
             return newCam;
 
@@ -37,9 +37,19 @@ namespace Zalralix.Toolkit.ArucoTK
         public Camera AddCamera(Device device, byte[] cameraParamFile)
         {
             m_Devices.Add(device);
-            Camera newCam = new ArucoTKCamera(device, this,"/Users/user/Desktop/Mercurial/Source/ArucoSwig/OSX/out_camera_data.yml");
+            Camera newCam = cameraParamFile == null ? new ArucoTKCamera(device, this) : new ArucoTKCamera(device, this, ParamFile(cameraParamFile));
             m_Cameras.Add(newCam);
             return newCam;
+        }
+
+        /// <summary>
+        /// ArucoBossCamera reads its parameters from a file, so the given ones are written to a temporary file
+        /// </summary>
+        private static string ParamFile(byte[] cameraParamFile)
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, cameraParamFile);
+            return path;
         }
 
        
