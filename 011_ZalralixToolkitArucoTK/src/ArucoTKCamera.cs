@@ -204,14 +204,17 @@ namespace Zalralix.Toolkit.ArucoTK
         public Location[] VisiblePatterns
         {
             get {
-                if (!TrackingEnabled)
+                lock (m_VisiblePatterns)
                 {
-                    m_VisiblePatterns.Clear();
+                    if (!TrackingEnabled)
+                    {
+                        m_VisiblePatterns.Clear();
+                        return m_VisiblePatterns.ToArray();
+                    }
+                    
+                    
                     return m_VisiblePatterns.ToArray();
                 }
-                
-                
-                return m_VisiblePatterns.ToArray();
             }
             
         }
@@ -279,26 +282,30 @@ namespace Zalralix.Toolkit.ArucoTK
 
                 m_NewFrameAvaliable = true;
 
-                m_VisiblePatterns.Clear();
-
-                for (int i = 0; i < arucoBossPatterns.Count; i++)
+                lock (m_VisiblePatterns)
                 {
-                    //match sub pattern to pattern
-                    //match the arucoTK-> arucoID pattern
-                    for (int j = 0; j < toolkit.Patterns.Length; j++)
+                    m_VisiblePatterns.Clear();
+
+                    for (int i = 0; i < arucoBossPatterns.Count; i++)
                     {
-                        if ((toolkit.Patterns[j] as ArucoTKPattern).patternID == arucoBossPatterns[i].getPattern())
+                        //match sub pattern to pattern
+                        //match the arucoTK-> arucoID pattern
+                        //a camera made without a toolkit has no patterns to match
+                        for (int j = 0; toolkit != null && j < toolkit.Patterns.Length; j++)
                         {
+                            if ((toolkit.Patterns[j] as ArucoTKPattern).patternID == arucoBossPatterns[i].getPattern())
+                            {
 
-                            Location tempLocation = new Zalralix.Toolkit.ArucoTK.ArucoTKLocation(arucoBossPatterns[i], toolkit.Patterns[j]);
-                            m_VisiblePatterns.Add(tempLocation);
+                                Location tempLocation = new Zalralix.Toolkit.ArucoTK.ArucoTKLocation(arucoBossPatterns[i], toolkit.Patterns[j], this);
+                                m_VisiblePatterns.Add(tempLocation);
 
 
-                        }
+                            }
 
 
-                    }//end for j
-                } //end for i
+                        }//end for j
+                    } //end for i
+                }
 
 
             }

@@ -27,12 +27,12 @@ namespace Zalralix.Toolkit.ArucoTK
 
             id = abl.getPattern();
 
-            m_Pattern = new ArucoTKPattern();
+            m_Pattern = new ArucoTKPattern(id);
         }
 
 
 
-        public ArucoTKLocation(ArucoBossLocation abl, Pattern pat)
+        public ArucoTKLocation(ArucoBossLocation abl, Pattern pat, Camera cam)
         {
 
             abl.getMatrix(m_Matrix);
@@ -40,6 +40,7 @@ namespace Zalralix.Toolkit.ArucoTK
             id = abl.getPattern();
 
             m_Pattern = pat;
+            m_Camera = cam;
         }
 
 
