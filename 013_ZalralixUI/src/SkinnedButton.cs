@@ -400,12 +400,12 @@ namespace Zalralix.UI
                     ImageLockMode.ReadWrite,
                     PixelFormat.Format24bppRgb);
 
-                byte[] vals = new byte[bmp.Width * bmp.Height * 3];
+                byte[] vals = new byte[d.Stride * bmp.Height];
                 Marshal.Copy(d.Scan0, vals, 0, vals.Length);
 
                 for (int i = 0; i < vals.Length; i++)
                 {
-                    vals[i] = (byte)Math.Min(vals[i] + brgithBias, 255);
+                    vals[i] = (byte)Math.Max(Math.Min(vals[i] + brgithBias, 255), 0);
                 }
 
                 Marshal.Copy(vals, 0, d.Scan0, vals.Length);

@@ -40,6 +40,31 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void SkinnedButtonBrightnessMovesEveryPixelAlike()
+        {
+            using (SkinnedButton button = new SkinnedButton { Size = new Size(75, 23) })
+            {
+                System.Func<int, Bitmap> paint = bias =>
+                {
+                    button.BrightnessBias = bias;
+                    Bitmap shot = new Bitmap(75, 23);
+                    button.DrawToBitmap(shot, new Rectangle(0, 0, 75, 23));
+                    return shot;
+                };
+                System.Func<Color, int[]> rgb = c => new int[] { c.R, c.G, c.B };
+                // 75 pixels make rows of 225 bytes, padded to 228.
+                Bitmap plain = paint(1), light = paint(41), dark = paint(-239);
+                for (int x = 0; x < 75; x++)
+                    for (int y = 0; y < 23; y++)
+                    {
+                        int[] p = rgb(plain.GetPixel(x, y));
+                        Assert.Equal(p.Select(v => System.Math.Min(v + 40, 255)), rgb(light.GetPixel(x, y)));
+                        Assert.Equal(p.Select(v => System.Math.Max(v - 240, 0)), rgb(dark.GetPixel(x, y)));
+                    }
+            }
+        }
+
+        [Fact]
         public void SkinnedTextPaintsItsTextToABitmap()
         {
             using (TextElement text = new TextElement { TextValue = "Run", TextColour = Color.Black })
