@@ -108,9 +108,9 @@ namespace Zalralix.UI
         {
             if (Focused && showGrip)
             {
-                if (e.KeyChar == ' ' || e.KeyChar == '\r' || e.KeyChar == '\n')
+                if (e.KeyChar == '\r' || e.KeyChar == '\n')
                 {
-                    //should trigger the button's code
+                    //should trigger the button's code (the base button already clicks on space)
                     this.OnClick(EventArgs.Empty);
                     this.OnMouseClick(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
                 }

@@ -65,6 +65,27 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void SkinnedButtonClicksOnceForTheSpaceKey()
+        {
+            using (Form form = new Form())
+            {
+                SkinnedButton button = new SkinnedButton { Size = new Size(88, 28), ButtonText = "OK", ButtonFont = new Font("Verdana", 10) };
+                int clicks = 0;
+                button.Click += (s, e) => clicks++;
+                form.Controls.Add(new Button());
+                form.Controls.Add(button);
+                form.Show();
+                Application.DoEvents();
+                button.Focus();
+                // The key's messages as the focused button gets them: down, char, up.
+                System.Reflection.MethodInfo wndProc = typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                foreach (int msg in new[] { 0x100, 0x102, 0x101 })
+                    wndProc.Invoke(button, new object[] { Message.Create(button.Handle, msg, (System.IntPtr)' ', System.IntPtr.Zero) });
+                Assert.Equal(1, clicks);
+            }
+        }
+
+        [Fact]
         public void SkinnedTextPaintsItsTextToABitmap()
         {
             using (TextElement text = new TextElement { TextValue = "Run", TextColour = Color.Black })
