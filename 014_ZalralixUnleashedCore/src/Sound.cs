@@ -68,7 +68,7 @@ namespace Zalralix.Unleashed.Core
                 name = value;
             }
         }
-        public bool IsPlaying { get { return app.audioSystem.IsPlaying(uniqueID); } }
+        public bool IsPlaying { get { return app.audioSystem.IsPlaying(sound); } }
 
         public SoundBehaviourAtEnd SoundBehaviour
         {
