@@ -10,6 +10,7 @@ namespace Zalralix.UI
     {
         Image generatedImage;
         Image displayImage;
+        Image blendedImage;
         Bitmap blendImage;
         public Bitmap BlendImage { 
             get { return blendImage; }
@@ -92,6 +93,8 @@ namespace Zalralix.UI
             bmpSource.UnlockBits(sourceData);
             secondBMP.UnlockBits(data);
 
+            if (generatedImage != null)
+                generatedImage.Dispose();
             generatedImage = secondBMP;
         }
 
@@ -99,8 +102,9 @@ namespace Zalralix.UI
         {
             if (Image != null)
             {
-                if (generatedImage == null)
+                if (generatedImage == null || blendedImage != Image)
                 {
+                    blendedImage = Image;
                     BlendImages (Parent);
                     UIImaging.FixImageEdges (generatedImage, ref displayImage);
                 }

@@ -86,6 +86,28 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void TransparentImageShowsTheImageLastGiven()
+        {
+            using (Form form = new Form())
+            {
+                TransparentImage image = new TransparentImage { Size = new Size(40, 40) };
+                form.Controls.Add(image);
+                form.Show();
+                foreach (Color colour in new[] { Color.Red, Color.Blue })
+                {
+                    Bitmap picture = new Bitmap(40, 40);
+                    using (Graphics g = Graphics.FromImage(picture))
+                        g.Clear(colour);
+                    image.Image = picture;
+                    Bitmap shot = new Bitmap(40, 40);
+                    image.DrawToBitmap(shot, new Rectangle(0, 0, 40, 40));
+                    Color seen = shot.GetPixel(20, 20);
+                    Assert.Equal(colour == Color.Red, seen.R > seen.B);
+                }
+            }
+        }
+
+        [Fact]
         public void SkinnedTextPaintsItsTextToABitmap()
         {
             using (TextElement text = new TextElement { TextValue = "Run", TextColour = Color.Black })
