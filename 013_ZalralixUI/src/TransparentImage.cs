@@ -54,6 +54,7 @@ namespace Zalralix.UI
                 System.Drawing.Drawing2D.LinearGradientMode.Vertical);
             g.FillRectangle(b, r);
             b.Dispose();
+            g.Dispose();
 
             Bitmap secondBMP = new Bitmap(Image.Width, Image.Height);
             g = Graphics.FromImage(secondBMP);
