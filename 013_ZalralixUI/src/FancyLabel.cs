@@ -61,6 +61,16 @@ namespace Zalralix.UI
 
             base.OnFontChanged(e);
         }
+        protected override void OnForeColorChanged(EventArgs e)
+        {
+            //reset the display path, so that the brush is made again in the new colour
+            if (path != null)
+                path.Dispose();
+
+            path = null;
+
+            base.OnForeColorChanged(e);
+        }
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);

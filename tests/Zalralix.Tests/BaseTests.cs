@@ -108,6 +108,19 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void FancyLabelDrawsInItsCurrentColour()
+        {
+            using (FancyLabel label = new FancyLabel { Font = new Font("Verdana", 20), Size = new Size(120, 40), Text = "Run" })
+                foreach (Color colour in new[] { Color.Black, Color.Red })
+                {
+                    label.ForeColor = colour;
+                    Bitmap shot = new Bitmap(120, 40);
+                    label.DrawToBitmap(shot, new Rectangle(0, 0, 120, 40));
+                    Assert.Contains(Enumerable.Range(0, 120 * 40).Select(i => shot.GetPixel(i % 120, i / 120)), p => p.R == colour.R && p.G == colour.G && p.B == colour.B && p.A == 255);
+                }
+        }
+
+        [Fact]
         public void SkinnedTextPaintsItsTextToABitmap()
         {
             using (TextElement text = new TextElement { TextValue = "Run", TextColour = Color.Black })
