@@ -349,10 +349,9 @@ namespace Zalralix.Resources {
         /// <param name="date">datetime object to convert to a string</param>
         /// <returns>String representation of the datetime object</returns>
         public static String GetDate(DateTime date) {
-            // The month and day are zero-padded to two digits and the year has four. In a custom
-            // format the "/" is replaced by the current culture's date separator, and the current
-            // culture's calendar is used. Only the month/day/year order is fixed here.
-            return date.ToString("MM/dd/yyyy");
+            // The month and day are zero-padded to two digits and the year has four. The invariant
+            // culture keeps the "/" separator and the Gregorian calendar whatever the current culture.
+            return date.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>

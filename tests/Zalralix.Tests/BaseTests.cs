@@ -22,6 +22,21 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void DatesKeepTheirFormInAnyCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("03/14/2012", Zalralix.Resources.ResourceManager.GetDate(new System.DateTime(2012, 3, 14)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void DisplayStandInListsTheScreenAndSmallerWindowModes()
         {
             VideoDevice device = Assert.Single(VideoDevice.Devices);
