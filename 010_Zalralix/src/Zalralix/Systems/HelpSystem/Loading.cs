@@ -117,6 +117,7 @@ namespace Zalralix.Systems.HelpSystem
 				
                 g.DrawImage(b, 0, 0);
                 g.Dispose();
+                b.Dispose();
 
                 // After each full sweep the colours flip, so the next pass runs the opposite
                 // shade.
