@@ -25,7 +25,8 @@ namespace Zalralix.Unleashed
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine(ex.StackTrace);
+                    Console.WriteLine(ex);
+                    throw;
                 }
             }
 
