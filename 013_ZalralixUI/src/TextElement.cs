@@ -212,7 +212,10 @@ namespace Zalralix.UI
         protected override void OnLostFocus (EventArgs e)
         {
             if (!TabStop)
+            {
+                base.OnLostFocus(e);
                 return;
+            }
 
             showGrip = false;
 
