@@ -57,6 +57,8 @@ namespace Zalralix.UI
 
             if (drawImage != null)
                 UIImaging.DisplayEdgeFixedImage (drawImage, e.Graphics, 0, 0, Width, Height, false);
+            else
+                e.Graphics.Clear(BackColor);
         }
     }
 }
