@@ -108,9 +108,9 @@ namespace Zalralix.UI
         {
             if (Focused && showGrip)
             {
-                if (e.KeyChar == ' ' || e.KeyChar == '\r' || e.KeyChar == '\n')
+                if (e.KeyChar == '\r' || e.KeyChar == '\n')
                 {
-                    //should trigger the button's code
+                    //should trigger the button's code (the base button already clicks on space)
                     this.OnClick(EventArgs.Empty);
                     this.OnMouseClick(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
                 }
@@ -400,12 +400,12 @@ namespace Zalralix.UI
                     ImageLockMode.ReadWrite,
                     PixelFormat.Format24bppRgb);
 
-                byte[] vals = new byte[bmp.Width * bmp.Height * 3];
+                byte[] vals = new byte[d.Stride * bmp.Height];
                 Marshal.Copy(d.Scan0, vals, 0, vals.Length);
 
                 for (int i = 0; i < vals.Length; i++)
                 {
-                    vals[i] = (byte)Math.Min(vals[i] + brgithBias, 255);
+                    vals[i] = (byte)Math.Max(Math.Min(vals[i] + brgithBias, 255), 0);
                 }
 
                 Marshal.Copy(vals, 0, d.Scan0, vals.Length);
