@@ -234,10 +234,24 @@ namespace Zalralix.FrontEnd
                         authorUrl = p.GetAuthorUrl();
                         SetControlEnabled(ModuleWebsiteButton, !(authorUrl == null));
                         System.DateTime d = p.Date;
-                        ModuleInfoCopyright.TextValue = ResourceLanguage.Translate("Copyright (C)") + " " + p.Date.Year.ToString() + " " + p.GetAuthorName();
-                        ModuleInfoCopyright.Tag2 = authorUrl;
+                        string copyright = ResourceLanguage.Translate("Copyright (C)") + " " + p.Date.Year.ToString() + " " + p.GetAuthorName();
+                        // The copyright line is set on the UI thread, and only while p is still shown.
+                        try // Failsafe, as in SetControlText: the form may close meanwhile
+                        {
+                            Invoke(new EventHandler(delegate
+                            {
+                                if (displayProduct != p)
+                                    return;
+                                ModuleInfoCopyright.TextValue = copyright;
+                                ModuleInfoCopyright.Tag2 = authorUrl;
+                            }));
+                        }
+                        catch (Exception)
+                        { }
                     }
-                    isCheckServerThreadActive = false;
+                    // A thread that a newer one replaced leaves the newer one's flag alone.
+                    if (CheckServerThread == Thread.CurrentThread)
+                        isCheckServerThreadActive = false;
                 }));
             CheckServerThread.Start();
             ModuleWebsiteButton.Enabled = false;

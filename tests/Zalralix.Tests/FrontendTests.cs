@@ -181,12 +181,17 @@ namespace Zalralix.Tests
         {
             using (Frontend2 front = Start())
             {
+                TextElement copyright = Field<TextElement>(front, "ModuleInfoCopyright");
+                List<bool> offThread = new List<bool>();
+                copyright.Invalidated += delegate { offThread.Add(copyright.InvokeRequired); };
                 Click(Rows(front).Single(r => r.Product.Name == "Volcanoes"));
                 Assert.True(Field<Control>(front, "ModulesRightPanel").Visible);
                 Assert.Equal("Volcanoes", Field<TextElement>(front, "ModuleInfoTextName").TextValue);
                 Assert.StartsWith("Cut the volcano open", Field<Label>(front, "ModuleInfoTextDescription").Text);
-                // the server's answers come in from a thread
-                Wait(() => Field<TextElement>(front, "ModuleInfoCopyright").TextValue.EndsWith("2014 Lorrevex Learning"));
+                // the server's answers come in from a thread, and are shown on the window's own
+                Wait(() => copyright.TextValue.EndsWith("2014 Lorrevex Learning"));
+                Assert.NotEmpty(offThread);
+                Assert.DoesNotContain(true, offThread);
                 Assert.True(Field<Control>(front, "ModuleVideoDemoButton").Enabled && !Field<Control>(front, "moduleLessonsButton").Enabled);
                 Assert.True(Field<Control>(front, "ModuleInstallButton").Enabled && !Field<Control>(front, "ModuleRunButton").Enabled);
             }
