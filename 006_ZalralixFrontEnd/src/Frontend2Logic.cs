@@ -346,7 +346,8 @@ namespace Zalralix.FrontEnd
                             this_portal.BeginInvoke(new EventHandler(delegate(object s, EventArgs e)
                                 {
 
-                                    if (this_portal.ModulesRefreshButton != null)
+                                    // A frame queued after the idle image is dropped once the refresh is over.
+                                    if (this_portal.ModulesRefreshButton != null && this_portal.Refreshing)
                                         this_portal.ModulesRefreshButton.BackgroundImage = images[tick++ % images.Length];
                                 }));
 
@@ -418,6 +419,8 @@ namespace Zalralix.FrontEnd
                     catch (Exception e)
                     {
                         ImgPersistance.ReportError(e);
+                        // A failed refresh ends too, so the animation stops and a later refresh runs.
+                        portal.Refreshing = false;
                     }
                 }));
             thd.Start();

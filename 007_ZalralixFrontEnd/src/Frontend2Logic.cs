@@ -486,7 +486,8 @@ namespace Zalralix.FrontEnd
 
                         this_portal.BeginInvoke(new EventHandler(delegate(object a, EventArgs b)
                         {
-                            if (this_portal.ModulesRefreshButton != null)
+                            // A frame queued after the idle image is dropped once the refresh is over.
+                            if (this_portal.ModulesRefreshButton != null && this_portal.Refreshing)
                             {
                                 this_portal.ModulesRefreshButton.BackgroundImage = images[tick++ % images.Length];
                             }
@@ -549,6 +550,8 @@ namespace Zalralix.FrontEnd
                     catch (Exception ex)
                     {
                         Data.ImgPersistance.ReportError(ex);
+                        // A failed refresh ends too, so the animation stops and a later refresh runs.
+                        portal.Refreshing = false;
                     }
                 });
             t.Start();
