@@ -22,6 +22,8 @@ namespace Zalralix.FrontEnd
         private ModuleListFilterPanel filterPanel;
         private VideoConfig videoPanel;
         private Frontend2 portal;
+        // The camera detection thread that a load waits for; another load or Shutdown clears it.
+        private Thread detection;
         private int updateBarIterator;
         private bool updateBarColourSwap;
 
@@ -121,6 +123,7 @@ namespace Zalralix.FrontEnd
         {
             // Every panel is stopped, and the filter settings saved, before the panels are
             // detached.
+            StopDetection();
             cameraPanel.ShutdownCamera();
             updatePanel.Shutdown();
             videoPanel.Shutdown();
@@ -163,7 +166,7 @@ namespace Zalralix.FrontEnd
 
             bool loaded = false;
 
-            Thread t = new Thread(delegate()
+            Thread t = detection = new Thread(delegate()
             {
                 // The sleep gives the loading strip time to appear before camera start-up begins.
                 Thread.Sleep(100);
@@ -174,6 +177,10 @@ namespace Zalralix.FrontEnd
             t.Start();
 
             while (!t.Join(25)) System.Windows.Forms.Application.DoEvents();
+
+            // Another page, or leaving the tab, took over while the messages were pumped.
+            if (detection != t)
+                return false;
 
             // SetError hides the strip; the camera panel stays detached.
             if (!loaded)
@@ -249,6 +256,7 @@ namespace Zalralix.FrontEnd
             {
                 if (value)
                 {
+                    StopDetection();
                     cameraPanel.ShutdownCamera();
                     Controls.Remove(cameraPanel);
 
@@ -265,6 +273,16 @@ namespace Zalralix.FrontEnd
                 loadStrip.Visible = value;
                 loading.Visible = value;
             }
+        }
+
+        /// <summary>
+        /// Waits for a running camera detection, so the camera is not shut down while it starts.
+        /// </summary>
+        private void StopDetection()
+        {
+            if (detection != null)
+                detection.Join();
+            detection = null;
         }
 
         private void SetError(string error)

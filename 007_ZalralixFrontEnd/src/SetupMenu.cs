@@ -27,6 +27,8 @@ namespace Zalralix.FrontEnd
 		SetupMenuPaddle paddlePanel;
 
         Frontend2 portal;
+        // The camera detection thread that a load waits for; another load or Shutdown clears it.
+        Thread detection;
 
         public void SetParent(Frontend2 portal)
         {
@@ -105,6 +107,7 @@ namespace Zalralix.FrontEnd
 
         public void Shutdown()
         {
+            StopDetection();
             cameraPanel.ShutdownCamera();
             updatePanel.Shutdown();
             videoPanel.Shutdown();
@@ -158,7 +161,7 @@ namespace Zalralix.FrontEnd
             bool res = false;
 		    // The thread writes res, and it is read only after Join has returned true, so the read
 		    // sees the final result.
-		    Thread t = new Thread(new ThreadStart(() =>
+		    Thread t = detection = new Thread(new ThreadStart(() =>
 		        {
                     Thread.Sleep(100);
                     res = cameraPanel.InitaliseCamera();
@@ -171,6 +174,10 @@ namespace Zalralix.FrontEnd
             // thread has finished.
             while (!t.Join(25))
                 System.Windows.Forms.Application.DoEvents();
+
+            // Another page, or leaving the tab, took over while the messages were pumped.
+            if (detection != t)
+                return false;
 
             if (!res)
             {
@@ -242,6 +249,7 @@ namespace Zalralix.FrontEnd
 				// should come before any load.
 				if (value == true)
 				{
+                    StopDetection();
                     cameraPanel.ShutdownCamera();
                     Controls.Remove(cameraPanel);
                     updatePanel.Shutdown();
@@ -258,6 +266,16 @@ namespace Zalralix.FrontEnd
 				loadStrip.Visible = value;
 				loading.Visible = value;
 			}
+		}
+
+		/// <summary>
+		/// Waits for a running camera detection, so the camera is not shut down while it starts.
+		/// </summary>
+		void StopDetection()
+		{
+			if (detection != null)
+				detection.Join();
+			detection = null;
 		}
 
 		void SetError(string error)

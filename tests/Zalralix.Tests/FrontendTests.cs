@@ -266,6 +266,16 @@ namespace Zalralix.Tests
                 });
                 // a build is not network-deployed, so Online Update offers the module updates only
                 Assert.Equal(new[] { "Application Deployment information is invalid" }, messages);
+
+                // a page opened while the camera is still being detected is the one shown
+                using (System.Windows.Forms.Timer soon = new System.Windows.Forms.Timer { Interval = 20 })
+                {
+                    soon.Tick += delegate { soon.Stop(); Click(Field<Control>(front, "displaySetupButton")); };
+                    soon.Start();
+                    Click(Field<Control>(front, "cameraSetupButton"));
+                }
+                foreach (string panel in panels)
+                    Assert.Equal(panel == "videoPanel", menu.Controls.Contains(Field<Control>(menu, panel)));
                 front.SelectedTab = 0;
                 Assert.False(menu.Controls.Contains(Field<Control>(menu, "paddlePanel")));
             }
