@@ -232,7 +232,17 @@ namespace Zalralix.FrontEnd
                 myWebClient.DownloadFileAsync(new Uri(pdfUrl), saveDownloadedPDFAs);
             }
             else
-                System.Diagnostics.Process.Start(saveDownloadedPDFAs);
+            {
+                btnPaddles.Enabled = true;
+                try
+                {
+                    System.Diagnostics.Process.Start(saveDownloadedPDFAs);
+                }
+                catch (System.ComponentModel.Win32Exception ex) // nothing here opens a PDF
+                {
+                    lblGettingPDF.Text = ex.Message;
+                }
+            }
 
         }
 
@@ -251,7 +261,21 @@ namespace Zalralix.FrontEnd
         {
             lblGettingPDF.Text = "";
             btnPaddles.Enabled = true;
-            System.Diagnostics.Process.Start(saveDownloadedPDFAs);
+            // A failed download leaves no file or a partial one, which would be opened from then on.
+            if (e.Error != null || e.Cancelled)
+            {
+                File.Delete(saveDownloadedPDFAs);
+                lblGettingPDF.Text = e.Error != null ? e.Error.Message : "";
+                return;
+            }
+            try
+            {
+                System.Diagnostics.Process.Start(saveDownloadedPDFAs);
+            }
+            catch (System.ComponentModel.Win32Exception ex) // nothing here opens a PDF
+            {
+                lblGettingPDF.Text = ex.Message;
+            }
         }
 
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

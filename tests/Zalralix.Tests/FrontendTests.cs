@@ -282,6 +282,24 @@ namespace Zalralix.Tests
         }
 
         [Fact]
+        public void ViewPdfSavesThePaddlesAndOpensTheSavedCopyLater()
+        {
+            using (Frontend2 front = new Frontend2())
+            {
+                front.SelectedTab = 1;
+                Click(Field<Control>(front, "paddleSetupButton"));
+                Control paddles = Field<Control>(Field<SetupMenu>(front, "setupMenu"), "paddlePanel");
+                Control view = Field<Control>(paddles, "btnPaddles");
+                Click(view);
+                Wait(() => view.Enabled);
+                Assert.True(System.IO.File.Exists(Field<string>(paddles, "saveDownloadedPDFAs")));
+                // the saved copy is opened at once, and the button stays usable
+                Click(view);
+                Assert.True(view.Enabled);
+            }
+        }
+
+        [Fact]
         public void HelpTabShowsTheHelpFile()
         {
             using (Frontend2 front = new Frontend2())
