@@ -323,7 +323,8 @@ namespace Zalralix.FrontEnd
                 BackgroundImageLayout = ImageLayout.Stretch;
             }
 
-            if (image != internalMap)
+            // With no image for this state the last face drawn stays, as before the first one.
+            if (image != null && image != internalMap)
             {
                 internalMap = image;
 

@@ -243,7 +243,8 @@ namespace Zalralix.FrontEnd
                 this.BackgroundImageLayout = ImageLayout.Stretch;
             }
             
-            if (target != this.internalMap)
+            // With no image for this state the last face drawn stays, as before the first one.
+            if (target != null && target != this.internalMap)
             {
                 this.internalMap = target;
                 
