@@ -179,6 +179,9 @@ namespace Zalralix.FrontEnd
                         g.FillRectangle(b, this.ClientRectangle);
                     b.Dispose();
                     g.Dispose();
+                    // The composed copy it replaces is freed, never the cached image itself.
+                    if (BackgroundImage != null && BackgroundImage != image)
+                        BackgroundImage.Dispose();
                     BackgroundImage = nb;
                 } 
             }

@@ -194,6 +194,13 @@ namespace Zalralix.Tests
                 Assert.DoesNotContain(true, offThread);
                 Assert.True(Field<Control>(front, "ModuleVideoDemoButton").Enabled && !Field<Control>(front, "moduleLessonsButton").Enabled);
                 Assert.True(Field<Control>(front, "ModuleInstallButton").Enabled && !Field<Control>(front, "ModuleRunButton").Enabled);
+
+                // hovering the selected row draws it afresh and frees the copy drawn for the selection
+                ModuleItemContainer row = Rows(front).Single(r => r.Product.Name == "Volcanoes");
+                System.Drawing.Image selected = row.BackgroundImage;
+                Raise(row, "OnMouseEnter", EventArgs.Empty);
+                Assert.NotSame(selected, row.BackgroundImage);
+                Assert.Throws<ArgumentException>(() => selected.Width);
             }
         }
 
