@@ -290,6 +290,8 @@ namespace Zalralix.FrontEnd
                             if(!p.InstallModule.Failed)
                             {
                                 eventHooked = true;
+                                // The thumbnail handler clears eventHooked too, so a hook made before is removed first.
+                                p.InstallModule.ProgressUpdated -= InstallModule_ProgressUpdated;
                                 p.InstallModule.ProgressUpdated += new EventHandler(InstallModule_ProgressUpdated);
                             }
                         }
