@@ -200,10 +200,15 @@ namespace Zalralix.FrontEnd
                     MessageBox.Show(Language.Translate("The module could not be loaded, it references an incorrect version of:") + System.Environment.NewLine + (new System.Reflection.AssemblyName(fle.FileName)).Name, Language.Translate("Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
+                catch (Exception)
+                {
+                    // A module whose constructor throws, or that has no parameterless one, is
+                    // treated below as one that cannot be loaded.
+                }
 
-                // Null means the module is not installed, its assembly is missing, or it does not
-                // export exactly one Module1 type. The download directory is removed and the list
-                // refreshed.
+                // Null means the module is not installed, its assembly is missing, it does not
+                // export exactly one Module1 type, or it could not be constructed. The download
+                // directory is removed and the list refreshed.
                 if (module == null)
                 {
                     MessageBox.Show(Language.Translate("The module could not be loaded, it may be corrupt."), Language.Translate("Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
