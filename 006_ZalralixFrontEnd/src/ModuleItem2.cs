@@ -63,14 +63,14 @@ namespace Zalralix.FrontEnd
 
             // For an owned module that is still installing, the progress percentage replaces
             // "Installed".
-            if (p.Owned)
+            if (p != null && p.Owned)
             {
                 if (!p.ModuleInstalled)
                     PriceTextElement.TextValue = string.Format("{0:P00}",(0.01f * p.InstallModule.DownloadPercent));
             }
 
             
-            if (p.ProductIsHardware)
+            if (p != null && p.ProductIsHardware)
             {
                 BackColor = Color.FromArgb(82,87,94);
                 NamePanel.BackColor = Color.FromArgb(62, 67, 74);
@@ -79,7 +79,7 @@ namespace Zalralix.FrontEnd
                 panel3.BackColor = Color.FromArgb(62, 67, 74);
             }
 
-            if (p.UnsupportedThirdParty)
+            if (p != null && p.UnsupportedThirdParty)
             {
                 NameElement.TextColour = Color.FromArgb(244, 240, 234);
                 DescriptionTextElement.TextColour = Color.FromArgb(244, 240, 234);
