@@ -91,9 +91,11 @@ namespace Zalralix.FrontEnd
             set { PriceTextElement.TextValue = value; }
         }
 
+        Color unhighlighted;
+
         /// <summary>
         /// NameElement.Highlight serves as the stored state, so repeating the same value does
-        /// nothing.
+        /// nothing. Clearing it brings back the colour the row had before.
         /// </summary>
         public bool Highlight
         {
@@ -104,13 +106,14 @@ namespace Zalralix.FrontEnd
                     if (value)
                     {
                         NameElement.Highlight = true;
+                        unhighlighted = BackColor;
                         BackColor = Color.WhiteSmoke;
                     }
                     else
                     {
                         NameElement.Highlight = false;
 
-                        BackColor = Color.FromArgb(68,68,68);
+                        BackColor = unhighlighted;
                     }
                 }
             }

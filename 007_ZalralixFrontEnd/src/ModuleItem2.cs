@@ -145,9 +145,11 @@ namespace Zalralix.FrontEnd
 			}
 		}
 
+		Color unhighlighted;
+
 		/// <summary>
-		/// Acts only when the value differs from NameElement.Highlight. Clearing it sets the row to
-		/// 68,68,68.
+		/// Acts only when the value differs from NameElement.Highlight. Clearing it brings back the
+		/// colour the row had before.
 		/// </summary>
 		public bool Highlight
 		{
@@ -158,12 +160,13 @@ namespace Zalralix.FrontEnd
 					if (value == true)
 					{
 						NameElement.Highlight = true;
+						unhighlighted = this.BackColor;
 						this.BackColor = System.Drawing.Color.WhiteSmoke;
 					}
 					else
 					{
 						NameElement.Highlight = false;
-						this.BackColor = Color.FromArgb(68, 68, 68);
+						this.BackColor = unhighlighted;
 					}
 				}
 			}
