@@ -353,7 +353,10 @@ namespace Zalralix.FrontEnd
             {
                 deploy.UpdateAsync();
                 updateInProgress = true;
+                // The handlers are static: a hook from an earlier start is removed first.
+                deploy.UpdateProgressChanged -= deploy_UpdateProgressChanged;
                 deploy.UpdateProgressChanged += deploy_UpdateProgressChanged;
+                deploy.UpdateCompleted -= deploy_UpdateCompleted;
                 deploy.UpdateCompleted += deploy_UpdateCompleted;
 
                 // Stays disabled until the first progress event re-enables it as a Cancel button.
@@ -387,6 +390,13 @@ namespace Zalralix.FrontEnd
             {
                 up.UpdateButton.ButtonText = Trans("Update");
                 up.updating = false;
+                // A cancelled or failed update installed nothing, so no restart is asked for.
+                if (e.Cancelled || e.Error != null)
+                {
+                    up.VersionString.Text = e.Cancelled ? Trans("Update Canceled") : e.Error.Message;
+                    up.UpdateButton.Enabled = true;
+                    return;
+                }
                 up.VersionString.Text = Trans("Update Complete");
                 up.UpdateAvaliable.Text = "";
                 up.UpdateButton.Enabled = false;

@@ -428,7 +428,10 @@ namespace Zalralix.FrontEnd
             ZalralixLog.getInstance().writeToLogFile("update", "app", ImgPersistance.Instance.GetVersionFromRegistry(), "");
             ZalralixPlatformManager.Installer.BeginUpdatePlay();    
             updateInProgress = true;
+            // The handlers are static: a hook from an earlier start is removed first.
+            deploy.UpdateProgressChanged -= deploy_UpdateProgressChanged;
             deploy.UpdateProgressChanged += deploy_UpdateProgressChanged;
+            deploy.UpdateCompleted -= deploy_UpdateCompleted;
             deploy.UpdateCompleted += deploy_UpdateCompleted;
             UpdateButton.Enabled = false;
             UpdateButton.ButtonText = Trans("Cancel");
@@ -452,6 +455,13 @@ namespace Zalralix.FrontEnd
             {
                 u.UpdateButton.ButtonText = Trans("Update");
                 u.updating = false;
+                // A cancelled or failed update installed nothing, so no restart is asked for.
+                if (e.Cancelled || e.Error != null)
+                {
+                    u.VersionString.Text = e.Cancelled ? Trans("Update Canceled") : e.Error.Message;
+                    u.UpdateButton.Enabled = true;
+                    return;
+                }
                 u.VersionString.Text = Trans("Update Complete");
                 u.UpdateAvaliable.Text = "";
                 // CurrentVersion.ToString(4) logs all four version components, for example
