@@ -238,6 +238,9 @@ namespace Zalralix.FrontEnd
             // If no listed mode matches the saved one, selectedMode stays null and Shutdown saves
             // the 640x480x32 windowed defaults.
             selectedMode = null;
+            // The mode handler, raised below by selecting the saved mode, does nothing until this
+            // device's list is complete, and is run then.
+            videoModes = null;
 
             foreach (VideoMode vm in VideoMode.Modes)
             {
@@ -269,6 +272,7 @@ namespace Zalralix.FrontEnd
 
             // Convert the video modes to an array
             videoModes = videoModesList.ToArray();
+            videoMode_SelectedIndexChanged(modes, EventArgs.Empty);
 
             // This is only written to disk when Shutdown calls Save.
             Properties.Settings.Default.VideoDevice = devices.SelectedIndex;
