@@ -392,6 +392,7 @@ namespace Zalralix.FrontEnd
 
                 gr.DrawImage(bmp, 0, 0);
                 gr.Dispose();
+                bmp.Dispose();
 
                 updateBarIterator += 8;
 

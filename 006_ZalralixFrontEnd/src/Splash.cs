@@ -74,6 +74,8 @@ namespace Zalralix.FrontEnd
         {
             Bitmap bmp = Properties.Resources.Logo_splash2;
             e.Graphics.DrawImage(bmp, 0, 0);
+            // Each read of the resource makes a new bitmap.
+            bmp.Dispose();
             base.OnPaint(e);
         }
     }
