@@ -238,7 +238,7 @@ namespace Zalralix.FrontEnd
                         // The copyright line is set on the UI thread, and only while p is still shown.
                         try // Failsafe, as in SetControlText: the form may close meanwhile
                         {
-                            Invoke(new EventHandler(delegate
+                            BeginInvoke(new EventHandler(delegate
                             {
                                 if (displayProduct != p)
                                     return;
