@@ -179,6 +179,9 @@ namespace Zalralix.FrontEnd
                         g.FillRectangle(b, this.ClientRectangle);
                     b.Dispose();
                     g.Dispose();
+                    // The composed copy it replaces is freed, never the cached image itself.
+                    if (BackgroundImage != null && BackgroundImage != image)
+                        BackgroundImage.Dispose();
                     BackgroundImage = nb;
                 } 
             }
@@ -287,6 +290,8 @@ namespace Zalralix.FrontEnd
                             if(!p.InstallModule.Failed)
                             {
                                 eventHooked = true;
+                                // The thumbnail handler clears eventHooked too, so a hook made before is removed first.
+                                p.InstallModule.ProgressUpdated -= InstallModule_ProgressUpdated;
                                 p.InstallModule.ProgressUpdated += new EventHandler(InstallModule_ProgressUpdated);
                             }
                         }

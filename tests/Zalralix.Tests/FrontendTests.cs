@@ -181,14 +181,26 @@ namespace Zalralix.Tests
         {
             using (Frontend2 front = Start())
             {
+                TextElement copyright = Field<TextElement>(front, "ModuleInfoCopyright");
+                List<bool> offThread = new List<bool>();
+                copyright.Invalidated += delegate { offThread.Add(copyright.InvokeRequired); };
                 Click(Rows(front).Single(r => r.Product.Name == "Volcanoes"));
                 Assert.True(Field<Control>(front, "ModulesRightPanel").Visible);
                 Assert.Equal("Volcanoes", Field<TextElement>(front, "ModuleInfoTextName").TextValue);
                 Assert.StartsWith("Cut the volcano open", Field<Label>(front, "ModuleInfoTextDescription").Text);
-                // the server's answers come in from a thread
-                Wait(() => Field<TextElement>(front, "ModuleInfoCopyright").TextValue.EndsWith("2014 Lorrevex Learning"));
+                // the server's answers come in from a thread, and are shown on the window's own
+                Wait(() => copyright.TextValue.EndsWith("2014 Lorrevex Learning"));
+                Assert.NotEmpty(offThread);
+                Assert.DoesNotContain(true, offThread);
                 Assert.True(Field<Control>(front, "ModuleVideoDemoButton").Enabled && !Field<Control>(front, "moduleLessonsButton").Enabled);
                 Assert.True(Field<Control>(front, "ModuleInstallButton").Enabled && !Field<Control>(front, "ModuleRunButton").Enabled);
+
+                // hovering the selected row draws it afresh and frees the copy drawn for the selection
+                ModuleItemContainer row = Rows(front).Single(r => r.Product.Name == "Volcanoes");
+                System.Drawing.Image selected = row.BackgroundImage;
+                Raise(row, "OnMouseEnter", EventArgs.Empty);
+                Assert.NotSame(selected, row.BackgroundImage);
+                Assert.Throws<ArgumentException>(() => selected.Width);
             }
         }
 
@@ -261,8 +273,36 @@ namespace Zalralix.Tests
                 });
                 // a build is not network-deployed, so Online Update offers the module updates only
                 Assert.Equal(new[] { "Application Deployment information is invalid" }, messages);
+
+                // a page opened while the camera is still being detected is the one shown
+                using (System.Windows.Forms.Timer soon = new System.Windows.Forms.Timer { Interval = 20 })
+                {
+                    soon.Tick += delegate { soon.Stop(); Click(Field<Control>(front, "displaySetupButton")); };
+                    soon.Start();
+                    Click(Field<Control>(front, "cameraSetupButton"));
+                }
+                foreach (string panel in panels)
+                    Assert.Equal(panel == "videoPanel", menu.Controls.Contains(Field<Control>(menu, panel)));
                 front.SelectedTab = 0;
                 Assert.False(menu.Controls.Contains(Field<Control>(menu, "paddlePanel")));
+            }
+        }
+
+        [Fact]
+        public void ViewPdfSavesThePaddlesAndOpensTheSavedCopyLater()
+        {
+            using (Frontend2 front = new Frontend2())
+            {
+                front.SelectedTab = 1;
+                Click(Field<Control>(front, "paddleSetupButton"));
+                Control paddles = Field<Control>(Field<SetupMenu>(front, "setupMenu"), "paddlePanel");
+                Control view = Field<Control>(paddles, "btnPaddles");
+                Click(view);
+                Wait(() => view.Enabled);
+                Assert.True(System.IO.File.Exists(Field<string>(paddles, "saveDownloadedPDFAs")));
+                // the saved copy is opened at once, and the button stays usable
+                Click(view);
+                Assert.True(view.Enabled);
             }
         }
 
