@@ -1,4 +1,4 @@
-// Stand-in for the account and catalogue server that 005_ZalralixData (ImgDBConnection, Product,
+// Stand-in for the account and catalogue server that Zalralix.Data (ImgDBConnection, Product,
 // ProxySetup, ModulePackage) and the front end talk to. It is not that server: a small HttpListener
 // on http://localhost:8642/ that answers the POST logic/ protocol from the products of
 // catalogue.txt and from the accounts it creates and keeps in an accounts file. It also stands in

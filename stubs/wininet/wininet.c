@@ -1,4 +1,4 @@
-/* Stand-in for the three wininet.dll entry points that 005_ZalralixData/src/Connection.cs calls
+/* Stand-in for the three wininet.dll entry points that Zalralix.Data/src/Connection.cs calls
  * (InternetGetConnectedState, InternetDial, InternetHangup), which Mono lacks. It is not wininet:
  * this machine is taken to be on a LAN, with no modem, so the state is "LAN" and online, a dial
  * fails and a hang-up does nothing. Built with gcc by the Zalralix.Data project and mapped by
