@@ -1,5 +1,5 @@
 /* Stand-in for the native Zalralix.Toolkit.MXR.dll (a DirectShow video source, a marker tracker and
- * a camera calibrator) that 012_MXRToolKit calls and that can't be had here. Only the entry points
+ * a camera calibrator) that Zalralix.Toolkit.MXRToolKit calls and that can't be had here. Only the entry points
  * 012 calls. One capture device, "MXR Stand-in Camera", whose frames (24-bit BGR, bottom-up) show a
  * drifting gradient and a black-bordered white square moving in a circle, at the frame_width,
  * frame_height and frame_rate its XML configuration asks for. The tracker finds dark square regions
@@ -20,7 +20,7 @@
 #define TEMPLATE_SIZE 16
 #define WAIT_TIMEOUT 258
 
-/* The layouts 012_MXRToolKit/src/Native.cs declares. */
+/* The layouts Zalralix.Toolkit.MXRToolKit/src/Native.cs declares. */
 typedef struct { int xsize, ysize; double mat[3][4]; double dist_factor[4]; } mxrCamera;
 typedef struct { int width, height, channels; unsigned char *data; } mxrImage;
 typedef struct { int width, height; unsigned char *data; double timestamp; } mxrFrame;
