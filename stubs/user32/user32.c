@@ -1,4 +1,4 @@
-/* Stand-in for the three user32.dll display entry points that 016_ZalralixVideo/src/Win32.cs
+/* Stand-in for the three user32.dll display entry points that Zalralix.Video/src/Win32.cs
  * calls (EnumDisplayDevices, EnumDisplaySettings, ChangeDisplaySettingsEx), which Mono lacks.
  * It is not user32: it shows one display device, the X screen, with the screen's current mode
  * and the usual smaller modes at 16 and 32 bits per pixel and 60 Hz, and it refuses every mode
