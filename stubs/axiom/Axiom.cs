@@ -1,8 +1,8 @@
 // Stand-in for the Axiom 3D engine (the renderer that the module engine drew its scenes with),
-// which can't be had here. It holds only the types and members that 004 and 014 call: a scene of
-// nodes, entities, lights, particle systems and a camera kept as plain state, materials with
-// their techniques, passes and texture units, module resources looked up by name, keyboard state,
-// and a render window that is a plain Form. Nothing is drawn.
+// which can't be had here. It holds only the types and members that Zalralix.Unleashed and
+// Zalralix.Unleashed.Core call: a scene of nodes, entities, lights, particle systems and a camera
+// kept as plain state, materials with their techniques, passes and texture units, module resources
+// looked up by name, keyboard state, and a render window that is a plain Form. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.IO;

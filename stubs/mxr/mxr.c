@@ -1,10 +1,11 @@
 /* Stand-in for the native Zalralix.Toolkit.MXR.dll (a DirectShow video source, a marker tracker and
- * a camera calibrator) that Zalralix.Toolkit.MXRToolKit calls and that can't be had here. Only the entry points
- * 012 calls. One capture device, "MXR Stand-in Camera", whose frames (24-bit BGR, bottom-up) show a
- * drifting gradient and a black-bordered white square moving in a circle, at the frame_width,
- * frame_height and frame_rate its XML configuration asks for. The tracker finds dark square regions
- * and compares their insides with each marker's template; the calibrator keeps the size it is set
- * up for, counts the images it is given and how much of the view their dark regions covered.
+ * a camera calibrator) that Zalralix.Toolkit.MXRToolKit calls and that can't be had here. Only the
+ * entry points the toolkit calls. One capture device, "MXR Stand-in Camera", whose frames (24-bit
+ * BGR, bottom-up) show a drifting gradient and a black-bordered white square moving in a circle, at
+ * the frame_width, frame_height and frame_rate its XML configuration asks for. The tracker finds
+ * dark square regions and compares their insides with each marker's template; the calibrator
+ * keeps the size it is set up for, counts the images it is given and how much of the view their
+ * dark regions covered.
  * Built into bin/libZalralix.Toolkit.MXR.so by the MXRToolKit project and mapped in by
  * Zalralix.Toolkit.MXRToolKit.dll.config. */
 #include <math.h>
@@ -31,9 +32,9 @@ typedef struct { double m[16]; } mxrFrustum;
 typedef struct { long long stamp; } MemoryBufferHandle;
 struct source { int width, height, running, enabled; double rate; long long start, last; unsigned char *buffer; };
 typedef struct { struct source *impl; } DSVL_VideoSource;
-/* 392 bytes; 012 reads the two coverages at +8 and +16 and the camera at +32. */
+/* 392 bytes; the toolkit reads the two coverages at +8 and +16 and the camera at +32. */
 typedef struct { int width, height; double coverage_x, coverage_y; int images, pad; mxrCamera camera; unsigned columns, rows; char rest[216]; } CMxrCalibrator;
-_Static_assert(sizeof(CMxrCalibrator) == 392, "012 allocates 392 bytes");
+_Static_assert(sizeof(CMxrCalibrator) == 392, "the toolkit allocates 392 bytes");
 
 /* ---- memory: every block carries its size in front, so arrays can be destroyed element-wise ---- */
 static void *alloc(size_t size)
