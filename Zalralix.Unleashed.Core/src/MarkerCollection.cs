@@ -25,8 +25,8 @@ namespace Zalralix.Unleashed.Core
         [DllImport ( "winmm.dll", EntryPoint = "joyGetPos" )]
         private static extern int joyGetPos ( int uJoyID, ref JOYINFO pji );
 
-        private Hashtable ht = new Hashtable ();
-        private ArrayList ar = new ArrayList ();
+        private Hashtable modelsByName = new Hashtable ();
+        private ArrayList modelList = new ArrayList ();
         private InteractionApplication app;
 
         private Dictionary<int, ISound2> calledSounds = new Dictionary<int, ISound2> ();
@@ -40,8 +40,8 @@ namespace Zalralix.Unleashed.Core
 
         public void Dispose ()
         {
-            ht = null;
-            ar = null;
+            modelsByName = null;
+            modelList = null;
             app = null;
         }
 
@@ -49,7 +49,7 @@ namespace Zalralix.Unleashed.Core
         {
             get
             {
-                return ht [ name ] as IModel1;
+                return modelsByName [ name ] as IModel1;
             }
         }
 
@@ -57,24 +57,24 @@ namespace Zalralix.Unleashed.Core
         {
             get
             {
-                return ar [ index ] as IModel1;
+                return modelList [ index ] as IModel1;
             }
         }
 
         public int Count
         {
-            get { return ar.Count; }
+            get { return modelList.Count; }
         }
 
         public void Add ( IModel1 model )
         {
-            ar.Add ( model );
-            ht.Add ( model.Name, model );
+            modelList.Add ( model );
+            modelsByName.Add ( model.Name, model );
         }
 
         public bool GetClosestPair ( out IModel1 m1, out IModel1 m2 )
         {
-            return GetClosestPair ( ( IModel1 [] ) ar.ToArray ( typeof ( IModel1 ) ), out m1, out m2 );
+            return GetClosestPair ( ( IModel1 [] ) modelList.ToArray ( typeof ( IModel1 ) ), out m1, out m2 );
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace Zalralix.Unleashed.Core
         {
             get
             {
-                return ar.Count;
+                return modelList.Count;
             }
         }
 
@@ -701,7 +701,7 @@ namespace Zalralix.Unleashed.Core
             IModel1 model;
             for (int i = 0; i < ModelCount; i++)
             {
-                model = ar[i] as IModel1;
+                model = modelList[i] as IModel1;
                 if (model.Name.StartsWith("XPAT_MOD"))
                 {
                     model.Visible = visible;
