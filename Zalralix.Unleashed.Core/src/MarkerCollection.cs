@@ -100,16 +100,16 @@ namespace Zalralix.Unleashed.Core
                         }
                         else
                         {
-                            float tst = ( models [ i ].Marker.Position - models [ j ].Marker.Position ).LengthSquared;
-                            if ( tst <= closest )
+                            float distance = ( models [ i ].Marker.Position - models [ j ].Marker.Position ).LengthSquared;
+                            if ( distance <= closest )
                             {
                                 ind1 = i;
                                 ind2 = j;
-                                if ( tst == closest )
+                                if ( distance == closest )
                                     equal = true;
                                 else
                                     equal = false;
-                                closest = tst;
+                                closest = distance;
                             }
                         }
                     }
