@@ -709,19 +709,19 @@ namespace Zalralix.Unleashed.Core
             }
         }
 
-        public bool SoundComplete ( int i, bool stopLoop )
+        public bool SoundComplete ( int id, bool stopLoop )
         {
             lock ( calledSounds )
             {
                 ISound2 sound;
-                if ( this.calledSounds.TryGetValue ( i, out sound ) )
+                if ( this.calledSounds.TryGetValue ( id, out sound ) )
                 {
                     if ( sound.SoundBehaviour == SoundBehaviourAtEnd.Loop && !stopLoop )
                     {
                         Stream s = GetSoundResource ( sound.Name );
                         if ( s == null )
                             return true;
-                        app.audioSystem.ReLoadLooping ( i, s, sound.Volume, null, this );
+                        app.audioSystem.ReLoadLooping ( id, s, sound.Volume, null, this );
                         return false;
                     }
                     else if ( sound.SoundBehaviour == SoundBehaviourAtEnd.PlayOnce )
@@ -730,7 +730,7 @@ namespace Zalralix.Unleashed.Core
                     }
                     else
                     {
-                        calledSounds.Remove ( i );
+                        calledSounds.Remove ( id );
                         return true;
                     }
                 }
