@@ -172,8 +172,8 @@ namespace Zalralix.Unleashed.Core
                         if ( joyGetPos ( 0, ref ji ) == 0 )
                         {
                             Vector2 v = new Vector2 ();
-                            v.x = ( Real ) ( ( ( int ) ( ji.wXpos - 32768 ) ) / 32768f );
-                            v.y = ( Real ) ( ( ( int ) ( ji.wYpos - 32768 ) ) / 32768f );
+                            v.x = ( ( ( int ) ( ji.wXpos - 32768 ) ) / 32768f );
+                            v.y = ( ( ( int ) ( ji.wYpos - 32768 ) ) / 32768f );
                             return v;
                         }
                     }
