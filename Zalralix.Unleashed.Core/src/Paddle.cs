@@ -8,7 +8,7 @@ namespace Zalralix.Unleashed.Core
 {
     public class Paddle : IPaddle1
     {
-        protected IPortalLoader1 ai;
+        protected IPortalLoader1 m_loader;
         protected IModel1 m_baseNeither;
         protected IModel1 m_baseInfo;
         private IModel1 m_baseBoth;
@@ -48,7 +48,7 @@ namespace Zalralix.Unleashed.Core
         {}
         public Paddle(IPortalLoader1 loader, string basePrefix, string paddlePattern)
         {
-            this.ai = loader;
+            this.m_loader = loader;
             this.m_basePrefix = basePrefix;
             this.m_paddlePattern = paddlePattern;
             this.m_paddleFont = "Arial";
@@ -240,23 +240,23 @@ namespace Zalralix.Unleashed.Core
 
         public IModel2 addModel(string meshName, string name, int textIndex)
         {
-            IModel2 mod = (IModel2)ai.AddModel(meshName, name, this.paddlePattern);
+            IModel2 mod = (IModel2)m_loader.AddModel(meshName, name, this.paddlePattern);
             models.Add((IModel1)mod);
-            string[] text = new string[] { ai.GenerateTextureFromText(ai.LanguageTranslation(textIndex), this.PaddleFont, 1024), ai.GenerateTextureFromText(" ", this.PaddleFont) };
+            string[] text = new string[] { m_loader.GenerateTextureFromText(m_loader.LanguageTranslation(textIndex), this.PaddleFont, 1024), m_loader.GenerateTextureFromText(" ", this.PaddleFont) };
             modelInfoTextures.Add(new TexturesToModel(((IModel1)mod).Name, text));
             return mod;
         }
 
         public IModel2 addModel(string meshName, string name)
         {
-            IModel2 mod = (IModel2)ai.AddModel(meshName, name, this.paddlePattern);
+            IModel2 mod = (IModel2)m_loader.AddModel(meshName, name, this.paddlePattern);
             models.Add((IModel1)mod);
             return mod;
         }
 
         private void changeBaseTexture(IModel1 baseModel, string basePrefix)
         {
-            baseModel.SetMaterials(new IMaterial1[] { ai.DuplicateMaterial(baseNeither.GetMaterials()[0]) });
+            baseModel.SetMaterials(new IMaterial1[] { m_loader.DuplicateMaterial(baseNeither.GetMaterials()[0]) });
             baseModel.GetMaterials()[0].SetTextures(new string[] { basePrefix });
         }
 
@@ -273,18 +273,18 @@ namespace Zalralix.Unleashed.Core
         public void changeModelInfoText(int modelIndex, string newText)
         {
             modelInfoTextures.Remove(FindTextureNamesForModel(m_models[modelIndex].Name));
-            modelInfoTextures.Add(new TexturesToModel(m_models[modelIndex].Name, new string[] { ai.GenerateTextureFromText(newText, this.PaddleFont), ai.GenerateTextureFromText(" ", this.PaddleFont) }));
+            modelInfoTextures.Add(new TexturesToModel(m_models[modelIndex].Name, new string[] { m_loader.GenerateTextureFromText(newText, this.PaddleFont), m_loader.GenerateTextureFromText(" ", this.PaddleFont) }));
         }
 
         public void changeModelInfoText(string modelName, string newText)
         {
             modelInfoTextures.Remove(FindTextureNamesForModel(modelName));
-            modelInfoTextures.Add(new TexturesToModel(modelName, new string[] { ai.GenerateTextureFromText(newText, this.PaddleFont), ai.GenerateTextureFromText(" ", this.PaddleFont) }));
+            modelInfoTextures.Add(new TexturesToModel(modelName, new string[] { m_loader.GenerateTextureFromText(newText, this.PaddleFont), m_loader.GenerateTextureFromText(" ", this.PaddleFont) }));
         }
 
         public void addPaddleLabel(string labelTextFile)
         {
-            PaddleLabel label = new PaddleLabel(ai, "intro-ExtraTextToAvoidClashes72961-label.mesh", labelTextFile, this.paddlePattern);
+            PaddleLabel label = new PaddleLabel(m_loader, "intro-ExtraTextToAvoidClashes72961-label.mesh", labelTextFile, this.paddlePattern);
         }
 
         internal class PaddleLabel

@@ -20,7 +20,7 @@ namespace Zalralix.Unleashed.Core
             canShowInfo = true;
         }
 
-        public IPortalLoader1 loader { get { return ai; } }
+        public IPortalLoader1 loader { get { return m_loader; } }
         public List<IPaddle1> paddleList { get { return paddles; } }
         public IModel1 introMesh { get; set; }
         public IModel1 infoMesh { get; set; }
@@ -41,7 +41,7 @@ namespace Zalralix.Unleashed.Core
 
         public IPaddle1 AddPaddle(string basePrefix, string paddlePattern)
         {
-            Paddle paddle = new Paddle(ai, basePrefix, paddlePattern);
+            Paddle paddle = new Paddle(m_loader, basePrefix, paddlePattern);
             paddles.Add(paddle);
             return paddle;
         }
