@@ -254,10 +254,10 @@ namespace Zalralix.Unleashed.Core
             return mod;
         }
 
-        private void changeBaseTexture(IModel1 baseModel, string basePrefix)
+        private void changeBaseTexture(IModel1 baseModel, string textureName)
         {
             baseModel.SetMaterials(new IMaterial1[] { m_loader.DuplicateMaterial(baseNeither.GetMaterials()[0]) });
-            baseModel.GetMaterials()[0].SetTextures(new string[] { basePrefix });
+            baseModel.GetMaterials()[0].SetTextures(new string[] { textureName });
         }
 
         protected TexturesToModel FindTextureNamesForModel(string modelname)
@@ -282,19 +282,19 @@ namespace Zalralix.Unleashed.Core
             modelInfoTextures.Add(new TexturesToModel(modelName, new string[] { m_loader.GenerateTextureFromText(newText, this.PaddleFont), m_loader.GenerateTextureFromText(" ", this.PaddleFont) }));
         }
 
-        public void addPaddleLabel(string labelTextFile)
+        public void addPaddleLabel(string labelImageFile)
         {
-            PaddleLabel label = new PaddleLabel(m_loader, "intro-ExtraTextToAvoidClashes72961-label.mesh", labelTextFile, this.paddlePattern);
+            PaddleLabel label = new PaddleLabel(m_loader, "intro-ExtraTextToAvoidClashes72961-label.mesh", labelImageFile, this.paddlePattern);
         }
 
         internal class PaddleLabel
         {
             public IModel1 model;
-            public PaddleLabel(IPortalLoader1 loader, string meshFileName, string basePrefix, string paddlePattern)
+            public PaddleLabel(IPortalLoader1 loader, string meshFileName, string labelImageFile, string paddlePattern)
             {
                 model = (IModel1)loader.AddModel(meshFileName, null, paddlePattern);
                 model.SetMaterials(new IMaterial1[] { loader.DuplicateMaterial(model.GetMaterials()[0]) });
-                model.GetMaterials()[0].SetTextures(new string[] { basePrefix });
+                model.GetMaterials()[0].SetTextures(new string[] { labelImageFile });
                 model.Selectable = false;
 
             }
