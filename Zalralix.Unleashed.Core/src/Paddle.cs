@@ -58,14 +58,14 @@ namespace Zalralix.Unleashed.Core
 			if(basePrefix == "base")
 				basePrefix = "base-ExtraTextToAvoidClashes72961-";
 
-            m_baseNeither = (IModel1)loader.AddModel(basePrefix + "0.mesh", null, paddlePattern);
-            m_baseInfo = (IModel1)loader.AddModel(basePrefix + "1.mesh", null, paddlePattern);
-            m_baseActive = (IModel1)loader.AddModel(basePrefix + "2.mesh", null, paddlePattern);
-            m_baseBoth = (IModel1)loader.AddModel(basePrefix + "3.mesh", null, paddlePattern);
+            m_baseNeither = loader.AddModel(basePrefix + "0.mesh", null, paddlePattern);
+            m_baseInfo = loader.AddModel(basePrefix + "1.mesh", null, paddlePattern);
+            m_baseActive = loader.AddModel(basePrefix + "2.mesh", null, paddlePattern);
+            m_baseBoth = loader.AddModel(basePrefix + "3.mesh", null, paddlePattern);
             basesVisible = true;
             if (loader.ARInterface)
             {
-                m_paddleMesh = (IModel1)loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
+                m_paddleMesh = loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
                 (m_paddleMesh as MarkerModel).PositionOffset = new Vector3(0f, -1f, 0f);
                 (m_paddleMesh as MarkerModel).PrivateModel = true;
                 foreach (Axiom.Core.SubEntity subEntity in (m_paddleMesh as MarkerModel).SubEntities)
@@ -80,7 +80,7 @@ namespace Zalralix.Unleashed.Core
             }
             else
             {
-                m_paddleMesh = (IModel1)loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
+                m_paddleMesh = loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
                 (m_paddleMesh as MarkerModel).PositionOffset = new Vector3(0f, -2f, 0f);
             }
             m_baseNeither.Translation = Vector3.UnitY;
@@ -241,16 +241,16 @@ namespace Zalralix.Unleashed.Core
         public IModel2 addModel(string meshName, string name, int textIndex)
         {
             IModel2 mod = (IModel2)m_loader.AddModel(meshName, name, this.paddlePattern);
-            models.Add((IModel1)mod);
+            models.Add(mod);
             string[] text = new string[] { m_loader.GenerateTextureFromText(m_loader.LanguageTranslation(textIndex), this.PaddleFont, 1024), m_loader.GenerateTextureFromText(" ", this.PaddleFont) };
-            modelInfoTextures.Add(new TexturesToModel(((IModel1)mod).Name, text));
+            modelInfoTextures.Add(new TexturesToModel(mod.Name, text));
             return mod;
         }
 
         public IModel2 addModel(string meshName, string name)
         {
             IModel2 mod = (IModel2)m_loader.AddModel(meshName, name, this.paddlePattern);
-            models.Add((IModel1)mod);
+            models.Add(mod);
             return mod;
         }
 
@@ -292,7 +292,7 @@ namespace Zalralix.Unleashed.Core
             public IModel1 model;
             public PaddleLabel(IPortalLoader1 loader, string meshFileName, string labelImageFile, string paddlePattern)
             {
-                model = (IModel1)loader.AddModel(meshFileName, null, paddlePattern);
+                model = loader.AddModel(meshFileName, null, paddlePattern);
                 model.SetMaterials(new IMaterial1[] { loader.DuplicateMaterial(model.GetMaterials()[0]) });
                 model.GetMaterials()[0].SetTextures(new string[] { labelImageFile });
                 model.Selectable = false;
