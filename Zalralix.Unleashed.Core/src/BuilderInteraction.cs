@@ -159,9 +159,9 @@ namespace Zalralix.Unleashed.Core
                     // project direction on horizontal plane, parallel to floor 
                     d1 = perpendicularProjection(builderParts[i].Paddle.baseNeither, d1);
                     d1.Normalize();
-                    float test = ((builderParts[i].SolidModel) as IModel2).Distance(ReferencePoint.Center, MasterPaddle.models[0] as IModel2, ReferencePoint.Center, true);
+                    float distanceToMaster = ((builderParts[i].SolidModel) as IModel2).Distance(ReferencePoint.Center, MasterPaddle.models[0] as IModel2, ReferencePoint.Center, true);
                     Vector3 v2;
-                    if ((builderParts[i].closeScale == 1) && (test < (distance - buffer)) && (test > -1))
+                    if ((builderParts[i].closeScale == 1) && (distanceToMaster < (distance - buffer)) && (distanceToMaster > -1))
                         v2 = new Vector3(0, 0, -1);
                     else
                         v2 = new Vector3(0, 0, 1);
