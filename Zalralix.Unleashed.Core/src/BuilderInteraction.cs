@@ -280,7 +280,7 @@ namespace Zalralix.Unleashed.Core
             }
             masterPaddle.highlightActive = modelToSnap.Paddle.highlightActive;
         }
-        public void triggerBuild(BuilderPart modelToSnap, IPaddle1 targetModel, float speed)
+        public void triggerBuild(BuilderPart modelToSnap, IPaddle1 targetPaddle, float speed)
         {
             // boolean value if model is either in moving or at target position
             bool moving = (modelToSnap.closeScale > 0) && (modelToSnap.closeScale < 1);
@@ -301,15 +301,15 @@ namespace Zalralix.Unleashed.Core
                 (modelToSnap.SolidModel as IModel2).VisibleAlways = true;
 
             // check if modelToSnap is close enough to target model or in close enough range to continue travelling to its start position
-            float dist1 = (modelToSnap.Paddle.baseNeither as IModel2).Distance(ReferencePoint.Center, targetModel.models[0] as IModel2, ReferencePoint.Center, true);
+            float dist1 = (modelToSnap.Paddle.baseNeither as IModel2).Distance(ReferencePoint.Center, targetPaddle.models[0] as IModel2, ReferencePoint.Center, true);
             if (((dist1 < distance - buffer) && (dist1 > -1)) || moving)
             {
-                if (targetModel.models[0].Marker.Visible)
+                if (targetPaddle.models[0].Marker.Visible)
                 {
                     modelToSnap.SolidModel.Visible = !(modelToSnap.closeScale == 1);
                     if (modelToSnap.canTravel)
                     {
-                        doBuild(modelToSnap, targetModel, speed);
+                        doBuild(modelToSnap, targetPaddle, speed);
                     }
                 }
                 else if (moving)
@@ -318,13 +318,13 @@ namespace Zalralix.Unleashed.Core
                     modelToSnap.SolidModel.Visible = modelToSnap.closeScale == 1;
                     if (modelToSnap.canTravel)
                     {
-                        doBuild(modelToSnap, targetModel, speed);
+                        doBuild(modelToSnap, targetPaddle, speed);
                     }
                 }
             }
             else if ((dist1 > distance + buffer) || (dist1 == -1))
             {
-                if ((dist1 != -1) && targetModel.models[0].Marker.Visible)
+                if ((dist1 != -1) && targetPaddle.models[0].Marker.Visible)
                 {
                     modelToSnap.canTravel = true;
                 }
@@ -336,7 +336,7 @@ namespace Zalralix.Unleashed.Core
                 // if model still needs to travel to its starting position or still travels closer to target model, call doBuild
                 if (moving)
                 {
-                    doBuild(modelToSnap, targetModel, speed);
+                    doBuild(modelToSnap, targetPaddle, speed);
                 }
 
                 if (dist1 == -1)
