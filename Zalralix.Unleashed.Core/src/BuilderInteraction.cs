@@ -357,13 +357,11 @@ namespace Zalralix.Unleashed.Core
         {
             dirVector.Normalize();
 
-            Quaternion quat = base1.RenderRotation;
-            Vector3 d2 = quat.ZAxis;
+            Vector3 d2 = base1.RenderRotation.ZAxis;
             d2.Normalize();
             Vector3 yA = base1.RenderRotation.YAxis;
             var crossD = dirVector.Cross(yA);
-            var proj = yA.Cross(crossD);
-            return proj;
+            return yA.Cross(crossD);
         }
         private float Bearing(Vector3 vector1, Vector3 vector2, Vector3 up, bool clockwise, bool mirrored)
         {
@@ -381,8 +379,7 @@ namespace Zalralix.Unleashed.Core
         {
             float dotP = vector1.Dot(vector2);
             var magV1 = System.Math.Sqrt(vector1.LengthSquared * vector2.LengthSquared);
-            float angle = (float)Utility.ACos(dotP / (float)magV1);
-            return angle;
+            return Utility.ACos(dotP / (float)magV1);
         }
 
         #endregion
