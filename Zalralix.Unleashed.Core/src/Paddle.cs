@@ -8,7 +8,7 @@ namespace Zalralix.Unleashed.Core
 {
     public class Paddle : IPaddle1
     {
-        protected IPortalLoader1 ai;
+        protected IPortalLoader1 m_loader;
         protected IModel1 m_baseNeither;
         protected IModel1 m_baseInfo;
         private IModel1 m_baseBoth;
@@ -48,7 +48,7 @@ namespace Zalralix.Unleashed.Core
         {}
         public Paddle(IPortalLoader1 loader, string basePrefix, string paddlePattern)
         {
-            this.ai = loader;
+            this.m_loader = loader;
             this.m_basePrefix = basePrefix;
             this.m_paddlePattern = paddlePattern;
             this.m_paddleFont = "Arial";
@@ -58,14 +58,14 @@ namespace Zalralix.Unleashed.Core
 			if(basePrefix == "base")
 				basePrefix = "base-ExtraTextToAvoidClashes72961-";
 
-            m_baseNeither = (IModel1)loader.AddModel(basePrefix + "0.mesh", null, paddlePattern);
-            m_baseInfo = (IModel1)loader.AddModel(basePrefix + "1.mesh", null, paddlePattern);
-            m_baseActive = (IModel1)loader.AddModel(basePrefix + "2.mesh", null, paddlePattern);
-            m_baseBoth = (IModel1)loader.AddModel(basePrefix + "3.mesh", null, paddlePattern);
+            m_baseNeither = loader.AddModel(basePrefix + "0.mesh", null, paddlePattern);
+            m_baseInfo = loader.AddModel(basePrefix + "1.mesh", null, paddlePattern);
+            m_baseActive = loader.AddModel(basePrefix + "2.mesh", null, paddlePattern);
+            m_baseBoth = loader.AddModel(basePrefix + "3.mesh", null, paddlePattern);
             basesVisible = true;
             if (loader.ARInterface)
             {
-                m_paddleMesh = (IModel1)loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
+                m_paddleMesh = loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
                 (m_paddleMesh as MarkerModel).PositionOffset = new Vector3(0f, -1f, 0f);
                 (m_paddleMesh as MarkerModel).PrivateModel = true;
                 foreach (Axiom.Core.SubEntity subEntity in (m_paddleMesh as MarkerModel).SubEntities)
@@ -80,7 +80,7 @@ namespace Zalralix.Unleashed.Core
             }
             else
             {
-                m_paddleMesh = (IModel1)loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
+                m_paddleMesh = loader.AddModel("Paddle_MedRes-ExtraTextToAvoidClashes72961.mesh", null, paddlePattern);
                 (m_paddleMesh as MarkerModel).PositionOffset = new Vector3(0f, -2f, 0f);
             }
             m_baseNeither.Translation = Vector3.UnitY;
@@ -240,24 +240,24 @@ namespace Zalralix.Unleashed.Core
 
         public IModel2 addModel(string meshName, string name, int textIndex)
         {
-            IModel2 mod = (IModel2)ai.AddModel(meshName, name, this.paddlePattern);
-            models.Add((IModel1)mod);
-            string[] text = new string[] { ai.GenerateTextureFromText(ai.LanguageTranslation(textIndex), this.PaddleFont, 1024), ai.GenerateTextureFromText(" ", this.PaddleFont) };
-            modelInfoTextures.Add(new TexturesToModel(((IModel1)mod).Name, text));
+            IModel2 mod = (IModel2)m_loader.AddModel(meshName, name, this.paddlePattern);
+            models.Add(mod);
+            string[] text = new string[] { m_loader.GenerateTextureFromText(m_loader.LanguageTranslation(textIndex), this.PaddleFont, 1024), m_loader.GenerateTextureFromText(" ", this.PaddleFont) };
+            modelInfoTextures.Add(new TexturesToModel(mod.Name, text));
             return mod;
         }
 
         public IModel2 addModel(string meshName, string name)
         {
-            IModel2 mod = (IModel2)ai.AddModel(meshName, name, this.paddlePattern);
-            models.Add((IModel1)mod);
+            IModel2 mod = (IModel2)m_loader.AddModel(meshName, name, this.paddlePattern);
+            models.Add(mod);
             return mod;
         }
 
-        private void changeBaseTexture(IModel1 baseModel, string basePrefix)
+        private void changeBaseTexture(IModel1 baseModel, string textureName)
         {
-            baseModel.SetMaterials(new IMaterial1[] { ai.DuplicateMaterial(baseNeither.GetMaterials()[0]) });
-            baseModel.GetMaterials()[0].SetTextures(new string[] { basePrefix });
+            baseModel.SetMaterials(new IMaterial1[] { m_loader.DuplicateMaterial(baseNeither.GetMaterials()[0]) });
+            baseModel.GetMaterials()[0].SetTextures(new string[] { textureName });
         }
 
         protected TexturesToModel FindTextureNamesForModel(string modelname)
@@ -273,28 +273,28 @@ namespace Zalralix.Unleashed.Core
         public void changeModelInfoText(int modelIndex, string newText)
         {
             modelInfoTextures.Remove(FindTextureNamesForModel(m_models[modelIndex].Name));
-            modelInfoTextures.Add(new TexturesToModel(m_models[modelIndex].Name, new string[] { ai.GenerateTextureFromText(newText, this.PaddleFont), ai.GenerateTextureFromText(" ", this.PaddleFont) }));
+            modelInfoTextures.Add(new TexturesToModel(m_models[modelIndex].Name, new string[] { m_loader.GenerateTextureFromText(newText, this.PaddleFont), m_loader.GenerateTextureFromText(" ", this.PaddleFont) }));
         }
 
         public void changeModelInfoText(string modelName, string newText)
         {
             modelInfoTextures.Remove(FindTextureNamesForModel(modelName));
-            modelInfoTextures.Add(new TexturesToModel(modelName, new string[] { ai.GenerateTextureFromText(newText, this.PaddleFont), ai.GenerateTextureFromText(" ", this.PaddleFont) }));
+            modelInfoTextures.Add(new TexturesToModel(modelName, new string[] { m_loader.GenerateTextureFromText(newText, this.PaddleFont), m_loader.GenerateTextureFromText(" ", this.PaddleFont) }));
         }
 
-        public void addPaddleLabel(string labelTextFile)
+        public void addPaddleLabel(string labelImageFile)
         {
-            PaddleLabel label = new PaddleLabel(ai, "intro-ExtraTextToAvoidClashes72961-label.mesh", labelTextFile, this.paddlePattern);
+            PaddleLabel label = new PaddleLabel(m_loader, "intro-ExtraTextToAvoidClashes72961-label.mesh", labelImageFile, this.paddlePattern);
         }
 
         internal class PaddleLabel
         {
             public IModel1 model;
-            public PaddleLabel(IPortalLoader1 loader, string meshFileName, string basePrefix, string paddlePattern)
+            public PaddleLabel(IPortalLoader1 loader, string meshFileName, string labelImageFile, string paddlePattern)
             {
-                model = (IModel1)loader.AddModel(meshFileName, null, paddlePattern);
+                model = loader.AddModel(meshFileName, null, paddlePattern);
                 model.SetMaterials(new IMaterial1[] { loader.DuplicateMaterial(model.GetMaterials()[0]) });
-                model.GetMaterials()[0].SetTextures(new string[] { basePrefix });
+                model.GetMaterials()[0].SetTextures(new string[] { labelImageFile });
                 model.Selectable = false;
 
             }
