@@ -20,24 +20,24 @@ namespace Zalralix.Toolkit.ArucoTK
 
 
 
-        public ArucoTKLocation(ArucoBossLocation abl)
+        public ArucoTKLocation(ArucoBossLocation bossLocation)
         {
 
-            abl.getMatrix(m_Matrix);
+            bossLocation.getMatrix(m_Matrix);
 
-            id = abl.getPattern();
+            id = bossLocation.getPattern();
 
             m_Pattern = new ArucoTKPattern(id);
         }
 
 
 
-        public ArucoTKLocation(ArucoBossLocation abl, Pattern pat, Camera cam)
+        public ArucoTKLocation(ArucoBossLocation bossLocation, Pattern pat, Camera cam)
         {
 
-            abl.getMatrix(m_Matrix);
+            bossLocation.getMatrix(m_Matrix);
 
-            id = abl.getPattern();
+            id = bossLocation.getPattern();
 
             m_Pattern = pat;
             m_Camera = cam;
