@@ -156,8 +156,7 @@ namespace Zalralix.Toolkit.ArucoTK
         {
             get {
                
-                  float[] matrix = m_matrix;
-                return matrix;
+                return m_matrix;
             }
             
         }
@@ -296,8 +295,7 @@ namespace Zalralix.Toolkit.ArucoTK
                             if ((toolkit.Patterns[j] as ArucoTKPattern).patternID == arucoBossPatterns[i].getPattern())
                             {
 
-                                Location tempLocation = new Zalralix.Toolkit.ArucoTK.ArucoTKLocation(arucoBossPatterns[i], toolkit.Patterns[j], this);
-                                m_VisiblePatterns.Add(tempLocation);
+                                m_VisiblePatterns.Add(new Zalralix.Toolkit.ArucoTK.ArucoTKLocation(arucoBossPatterns[i], toolkit.Patterns[j], this));
 
 
                             }
