@@ -138,7 +138,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 					Camera camera = (Camera)this.cameras[removeCamera];
 					camera.Shutdown();
 					if(camera != null)
-						camera.dd();
+						camera.Delete();
 					this.cameras.RemoveAt(removeCamera);
 					Monitor.Exit(this.mutex);
 				}

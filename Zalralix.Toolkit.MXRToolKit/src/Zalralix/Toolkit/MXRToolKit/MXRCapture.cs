@@ -270,7 +270,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 		}
 
 		/// <summary>Deletes the camera once the logic thread has let it go.</summary>
-		protected internal void dd()
+		protected internal void Delete()
 		{
 			Dispose();
 		}
