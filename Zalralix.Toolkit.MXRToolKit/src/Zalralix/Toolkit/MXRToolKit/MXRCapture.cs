@@ -329,7 +329,7 @@ internal sealed partial class MXRCam
 	/// Builds the device's capture graph from the video configuration (a C string) and takes its
 	/// intrinsic parameters from param, or defaults for the frame size when there are none.
 	/// </summary>
-	private unsafe MXRCam(sbyte* device, byte[] param)
+	private unsafe MXRCam(sbyte* configuration, byte[] param)
 	{
 		Module.CoInitialize(null);
 		graph = Module.VideoSourceConstruct((DSVL_VideoSource*)Module.new_((uint)sizeof(DSVL_VideoSource)));
@@ -340,7 +340,7 @@ internal sealed partial class MXRCam
 		initalised = true;
 		int w, h, format;
 		double frameRate;
-		if (Module.VideoSourceBuildGraph(graph, device) < 0 || Module.VideoSourceEnableMemoryBuffer(graph, 1u, 1u) < 0
+		if (Module.VideoSourceBuildGraph(graph, configuration) < 0 || Module.VideoSourceEnableMemoryBuffer(graph, 1u, 1u) < 0
 			|| Module.VideoSourceGetCurrentMediaFormat(graph, &w, &h, &frameRate, &format) < 0)
 		{
 			Shutdown();

@@ -31,9 +31,9 @@ internal sealed partial class MXRCam
         }
     }
 
-    public static unsafe MXRCam Create(sbyte* device, byte[] param)
+    public static unsafe MXRCam Create(sbyte* configuration, byte[] param)
     {
-        MXRCam cam = new MXRCam(device, param);
+        MXRCam cam = new MXRCam(configuration, param);
         if (!cam.initalised)
         {
             cam.Shutdown();
