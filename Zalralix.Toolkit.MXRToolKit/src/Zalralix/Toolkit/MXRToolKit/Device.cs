@@ -4,11 +4,11 @@ namespace Zalralix.Toolkit.MXRToolKit
 {
 	public class Device : Zalralix.Toolkit.Device
 	{
-		protected internal string deviceName;
+		protected internal string devicePath;
 		protected internal string name;
-		public Device(string deviceName, string name)
+		public Device(string devicePath, string name)
 		{
-			this.deviceName = deviceName;
+			this.devicePath = devicePath;
 			this.name = name;
 		}
 		public virtual string Name
@@ -22,7 +22,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 		{
 			get
 			{
-				return this.deviceName;
+				return this.devicePath;
 			}
 		}
 	}
