@@ -337,7 +337,7 @@ internal sealed partial class MXRCam
 		mxrImg = Module.ImageConstruct((mxrImage*)Module.new_((uint)sizeof(mxrImage)));
 		mxrCam = (mxrCamera*)Module.new_((uint)sizeof(mxrCamera));
 		cont = (mxrContour*)Module.NewArray((uint)sizeof(mxrContour));
-		initalised = true;
+		initialised = true;
 		int w, h, format;
 		double frameRate;
 		if (Module.VideoSourceBuildGraph(graph, configuration) < 0 || Module.VideoSourceEnableMemoryBuffer(graph, 1u, 1u) < 0

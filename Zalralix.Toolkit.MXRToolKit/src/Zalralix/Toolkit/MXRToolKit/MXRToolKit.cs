@@ -34,7 +34,7 @@ internal sealed partial class MXRCam
     public static unsafe MXRCam Create(sbyte* configuration, byte[] param)
     {
         MXRCam cam = new MXRCam(configuration, param);
-        if (!cam.initalised)
+        if (!cam.initialised)
         {
             cam.Shutdown();
             return null;
@@ -69,7 +69,7 @@ internal sealed partial class MXRCam
 
     public unsafe void Shutdown()
     {
-        if (initalised)
+        if (initialised)
         {
             if (graph != null)
             {
@@ -94,7 +94,7 @@ internal sealed partial class MXRCam
             mxrImg = null;
             cont = null;
             graph = null;
-            initalised = false;
+            initialised = false;
         }
     }
 
@@ -113,7 +113,7 @@ internal sealed partial class MXRCam
     public unsafe DSVL_VideoSource* graph;
     public unsafe mxrImage* mxrImg;
     public unsafe mxrCamera* mxrCam;
-    public bool initalised;
+    public bool initialised;
     public int width;
     public int height;
     public float aspect;
