@@ -70,8 +70,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 			{
 				lock(this)
 				{
-					System.Array result = this.cameras.ToArray(typeof(global::Zalralix.Toolkit.Camera));
-					return (global::Zalralix.Toolkit.Camera[])result;
+					return (global::Zalralix.Toolkit.Camera[])this.cameras.ToArray(typeof(global::Zalralix.Toolkit.Camera));
 				}
 			}
 		}
@@ -81,8 +80,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 			{
 				lock(this)
 				{
-					System.Array result = this.patterns.ToArray(typeof(global::Zalralix.Toolkit.Pattern));
-					return (global::Zalralix.Toolkit.Pattern[])result;
+					return (global::Zalralix.Toolkit.Pattern[])this.patterns.ToArray(typeof(global::Zalralix.Toolkit.Pattern));
 				}
 			}
 		}
