@@ -41,8 +41,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 		{
 			get
 			{
-				float[] result;
-				result = new float[3];
+				float[] result = new float[3];
 				result[0] = this.mat[12];
 				result[1] = this.mat[13];
 				result[2] = this.mat[14];
@@ -53,8 +52,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 		{
 			get
 			{
-				float[] result;
-				result = new float[3];
+				float[] result = new float[3];
 				result[0] = this.filteredMat[12];
 				result[1] = this.filteredMat[13];
 				result[2] = this.filteredMat[14];
