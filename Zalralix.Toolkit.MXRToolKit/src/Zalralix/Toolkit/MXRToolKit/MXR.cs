@@ -177,9 +177,9 @@ namespace Zalralix.Toolkit.MXRToolKit
 			global::mxrFrame* frames = this.mxr_frames;
 			if(frames != null)
 			Module.DeleteFrames(frames, 3u);
-			Module.DeleteMemory((void*)this.mxr_markers);
-			this.mxr_frames = (global::mxrFrame*)0;
-			this.mxr_markers = (global::mxrMarker*)0;
+			Module.DeleteMemory(this.mxr_markers);
+			this.mxr_frames = null;
+			this.mxr_markers = null;
 		}
 		public void Destroy()
 		{
