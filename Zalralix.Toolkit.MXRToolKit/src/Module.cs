@@ -176,14 +176,14 @@ class Module
   	{
 		int result = 1;
 		int iter = 0;
-		int tVal = Math.Abs(value);
+		int magnitude = Math.Abs(value);
 
 		if (value == 0) 
 		{
       		return 0;
 		}
 
-		while (tVal >= result) 
+		while (magnitude >= result) 
 		{
       		result = result * 2;
       		++iter;
