@@ -133,7 +133,7 @@ namespace Zalralix.Video {
                 data = new byte[840];
                 cb = (uint)data.Length;
             }
-            public string DeviceString {
+            public string DeviceName {
                 get {
                     String s = Encoding.UTF8.GetString(Data, 4, 32);
                     if (s.IndexOf('\0') >= 0) {
@@ -150,7 +150,7 @@ namespace Zalralix.Video {
                     BitConverter.GetBytes(value).CopyTo(Data, 0);
                 }
             }
-            public string DeviceName {
+            public string DeviceString {
                 get {
                     String s = Encoding.UTF8.GetString(Data, 36, 64);
                     if (s.IndexOf('\0') >= 0) {
@@ -183,7 +183,7 @@ namespace Zalralix.Video {
                 }
             }
             public override string ToString() {
-                return string.Format("{0}: {1}", DeviceName, DeviceString);
+                return string.Format("{0}: {1}", DeviceString, DeviceName);
             }
         }
         const int DISPLAY_DEVICE_ATTACHED_TO_DESKTOP = 0x00000001;
@@ -217,7 +217,7 @@ namespace Zalralix.Video {
                 
                 while (EnumDisplayDevices(null, i++, d.Data, 0) != 0) {
                     if ((d.StateFlags & DISPLAY_DEVICE_ATTACHED_TO_DESKTOP) == DISPLAY_DEVICE_ATTACHED_TO_DESKTOP) {
-                        tempDevs.Add(new VideoDevice(d.DeviceName, d.DeviceString, pos++, (d.StateFlags & DISPLAY_DEVICE_PRIMARY_DEVICE) == DISPLAY_DEVICE_PRIMARY_DEVICE, null));
+                        tempDevs.Add(new VideoDevice(d.DeviceString, d.DeviceName, pos++, (d.StateFlags & DISPLAY_DEVICE_PRIMARY_DEVICE) == DISPLAY_DEVICE_PRIMARY_DEVICE, null));
                     }
                     d = new DisplayDevice();
                 }
