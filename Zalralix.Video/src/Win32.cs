@@ -226,9 +226,9 @@ namespace Zalralix.Video {
             }
         }
         public VideoMode CurrentVideoMode(VideoDevice device) {
-            DEVMODE temp = new DEVMODE(true);
-            EnumDisplaySettings(device.DeviceID, -1, ref temp);
-            return new VideoMode((int)temp.dmPelsWidth, (int)temp.dmPelsHeight, (int)temp.dmBitsPerPel, temp.dmDisplayFrequency, false, -1, device, true, temp);
+            DEVMODE current = new DEVMODE(true);
+            EnumDisplaySettings(device.DeviceID, -1, ref current);
+            return new VideoMode((int)current.dmPelsWidth, (int)current.dmPelsHeight, (int)current.dmBitsPerPel, current.dmDisplayFrequency, false, -1, device, true, current);
         }
 
         static VideoMode[] videoModes;
