@@ -228,7 +228,7 @@ namespace Zalralix.Video {
         public VideoMode CurrentVideoMode(VideoDevice device) {
             DEVMODE current = new DEVMODE(true);
             EnumDisplaySettings(device.DeviceID, -1, ref current);
-            return new VideoMode((int)current.dmPelsWidth, (int)current.dmPelsHeight, (int)current.dmBitsPerPel, current.dmDisplayFrequency, false, -1, device, true, current);
+            return new VideoMode(current.dmPelsWidth, current.dmPelsHeight, (int)current.dmBitsPerPel, current.dmDisplayFrequency, false, -1, device, true, current);
         }
 
         static VideoMode[] videoModes;
