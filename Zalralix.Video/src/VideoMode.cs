@@ -165,8 +165,7 @@ namespace Zalralix.Video {
                     return modes[i];
                 }
             }
-            VideoMode newMode = new VideoMode(width, height, intBPP, frequency, true, -1, device, false, null);
-            return newMode;
+            return new VideoMode(width, height, intBPP, frequency, true, -1, device, false, null);
         }
         public static VideoMode GetMode(int width, int height, PrecisionBits bpp, VideoDevice device) {
             VideoMode[] modes = GetAllModes();
@@ -182,8 +181,7 @@ namespace Zalralix.Video {
                     return modes[i];
                 }
             }
-            VideoMode newMode = new VideoMode(width, height, intBPP, 60, true, -1, device, false, null);
-            return newMode;
+            return new VideoMode(width, height, intBPP, 60, true, -1, device, false, null);
         }
         public static VideoMode GetMode(int width, int height, VideoDevice device) {
             VideoMode[] modes = GetAllModes();
@@ -198,8 +196,7 @@ namespace Zalralix.Video {
                     return modes[i];
                 }
             }
-            VideoMode newMode = new VideoMode(width, height, 32, 60, true, -1, device, false, null);
-            return newMode;
+            return new VideoMode(width, height, 32, 60, true, -1, device, false, null);
         }
         
         public static VideoMode GetMode(int width, int height, PrecisionBits bpp, int frequency) {
