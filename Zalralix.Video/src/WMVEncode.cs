@@ -12,22 +12,22 @@ public class WMVEncode : IDisposable
 
     public unsafe virtual void Dispose()
     {
-        CwmvFile* t = wmv;
-        if (t != default)
+        CwmvFile* file = wmv;
+        if (file != default)
         {
-            NativeMethods.ow(t);
-            NativeMethods.delete((void*)t);
+            NativeMethods.ow(file);
+            NativeMethods.delete((void*)file);
         }
         wmv = default;
     }
 
     public unsafe void EncodeFrame(byte[] frame)
     {
-        byte* t = (byte*)NativeMethods.@new((uint)frame.Length);
-        nint ti = new IntPtr(t);
+        byte* buffer = (byte*)NativeMethods.@new((uint)frame.Length);
+        nint ti = new IntPtr(buffer);
         Marshal.Copy(frame, 0, ti, frame.Length);
-        NativeMethods.pd(wmv, w, h, t, b);
-        NativeMethods.delete(t);
+        NativeMethods.pd(wmv, w, h, buffer, b);
+        NativeMethods.delete(buffer);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
