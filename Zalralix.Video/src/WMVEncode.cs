@@ -24,8 +24,7 @@ public class WMVEncode : IDisposable
     public unsafe void EncodeFrame(byte[] frame)
     {
         byte* buffer = (byte*)NativeMethods.@new((uint)frame.Length);
-        nint ti = new IntPtr(buffer);
-        Marshal.Copy(frame, 0, ti, frame.Length);
+        Marshal.Copy(frame, 0, new IntPtr(buffer), frame.Length);
         NativeMethods.pd(wmv, w, h, buffer, b);
         NativeMethods.delete(buffer);
     }
