@@ -70,8 +70,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 			{
 				lock(this)
 				{
-					System.Array result = this.cameras.ToArray(typeof(global::Zalralix.Toolkit.Camera));
-					return (global::Zalralix.Toolkit.Camera[])result;
+					return (global::Zalralix.Toolkit.Camera[])this.cameras.ToArray(typeof(global::Zalralix.Toolkit.Camera));
 				}
 			}
 		}
@@ -81,8 +80,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 			{
 				lock(this)
 				{
-					System.Array result = this.patterns.ToArray(typeof(global::Zalralix.Toolkit.Pattern));
-					return (global::Zalralix.Toolkit.Pattern[])result;
+					return (global::Zalralix.Toolkit.Pattern[])this.patterns.ToArray(typeof(global::Zalralix.Toolkit.Pattern));
 				}
 			}
 		}
@@ -138,7 +136,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 					Camera camera = (Camera)this.cameras[removeCamera];
 					camera.Shutdown();
 					if(camera != null)
-						camera.dd();
+						camera.Delete();
 					this.cameras.RemoveAt(removeCamera);
 					Monitor.Exit(this.mutex);
 				}
@@ -179,9 +177,9 @@ namespace Zalralix.Toolkit.MXRToolKit
 			global::mxrFrame* frames = this.mxr_frames;
 			if(frames != null)
 			Module.DeleteFrames(frames, 3u);
-			Module.DeleteMemory((void*)this.mxr_markers);
-			this.mxr_frames = (global::mxrFrame*)0;
-			this.mxr_markers = (global::mxrMarker*)0;
+			Module.DeleteMemory(this.mxr_markers);
+			this.mxr_frames = null;
+			this.mxr_markers = null;
 		}
 		public void Destroy()
 		{

@@ -270,7 +270,7 @@ namespace Zalralix.Toolkit.MXRToolKit
 		}
 
 		/// <summary>Deletes the camera once the logic thread has let it go.</summary>
-		protected internal void dd()
+		protected internal void Delete()
 		{
 			Dispose();
 		}
@@ -329,7 +329,7 @@ internal sealed partial class MXRCam
 	/// Builds the device's capture graph from the video configuration (a C string) and takes its
 	/// intrinsic parameters from param, or defaults for the frame size when there are none.
 	/// </summary>
-	private unsafe MXRCam(sbyte* device, byte[] param)
+	private unsafe MXRCam(sbyte* configuration, byte[] param)
 	{
 		Module.CoInitialize(null);
 		graph = Module.VideoSourceConstruct((DSVL_VideoSource*)Module.new_((uint)sizeof(DSVL_VideoSource)));
@@ -337,10 +337,10 @@ internal sealed partial class MXRCam
 		mxrImg = Module.ImageConstruct((mxrImage*)Module.new_((uint)sizeof(mxrImage)));
 		mxrCam = (mxrCamera*)Module.new_((uint)sizeof(mxrCamera));
 		cont = (mxrContour*)Module.NewArray((uint)sizeof(mxrContour));
-		initalised = true;
+		initialised = true;
 		int w, h, format;
 		double frameRate;
-		if (Module.VideoSourceBuildGraph(graph, device) < 0 || Module.VideoSourceEnableMemoryBuffer(graph, 1u, 1u) < 0
+		if (Module.VideoSourceBuildGraph(graph, configuration) < 0 || Module.VideoSourceEnableMemoryBuffer(graph, 1u, 1u) < 0
 			|| Module.VideoSourceGetCurrentMediaFormat(graph, &w, &h, &frameRate, &format) < 0)
 		{
 			Shutdown();
