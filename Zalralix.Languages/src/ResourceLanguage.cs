@@ -123,12 +123,12 @@ namespace Zalralix.Languages
         {
             get
             {
-                String[] a = new String[languages.Count];
+                String[] names = new String[languages.Count];
                 int i = 0;
                 foreach (String s in languages.Keys)
-                    a[i++] = s;
+                    names[i++] = s;
 
-                return a;
+                return names;
             }
         }
 
