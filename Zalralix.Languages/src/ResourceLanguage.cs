@@ -54,8 +54,7 @@ namespace Zalralix.Languages
 
         static void ReadLanguage(string file)
         {
-            FileStream fs = File.OpenRead(file);
-            ReadLanguage(fs);
+            ReadLanguage(File.OpenRead(file));
         }
 
         static void ReadLanguage(Stream file)
