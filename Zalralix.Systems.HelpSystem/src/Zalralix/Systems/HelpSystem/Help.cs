@@ -62,13 +62,13 @@ namespace Zalralix.Systems.HelpSystem
 			}
         }
 
-        static public void SetLoadingDialogPosition(Control c)
+        static public void SetLoadingDialogPosition(Control control)
         {
-            if (c == null)
+            if (control == null)
                 return;
-            // Centres the window over c in screen coordinates, on c's thread. For example, c at
-            // 400x300 and the 128x48 window give (136, 126) inside c.
-            c.Invoke(new EventHandler(delegate (Object sender, EventArgs e) { loading.Location = c.PointToScreen(new Point((c.Width / 2) - (loading.Width / 2), (c.Height / 2) - (loading.Height / 2))); }));
+            // Centres the window over control in screen coordinates, on control's thread. For
+            // example, control at 400x300 and the 128x48 window give (136, 126) inside control.
+            control.Invoke(new EventHandler(delegate (Object sender, EventArgs e) { loading.Location = control.PointToScreen(new Point((control.Width / 2) - (loading.Width / 2), (control.Height / 2) - (loading.Height / 2))); }));
         }
 
         static public bool LoadingDialog
