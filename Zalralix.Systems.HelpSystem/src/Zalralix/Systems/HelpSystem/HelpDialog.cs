@@ -77,7 +77,7 @@ namespace Zalralix.Systems.HelpSystem
 					doc.Load(s);
 				}
                 
-				helpHideList = (XmlElement)doc["hideHelp"];
+				helpHideList = doc["hideHelp"];
 			}
 		}
 
