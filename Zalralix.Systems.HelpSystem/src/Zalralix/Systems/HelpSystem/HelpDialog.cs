@@ -108,9 +108,9 @@ namespace Zalralix.Systems.HelpSystem
 				}
 				else
 				{
-					XmlAttribute a = helpHideList.OwnerDocument.CreateAttribute(XmlConvert.EncodeLocalName(file));
-					a.Value = (!value).ToString();
-					helpHideList.Attributes.Append(a);
+					XmlAttribute attribute = helpHideList.OwnerDocument.CreateAttribute(XmlConvert.EncodeLocalName(file));
+					attribute.Value = (!value).ToString();
+					helpHideList.Attributes.Append(attribute);
 				}
                 
 				using (System.IO.Stream s = ImgPersistance.Instance.CreateMachinePublicFile(helpHideFile))
