@@ -33,7 +33,7 @@ namespace Zalralix.Systems.HelpSystem
 		private System.Windows.Forms.Button Previous;
 		private System.Windows.Forms.Button Next;
 		private System.Windows.Forms.Button CloseButton;
-		private System.Windows.Forms.GroupBox groupBox1;
+		private System.Windows.Forms.GroupBox PageGroup;
 		private System.Windows.Forms.CheckBox NoShowAgain;
 		private System.Windows.Forms.PictureBox pictureBox1;
 		/// <summary>
@@ -265,14 +265,14 @@ namespace Zalralix.Systems.HelpSystem
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(HelpDialog));
             this.HelpImage = new System.Windows.Forms.WebBrowser();
             this.Title = new System.Windows.Forms.Label();
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.PageGroup = new System.Windows.Forms.GroupBox();
             this.NoShowAgain = new System.Windows.Forms.CheckBox();
             this.CloseButton = new System.Windows.Forms.Button();
             this.Next = new System.Windows.Forms.Button();
             this.Previous = new System.Windows.Forms.Button();
             this.HelpText = new System.Windows.Forms.Label();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.groupBox1.SuspendLayout();
+            this.PageGroup.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.SuspendLayout();
             // 
@@ -301,19 +301,19 @@ namespace Zalralix.Systems.HelpSystem
             this.Title.TabIndex = 1;
             this.Title.Text = "Title";
             // 
-            // groupBox1
+            // PageGroup
             // 
-            this.groupBox1.BackColor = System.Drawing.Color.Transparent;
-            this.groupBox1.Controls.Add(this.NoShowAgain);
-            this.groupBox1.Controls.Add(this.CloseButton);
-            this.groupBox1.Controls.Add(this.Next);
-            this.groupBox1.Controls.Add(this.Previous);
-            this.groupBox1.Controls.Add(this.HelpText);
-            this.groupBox1.Location = new System.Drawing.Point(8, 274);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(320, 222);
-            this.groupBox1.TabIndex = 2;
-            this.groupBox1.TabStop = false;
+            this.PageGroup.BackColor = System.Drawing.Color.Transparent;
+            this.PageGroup.Controls.Add(this.NoShowAgain);
+            this.PageGroup.Controls.Add(this.CloseButton);
+            this.PageGroup.Controls.Add(this.Next);
+            this.PageGroup.Controls.Add(this.Previous);
+            this.PageGroup.Controls.Add(this.HelpText);
+            this.PageGroup.Location = new System.Drawing.Point(8, 274);
+            this.PageGroup.Name = "PageGroup";
+            this.PageGroup.Size = new System.Drawing.Size(320, 222);
+            this.PageGroup.TabIndex = 2;
+            this.PageGroup.TabStop = false;
 
             // 
             // NoShowAgain
@@ -373,7 +373,7 @@ namespace Zalralix.Systems.HelpSystem
             // HelpDialog
             // 
             this.ClientSize = new System.Drawing.Size(336, 506);
-            this.Controls.Add(this.groupBox1);
+            this.Controls.Add(this.PageGroup);
             this.Controls.Add(this.Title);
             this.Controls.Add(this.HelpImage);
             this.Controls.Add(this.pictureBox1);
@@ -384,7 +384,7 @@ namespace Zalralix.Systems.HelpSystem
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Help System";
             this.TopMost = true;
-            this.groupBox1.ResumeLayout(false);
+            this.PageGroup.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
             this.ResumeLayout(false);
 
