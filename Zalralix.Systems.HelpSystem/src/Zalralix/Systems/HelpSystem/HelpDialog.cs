@@ -35,7 +35,7 @@ namespace Zalralix.Systems.HelpSystem
 		private System.Windows.Forms.Button CloseButton;
 		private System.Windows.Forms.GroupBox PageGroup;
 		private System.Windows.Forms.CheckBox NoShowAgain;
-		private System.Windows.Forms.PictureBox pictureBox1;
+		private System.Windows.Forms.PictureBox HelpImageFrame;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -271,9 +271,9 @@ namespace Zalralix.Systems.HelpSystem
             this.Next = new System.Windows.Forms.Button();
             this.Previous = new System.Windows.Forms.Button();
             this.HelpText = new System.Windows.Forms.Label();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
+            this.HelpImageFrame = new System.Windows.Forms.PictureBox();
             this.PageGroup.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.HelpImageFrame)).BeginInit();
             this.SuspendLayout();
             // 
             // HelpImage
@@ -361,14 +361,14 @@ namespace Zalralix.Systems.HelpSystem
             this.HelpText.TabIndex = 0;
             this.HelpText.Text = "HelpText";
             // 
-            // pictureBox1
+            // HelpImageFrame
             // 
-            this.pictureBox1.BackColor = System.Drawing.Color.Navy;
-            this.pictureBox1.Location = new System.Drawing.Point(6, 30);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(324, 244);
-            this.pictureBox1.TabIndex = 3;
-            this.pictureBox1.TabStop = false;
+            this.HelpImageFrame.BackColor = System.Drawing.Color.Navy;
+            this.HelpImageFrame.Location = new System.Drawing.Point(6, 30);
+            this.HelpImageFrame.Name = "HelpImageFrame";
+            this.HelpImageFrame.Size = new System.Drawing.Size(324, 244);
+            this.HelpImageFrame.TabIndex = 3;
+            this.HelpImageFrame.TabStop = false;
             // 
             // HelpDialog
             // 
@@ -376,7 +376,7 @@ namespace Zalralix.Systems.HelpSystem
             this.Controls.Add(this.PageGroup);
             this.Controls.Add(this.Title);
             this.Controls.Add(this.HelpImage);
-            this.Controls.Add(this.pictureBox1);
+            this.Controls.Add(this.HelpImageFrame);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -385,7 +385,7 @@ namespace Zalralix.Systems.HelpSystem
             this.Text = "Help System";
             this.TopMost = true;
             this.PageGroup.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.HelpImageFrame)).EndInit();
             this.ResumeLayout(false);
 
         }
