@@ -23,7 +23,7 @@ namespace Zalralix.Systems.HelpSystem
         private int updateBarIterator;
         private bool updateBarColourSwap = false;
         private System.Windows.Forms.Timer timer;
-        private TextElement textElement1;
+        private TextElement LoadingText;
         private Random r = new Random();
         private System.Windows.Forms.Panel LoadStrip;
         /// <summary>
@@ -43,7 +43,7 @@ namespace Zalralix.Systems.HelpSystem
             timer.Interval = 25;
             timer.Tick += new EventHandler(timer_Tick);
             // The translated text replaces the designer's fixed caption.
-            this.textElement1.TextValue = ResourceLanguage.Translate("Loading");
+            this.LoadingText.TextValue = ResourceLanguage.Translate("Loading");
         }
 
         private void timer_Tick(object sender, EventArgs e)
@@ -177,25 +177,25 @@ namespace Zalralix.Systems.HelpSystem
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Loading));
-            this.textElement1 = new Zalralix.UI.TextElement();
+            this.LoadingText = new Zalralix.UI.TextElement();
             this.LoadStrip = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
-            // textElement1
+            // LoadingText
             // 
-            this.textElement1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.textElement1.DisableFade = false;
-            this.textElement1.Highlight = false;
-            this.textElement1.Location = new System.Drawing.Point(2, 4);
-            this.textElement1.Name = "textElement1";
-            this.textElement1.Size = new System.Drawing.Size(124, 26);
-            this.textElement1.TabIndex = 4;
-            this.textElement1.Tag2 = null;
-            this.textElement1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            this.textElement1.TextColour = System.Drawing.Color.WhiteSmoke;
-            this.textElement1.TextColour2 = ((System.Nullable<System.Drawing.Color>)(System.Drawing.Color.Gainsboro));
-            this.textElement1.TextFont = new System.Drawing.Font("Verdana", 18F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.textElement1.TextValue = "Loading";
+            this.LoadingText.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.LoadingText.DisableFade = false;
+            this.LoadingText.Highlight = false;
+            this.LoadingText.Location = new System.Drawing.Point(2, 4);
+            this.LoadingText.Name = "LoadingText";
+            this.LoadingText.Size = new System.Drawing.Size(124, 26);
+            this.LoadingText.TabIndex = 4;
+            this.LoadingText.Tag2 = null;
+            this.LoadingText.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.LoadingText.TextColour = System.Drawing.Color.WhiteSmoke;
+            this.LoadingText.TextColour2 = ((System.Nullable<System.Drawing.Color>)(System.Drawing.Color.Gainsboro));
+            this.LoadingText.TextFont = new System.Drawing.Font("Verdana", 18F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.LoadingText.TextValue = "Loading";
             // 
             // LoadStrip
             // 
@@ -211,7 +211,7 @@ namespace Zalralix.Systems.HelpSystem
             this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(128, 48);
-            this.Controls.Add(this.textElement1);
+            this.Controls.Add(this.LoadingText);
             this.Controls.Add(this.LoadStrip);
             this.DoubleBuffered = true;
             this.ForeColor = System.Drawing.SystemColors.ControlText;
