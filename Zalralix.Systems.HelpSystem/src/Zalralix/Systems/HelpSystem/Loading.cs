@@ -24,7 +24,7 @@ namespace Zalralix.Systems.HelpSystem
         private bool updateBarColourSwap = false;
         private System.Windows.Forms.Timer timer;
         private TextElement LoadingText;
-        private Random r = new Random();
+        private Random random = new Random();
         private System.Windows.Forms.Panel LoadStrip;
         /// <summary>
         /// Required designer variable.
