@@ -59,10 +59,10 @@ namespace Zalralix.Systems.HelpSystem
                 // the panel wipes the strip until the next tick. The frame is built in a bitmap
                 // and drawn in one call so partial fills are never seen.
                 Graphics g = Graphics.FromHwnd(LoadStrip.Handle);
-                Bitmap b = new Bitmap(LoadStrip.Width, LoadStrip.Height);
-                Graphics og = Graphics.FromImage(b);
-                Rectangle r = LoadStrip.ClientRectangle;
-                r.X += updateBarIterator;
+                Bitmap frame = new Bitmap(LoadStrip.Width, LoadStrip.Height);
+                Graphics frameGraphics = Graphics.FromImage(frame);
+                Rectangle area = LoadStrip.ClientRectangle;
+                area.X += updateBarIterator;
                 Color swap = Color.Silver;
                 Color normal = BackColor;
 				
@@ -73,51 +73,51 @@ namespace Zalralix.Systems.HelpSystem
                     normal = tmp;
                 }
 
-                Brush lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, swap, normal, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
+                Brush lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(area, swap, normal, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
                 // The right part runs from the seam to the right edge. Its width becomes W -
                 // offset + 1, e.g. 108 - 20 + 1 = 89 starting at x 20.
-                r.Width -= updateBarIterator - 1;
-                if (r.Width > 0)
-                    og.FillRectangle(lbrush, r);
+                area.Width -= updateBarIterator - 1;
+                if (area.Width > 0)
+                    frameGraphics.FillRectangle(lbrush, area);
                 lbrush.Dispose();
                 // The left part uses a brush one strip wide that ends just past the seam, with the
                 // colours reversed. Both gradients then reach the swap colour at the seam, so the
                 // join does not show.
-                r.Width = LoadStrip.ClientSize.Width + 1;
-                r.X -= LoadStrip.ClientSize.Width;
-                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, normal, swap, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-                r.Width = updateBarIterator + 1;
-                r.X = 0;
-                if (r.Width > 0)
-                    og.FillRectangle(lbrush, r);
+                area.Width = LoadStrip.ClientSize.Width + 1;
+                area.X -= LoadStrip.ClientSize.Width;
+                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(area, normal, swap, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
+                area.Width = updateBarIterator + 1;
+                area.X = 0;
+                if (area.Width > 0)
+                    frameGraphics.FillRectangle(lbrush, area);
                 lbrush.Dispose();
 				
                 // The top and bottom halves fade into BackColor to shade the band vertically.
-                r = new Rectangle(0, 0, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
-                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, BackColor, Color.FromArgb(0, BackColor), System.Drawing.Drawing2D.LinearGradientMode.Vertical);
-                og.FillRectangle(lbrush, r);
+                area = new Rectangle(0, 0, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
+                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(area, BackColor, Color.FromArgb(0, BackColor), System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+                frameGraphics.FillRectangle(lbrush, area);
                 lbrush.Dispose();
-                r = new Rectangle(0, LoadStrip.ClientSize.Height / 2, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
-                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, Color.FromArgb(0, BackColor), BackColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
-                og.FillRectangle(lbrush, r);
+                area = new Rectangle(0, LoadStrip.ClientSize.Height / 2, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
+                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(area, Color.FromArgb(0, BackColor), BackColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+                frameGraphics.FillRectangle(lbrush, area);
                 lbrush.Dispose();
 				
                 
                 // The outer quarters (27 of 108 pixels) fade into BackColor, so the band seems to
                 // come out of one edge and vanish into the other.
                 lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, LoadStrip.ClientSize.Width / 4, LoadStrip.ClientSize.Height), BackColor, Color.FromArgb(0, BackColor), System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-                og.FillRectangle(lbrush, new Rectangle(0, 0, (LoadStrip.ClientSize.Width / 4) - 2, LoadStrip.ClientSize.Height));
+                frameGraphics.FillRectangle(lbrush, new Rectangle(0, 0, (LoadStrip.ClientSize.Width / 4) - 2, LoadStrip.ClientSize.Height));
                 lbrush.Dispose();
 
                 lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(LoadStrip.ClientSize.Width * 3 / 4, 0, LoadStrip.ClientSize.Width / 4, LoadStrip.ClientSize.Height), Color.FromArgb(0, BackColor), BackColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-                og.FillRectangle(lbrush, new Rectangle((LoadStrip.ClientSize.Width * 3 / 4) + 1, 0, (LoadStrip.ClientSize.Width / 4) - 1, LoadStrip.ClientSize.Height));
+                frameGraphics.FillRectangle(lbrush, new Rectangle((LoadStrip.ClientSize.Width * 3 / 4) + 1, 0, (LoadStrip.ClientSize.Width / 4) - 1, LoadStrip.ClientSize.Height));
                 lbrush.Dispose();
 				
-                og.Dispose();
+                frameGraphics.Dispose();
 				
-                g.DrawImage(b, 0, 0);
+                g.DrawImage(frame, 0, 0);
                 g.Dispose();
-                b.Dispose();
+                frame.Dispose();
 
                 // After each full sweep the colours flip, so the next pass runs the opposite
                 // shade.
