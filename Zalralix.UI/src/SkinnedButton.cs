@@ -55,14 +55,14 @@ namespace Zalralix.UI
 
         bool isPressed;
 
-        int brgithBias;
+        int brightnessBias;
         public int BrightnessBias
         {
-            get { return brgithBias; }
+            get { return brightnessBias; }
             set
             {
-                if (brgithBias == value) return;
-                brgithBias = value;
+                if (brightnessBias == value) return;
+                brightnessBias = value;
                 
                 if (DesignMode)
                     //do fast invalidate for the designer
@@ -394,7 +394,7 @@ namespace Zalralix.UI
             }
 
             //apply button lightness
-            if (brgithBias != 0)
+            if (brightnessBias != 0)
             {
                 BitmapData d = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height),
                     ImageLockMode.ReadWrite,
@@ -405,7 +405,7 @@ namespace Zalralix.UI
 
                 for (int i = 0; i < vals.Length; i++)
                 {
-                    vals[i] = (byte)Math.Max(Math.Min(vals[i] + brgithBias, 255), 0);
+                    vals[i] = (byte)Math.Max(Math.Min(vals[i] + brightnessBias, 255), 0);
                 }
 
                 Marshal.Copy(vals, 0, d.Scan0, vals.Length);
