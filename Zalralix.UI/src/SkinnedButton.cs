@@ -311,7 +311,7 @@ namespace Zalralix.UI
 
             //browsers use a 'wait' mouse cursor when loading content
             //force that cursor here, to have a similar feel
-            Cursor c = this.Cursor;
+            Cursor previousCursor = this.Cursor;
             this.Cursor = Cursors.WaitCursor;
             //force processing of messages, so that the 'wait' cursor is displayed
             Application.DoEvents();
@@ -319,7 +319,7 @@ namespace Zalralix.UI
             base.OnClick(e);
 
             //restore the cursor
-            this.Cursor = c;
+            this.Cursor = previousCursor;
         }
 
         #region Painting
