@@ -339,8 +339,7 @@ namespace Zalralix.UI
                     el.TextFont = font;
 
                 el.TextValue = text;
-                Bitmap b = el.PaintToBitmap(Color.Black);
-                textImage = UIImaging.FixImageEdges(b);
+                textImage = UIImaging.FixImageEdges(el.PaintToBitmap(Color.Black));
                 el.Dispose();
             }
 
