@@ -395,29 +395,29 @@ namespace Zalralix.UI
             //apply button lightness
             if (brightnessBias != 0)
             {
-                BitmapData d = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height),
+                BitmapData data = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height),
                     ImageLockMode.ReadWrite,
                     PixelFormat.Format24bppRgb);
 
-                byte[] vals = new byte[d.Stride * bmp.Height];
-                Marshal.Copy(d.Scan0, vals, 0, vals.Length);
+                byte[] vals = new byte[data.Stride * bmp.Height];
+                Marshal.Copy(data.Scan0, vals, 0, vals.Length);
 
                 for (int i = 0; i < vals.Length; i++)
                 {
                     vals[i] = (byte)Math.Max(Math.Min(vals[i] + brightnessBias, 255), 0);
                 }
 
-                Marshal.Copy(vals, 0, d.Scan0, vals.Length);
+                Marshal.Copy(vals, 0, data.Scan0, vals.Length);
 
-                bmp.UnlockBits(d);
+                bmp.UnlockBits(data);
             }
 
             //on a disabled button, show a fade - towards the button's backcolour
             if (!Enabled && disableFade)
             {
-                using (Brush b = new SolidBrush(Color.FromArgb(128, BackColor)))
+                using (Brush fade = new SolidBrush(Color.FromArgb(128, BackColor)))
                 {
-                    g.FillRectangle(b, ClientRectangle);
+                    g.FillRectangle(fade, ClientRectangle);
                 }
             }
 
