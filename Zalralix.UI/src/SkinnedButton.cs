@@ -455,9 +455,9 @@ namespace Zalralix.UI
             byte[] blurredPixelValues = new byte[bmp.Width * bmp.Height * 4];
 
             //copy image into pixel values
-            BitmapData data1 = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-            BitmapData data2 = res.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
-            Marshal.Copy(data1.Scan0, pixelValues, 0, pixelValues.Length);
+            BitmapData sourceData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            BitmapData resultData = res.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            Marshal.Copy(sourceData.Scan0, pixelValues, 0, pixelValues.Length);
 
             //for each row
             for (int ypixel = 0; ypixel < bmp.Height; ypixel++)
@@ -468,13 +468,13 @@ namespace Zalralix.UI
                 {
                     //add up blurred amount, weighted by distance from the pixel being set
                     //eg. if there are three pixels, red, white, red - middle one would be red+(white-red)*0.5, and the more red would be 0.528 red, and 0.528 white
-                    int r = 0, g = 0, b = 0, a = 0, tw = 0;
+                    int r = 0, g = 0, b = 0, a = 0, totalWeight = 0;
                     for (int ir = -blur; ir <= blur; ir++)
                     {
                         int pixelAmount = (blur - Math.Abs(ir) + 2);
                         int x = xpixel + ir;
                         if (x < 0 || x >= bmp.Width) continue;
-                        tw += pixelAmount;
+                        totalWeight += pixelAmount;
 
                         r += pixelValues[(x + yp) * 4] * pixelAmount;
                         g += pixelValues[(x + yp) * 4 + 1] * pixelAmount;
@@ -483,10 +483,10 @@ namespace Zalralix.UI
                     }
 
                     //divide for the weighted average (e.g. if we had 0.528, with 0.528 and 1 weightings - total 2.056, then 0.528 is 25% of the average)
-                    blurredPixelValues[(xpixel + yp) * 4] = (byte)(r / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 1] = (byte)(g / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 2] = (byte)(b / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 3] = (byte)(a / tw);
+                    blurredPixelValues[(xpixel + yp) * 4] = (byte)(r / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 1] = (byte)(g / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 2] = (byte)(b / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 3] = (byte)(a / totalWeight);
 
                 }
             }
@@ -507,14 +507,14 @@ namespace Zalralix.UI
 
                     //add up blurred amount, weighted by distance from the pixel being set
                     //eg. if there are three pixels, red, white, red - middle one would be red+(white-red)*0.5, and the more red would be 0.528 red, and 0.528 white
-                    int r = 0, g = 0, b = 0, a = 0, tw = 0;
+                    int r = 0, g = 0, b = 0, a = 0, totalWeight = 0;
                     for (int jr = -blur; jr <= blur; jr++)
                     {
                         int pixelAmount = (blur - Math.Abs(jr) + 2);
                         int y = ypixel + jr;
                         if (y < 0 || y >= bmp.Height) continue;
                         y *= bmp.Width;
-                        tw += pixelAmount;
+                        totalWeight += pixelAmount;
 
                         r += pixelValues[(xpixel + y) * 4] * pixelAmount;
                         g += pixelValues[(xpixel + y) * 4 + 1] * pixelAmount;
@@ -524,19 +524,19 @@ namespace Zalralix.UI
                     int yp = ypixel * bmp.Width;
 
                     //divide for the weighted average (e.g. if we had 0.528, with 0.528 and 1 weightings - total 2.056, then 0.528 is 25% of the average)
-                    blurredPixelValues[(xpixel + yp) * 4] = (byte)(r / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 1] = (byte)(g / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 2] = (byte)(b / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 3] = (byte)(a / tw);
+                    blurredPixelValues[(xpixel + yp) * 4] = (byte)(r / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 1] = (byte)(g / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 2] = (byte)(b / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 3] = (byte)(a / totalWeight);
                 }
             }
 
            
             //copy blurred pixels back into image, return it
-            Marshal.Copy(blurredPixelValues, 0, data2.Scan0, blurredPixelValues.Length);
+            Marshal.Copy(blurredPixelValues, 0, resultData.Scan0, blurredPixelValues.Length);
 
-            res.UnlockBits(data2);
-            bmp.UnlockBits(data1);
+            res.UnlockBits(resultData);
+            bmp.UnlockBits(sourceData);
 
             return res;
         }
