@@ -24,7 +24,7 @@ namespace Zalralix.UI
             valuesSet++;
             //hack for flakiness. Allow the Font and Size to be set, then do the size calc
             if (valuesSet == 2 || DesignMode)
-                height = Font.Size / ClientRectangle.Height / 1.4f;
+                textHeightRatio = Font.Size / ClientRectangle.Height / 1.4f;
 
             if (!DesignMode)
                 FontChanged -= FancyLabel_FontChanged;
@@ -37,7 +37,7 @@ namespace Zalralix.UI
             valuesSet++;
             //hack for flakiness. Allow the Font and Size to be set, then do the size calc
             if (valuesSet == 2 || DesignMode)
-                height = Font.Size / ClientRectangle.Height / 1.4f;
+                textHeightRatio = Font.Size / ClientRectangle.Height / 1.4f;
 
             base.OnSizeChanged(e);
         }
@@ -94,7 +94,7 @@ namespace Zalralix.UI
                 //draw the string to the path
                 RectangleF f = pathRect;
                 e.GetType();
-                path.AddString(Text, Font.FontFamily, 0, height * f.Height, f, StringFormat.GenericTypographic);
+                path.AddString(Text, Font.FontFamily, 0, textHeightRatio * f.Height, f, StringFormat.GenericTypographic);
             }
 
             //scale to the label display
@@ -112,7 +112,7 @@ namespace Zalralix.UI
         #region Properties and Variables
         GraphicsPath path;          //the scaled graphics path to use for drawing the text on the label
         Rectangle pathRect;         //the path bounds needed to present the text to be displayed
-        float height;      //desired fraction of label height to use as the text height
+        float textHeightRatio;      //desired fraction of label height to use as the text height
         Brush brush;                //the brush to use for drawing the text
 
         int valuesSet;              //hack: some values set on construction are not all defined at the time of changing
