@@ -92,9 +92,9 @@ namespace Zalralix.UI
                 path = new GraphicsPath();
 
                 //draw the string to the path
-                RectangleF f = pathRect;
+                RectangleF bounds = pathRect;
                 e.GetType();
-                path.AddString(Text, Font.FontFamily, 0, textHeightRatio * f.Height, f, StringFormat.GenericTypographic);
+                path.AddString(Text, Font.FontFamily, 0, textHeightRatio * bounds.Height, bounds, StringFormat.GenericTypographic);
             }
 
             //scale to the label display
