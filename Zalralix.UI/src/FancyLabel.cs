@@ -93,7 +93,6 @@ namespace Zalralix.UI
 
                 //draw the string to the path
                 RectangleF bounds = pathRect;
-                e.GetType();
                 path.AddString(Text, Font.FontFamily, 0, textHeightRatio * bounds.Height, bounds, StringFormat.GenericTypographic);
             }
 
