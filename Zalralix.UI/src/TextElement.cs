@@ -279,8 +279,8 @@ namespace Zalralix.UI
 
             if (drawImage == null)
             {
-                float ratioX = (float)stringSize.Width / Width;
-                float ratioY = (float)stringSize.Height / Height;
+                float ratioX = stringSize.Width / Width;
+                float ratioY = stringSize.Height / Height;
 
                 if (buffer == 0)
                 {
