@@ -166,9 +166,7 @@ namespace Zalralix.UI
         /// <returns>The 6 digit hex string, in the format RRGGBB</returns>
         public static string ColourToHex(Color c)
         {
-            string result;
-            result = IntToHex(c.R) + IntToHex(c.G) + IntToHex(c.B);
-            return result;
+            return IntToHex(c.R) + IntToHex(c.G) + IntToHex(c.B);
         }
 
         /// <summary>
