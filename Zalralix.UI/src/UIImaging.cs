@@ -63,23 +63,23 @@ namespace Zalralix.UI
         /// <summary>
         /// Displays an image so that it does not have scaling artifacts on the edges
         /// </summary>
-        /// <param name="i">The image to display</param>
+        /// <param name="image">The image to display</param>
         /// <param name="g">The Graphics object to display it on</param>
         /// <param name="x">The x-coordinate</param>
         /// <param name="y">The y-coordinate</param>
         /// <param name="w">The width</param>
         /// <param name="h">The height</param>
-        internal static void DisplayEdgeFixedImage(Image i, Graphics g, int x, int y, int w, int h, bool isFont)
+        internal static void DisplayEdgeFixedImage(Image image, Graphics g, int x, int y, int w, int h, bool isFont)
         {
             if (isFont)
                 g.InterpolationMode = InterpolationMode.HighQualityBicubic;
             else
                 g.InterpolationMode = InterpolationMode.HighQualityBilinear;
 
-            if (i != null)
-                g.DrawImage(i,
+            if (image != null)
+                g.DrawImage(image,
                     new Rectangle(x, y, w, h),
-                new Rectangle(4, 4, i.Width-8, i.Height-8),
+                new Rectangle(4, 4, image.Width-8, image.Height-8),
                 GraphicsUnit.Pixel);
         }
         internal static Image FixImageEdges(Image baseImage)
