@@ -31,14 +31,14 @@ namespace Zalralix.UI
             Bitmap bmpSource = new Bitmap (Image.Width, Image.Height);
             Graphics g = Graphics.FromImage (bmpSource);
 
-            Rectangle r = parent.ClientRectangle;
-            r.X -= Location.X;
-            r.Y -= Location.Y;
+            Rectangle parentArea = parent.ClientRectangle;
+            parentArea.X -= Location.X;
+            parentArea.Y -= Location.Y;
 
             float scaleDiff = (float)Image.Width / Width;
-            r.Width = (int)(r.Width * scaleDiff);
+            parentArea.Width = (int)(parentArea.Width * scaleDiff);
             scaleDiff = (float)Image.Height / Height;
-            r.Height = (int)(r.Height * scaleDiff);
+            parentArea.Height = (int)(parentArea.Height * scaleDiff);
 
             Color col1 = UIImaging.DesaturateColour (Color.FromArgb (236, 233, 216), 0.5f);
             Color col2 = UIImaging.DesaturateColour (Color.White, 0.5f);
@@ -50,10 +50,10 @@ namespace Zalralix.UI
                 col2 = temp;
             }
 
-            Brush b = new System.Drawing.Drawing2D.LinearGradientBrush(r, col2, col1,
+            Brush brush = new System.Drawing.Drawing2D.LinearGradientBrush(parentArea, col2, col1,
                 System.Drawing.Drawing2D.LinearGradientMode.Vertical);
-            g.FillRectangle(b, r);
-            b.Dispose();
+            g.FillRectangle(brush, parentArea);
+            brush.Dispose();
             g.Dispose();
 
             Bitmap secondBMP = new Bitmap(Image.Width, Image.Height);
