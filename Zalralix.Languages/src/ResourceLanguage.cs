@@ -30,8 +30,8 @@ namespace Zalralix.Languages
             if (hasBeenInitialised) return;
 
             var files = ResourceManager.GetLanguageFiles();
-            foreach (byte[] b in files)
-                ReadLanguage(new MemoryStream(b));
+            foreach (byte[] file in files)
+                ReadLanguage(new MemoryStream(file));
 
             hasBeenInitialised = true;
         }
@@ -102,20 +102,20 @@ namespace Zalralix.Languages
 
         public static string LanguageFullname(string lang)
         {
-            LanguageDetails l;
-            if (!languages.TryGetValue(lang, out l))
+            LanguageDetails details;
+            if (!languages.TryGetValue(lang, out details))
                 throw new ArgumentException();
 
-            return l.fullname;
+            return details.fullname;
         }
 
         public static Image LanguageImage(string lang)
         {
-            LanguageDetails l;
-            if (!languages.TryGetValue(lang, out l))
+            LanguageDetails details;
+            if (!languages.TryGetValue(lang, out details))
                 throw new ArgumentException();
 
-            return l.image;
+            return details.image;
         }
 
         public static String[] AllLanguages
