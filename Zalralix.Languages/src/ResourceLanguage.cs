@@ -30,8 +30,8 @@ namespace Zalralix.Languages
             if (hasBeenInitialised) return;
 
             var files = ResourceManager.GetLanguageFiles();
-            foreach (byte[] b in files)
-                ReadLanguage(new MemoryStream(b));
+            foreach (byte[] file in files)
+                ReadLanguage(new MemoryStream(file));
 
             hasBeenInitialised = true;
         }
@@ -54,8 +54,7 @@ namespace Zalralix.Languages
 
         static void ReadLanguage(string file)
         {
-            FileStream fs = File.OpenRead(file);
-            ReadLanguage(fs);
+            ReadLanguage(File.OpenRead(file));
         }
 
         static void ReadLanguage(Stream file)
@@ -103,32 +102,32 @@ namespace Zalralix.Languages
 
         public static string LanguageFullname(string lang)
         {
-            LanguageDetails l;
-            if (!languages.TryGetValue(lang, out l))
+            LanguageDetails details;
+            if (!languages.TryGetValue(lang, out details))
                 throw new ArgumentException();
 
-            return l.fullname;
+            return details.fullname;
         }
 
         public static Image LanguageImage(string lang)
         {
-            LanguageDetails l;
-            if (!languages.TryGetValue(lang, out l))
+            LanguageDetails details;
+            if (!languages.TryGetValue(lang, out details))
                 throw new ArgumentException();
 
-            return l.image;
+            return details.image;
         }
 
         public static String[] AllLanguages
         {
             get
             {
-                String[] a = new String[languages.Count];
+                String[] names = new String[languages.Count];
                 int i = 0;
                 foreach (String s in languages.Keys)
-                    a[i++] = s;
+                    names[i++] = s;
 
-                return a;
+                return names;
             }
         }
 

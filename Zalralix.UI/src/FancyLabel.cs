@@ -24,7 +24,7 @@ namespace Zalralix.UI
             valuesSet++;
             //hack for flakiness. Allow the Font and Size to be set, then do the size calc
             if (valuesSet == 2 || DesignMode)
-                height = Font.Size / ClientRectangle.Height / 1.4f;
+                textHeightRatio = Font.Size / ClientRectangle.Height / 1.4f;
 
             if (!DesignMode)
                 FontChanged -= FancyLabel_FontChanged;
@@ -37,7 +37,7 @@ namespace Zalralix.UI
             valuesSet++;
             //hack for flakiness. Allow the Font and Size to be set, then do the size calc
             if (valuesSet == 2 || DesignMode)
-                height = Font.Size / ClientRectangle.Height / 1.4f;
+                textHeightRatio = Font.Size / ClientRectangle.Height / 1.4f;
 
             base.OnSizeChanged(e);
         }
@@ -92,9 +92,8 @@ namespace Zalralix.UI
                 path = new GraphicsPath();
 
                 //draw the string to the path
-                RectangleF f = pathRect;
-                e.GetType();
-                path.AddString(Text, Font.FontFamily, 0, height * f.Height, f, StringFormat.GenericTypographic);
+                RectangleF bounds = pathRect;
+                path.AddString(Text, Font.FontFamily, 0, textHeightRatio * bounds.Height, bounds, StringFormat.GenericTypographic);
             }
 
             //scale to the label display
@@ -112,7 +111,7 @@ namespace Zalralix.UI
         #region Properties and Variables
         GraphicsPath path;          //the scaled graphics path to use for drawing the text on the label
         Rectangle pathRect;         //the path bounds needed to present the text to be displayed
-        float height;      //desired fraction of label height to use as the text height
+        float textHeightRatio;      //desired fraction of label height to use as the text height
         Brush brush;                //the brush to use for drawing the text
 
         int valuesSet;              //hack: some values set on construction are not all defined at the time of changing

@@ -55,14 +55,14 @@ namespace Zalralix.UI
 
         bool isPressed;
 
-        int brgithBias;
+        int brightnessBias;
         public int BrightnessBias
         {
-            get { return brgithBias; }
+            get { return brightnessBias; }
             set
             {
-                if (brgithBias == value) return;
-                brgithBias = value;
+                if (brightnessBias == value) return;
+                brightnessBias = value;
                 
                 if (DesignMode)
                     //do fast invalidate for the designer
@@ -311,7 +311,7 @@ namespace Zalralix.UI
 
             //browsers use a 'wait' mouse cursor when loading content
             //force that cursor here, to have a similar feel
-            Cursor c = this.Cursor;
+            Cursor previousCursor = this.Cursor;
             this.Cursor = Cursors.WaitCursor;
             //force processing of messages, so that the 'wait' cursor is displayed
             Application.DoEvents();
@@ -319,7 +319,7 @@ namespace Zalralix.UI
             base.OnClick(e);
 
             //restore the cursor
-            this.Cursor = c;
+            this.Cursor = previousCursor;
         }
 
         #region Painting
@@ -339,8 +339,7 @@ namespace Zalralix.UI
                     el.TextFont = font;
 
                 el.TextValue = text;
-                Bitmap b = el.PaintToBitmap(Color.Black);
-                textImage = UIImaging.FixImageEdges(b);
+                textImage = UIImaging.FixImageEdges(el.PaintToBitmap(Color.Black));
                 el.Dispose();
             }
 
@@ -394,31 +393,31 @@ namespace Zalralix.UI
             }
 
             //apply button lightness
-            if (brgithBias != 0)
+            if (brightnessBias != 0)
             {
-                BitmapData d = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height),
+                BitmapData data = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height),
                     ImageLockMode.ReadWrite,
                     PixelFormat.Format24bppRgb);
 
-                byte[] vals = new byte[d.Stride * bmp.Height];
-                Marshal.Copy(d.Scan0, vals, 0, vals.Length);
+                byte[] vals = new byte[data.Stride * bmp.Height];
+                Marshal.Copy(data.Scan0, vals, 0, vals.Length);
 
                 for (int i = 0; i < vals.Length; i++)
                 {
-                    vals[i] = (byte)Math.Max(Math.Min(vals[i] + brgithBias, 255), 0);
+                    vals[i] = (byte)Math.Max(Math.Min(vals[i] + brightnessBias, 255), 0);
                 }
 
-                Marshal.Copy(vals, 0, d.Scan0, vals.Length);
+                Marshal.Copy(vals, 0, data.Scan0, vals.Length);
 
-                bmp.UnlockBits(d);
+                bmp.UnlockBits(data);
             }
 
             //on a disabled button, show a fade - towards the button's backcolour
             if (!Enabled && disableFade)
             {
-                using (Brush b = new SolidBrush(Color.FromArgb(128, BackColor)))
+                using (Brush fade = new SolidBrush(Color.FromArgb(128, BackColor)))
                 {
-                    g.FillRectangle(b, ClientRectangle);
+                    g.FillRectangle(fade, ClientRectangle);
                 }
             }
 
@@ -456,9 +455,9 @@ namespace Zalralix.UI
             byte[] blurredPixelValues = new byte[bmp.Width * bmp.Height * 4];
 
             //copy image into pixel values
-            BitmapData data1 = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-            BitmapData data2 = res.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
-            Marshal.Copy(data1.Scan0, pixelValues, 0, pixelValues.Length);
+            BitmapData sourceData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            BitmapData resultData = res.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            Marshal.Copy(sourceData.Scan0, pixelValues, 0, pixelValues.Length);
 
             //for each row
             for (int ypixel = 0; ypixel < bmp.Height; ypixel++)
@@ -469,13 +468,13 @@ namespace Zalralix.UI
                 {
                     //add up blurred amount, weighted by distance from the pixel being set
                     //eg. if there are three pixels, red, white, red - middle one would be red+(white-red)*0.5, and the more red would be 0.528 red, and 0.528 white
-                    int r = 0, g = 0, b = 0, a = 0, tw = 0;
+                    int r = 0, g = 0, b = 0, a = 0, totalWeight = 0;
                     for (int ir = -blur; ir <= blur; ir++)
                     {
                         int pixelAmount = (blur - Math.Abs(ir) + 2);
                         int x = xpixel + ir;
                         if (x < 0 || x >= bmp.Width) continue;
-                        tw += pixelAmount;
+                        totalWeight += pixelAmount;
 
                         r += pixelValues[(x + yp) * 4] * pixelAmount;
                         g += pixelValues[(x + yp) * 4 + 1] * pixelAmount;
@@ -484,10 +483,10 @@ namespace Zalralix.UI
                     }
 
                     //divide for the weighted average (e.g. if we had 0.528, with 0.528 and 1 weightings - total 2.056, then 0.528 is 25% of the average)
-                    blurredPixelValues[(xpixel + yp) * 4] = (byte)(r / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 1] = (byte)(g / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 2] = (byte)(b / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 3] = (byte)(a / tw);
+                    blurredPixelValues[(xpixel + yp) * 4] = (byte)(r / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 1] = (byte)(g / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 2] = (byte)(b / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 3] = (byte)(a / totalWeight);
 
                 }
             }
@@ -508,14 +507,14 @@ namespace Zalralix.UI
 
                     //add up blurred amount, weighted by distance from the pixel being set
                     //eg. if there are three pixels, red, white, red - middle one would be red+(white-red)*0.5, and the more red would be 0.528 red, and 0.528 white
-                    int r = 0, g = 0, b = 0, a = 0, tw = 0;
+                    int r = 0, g = 0, b = 0, a = 0, totalWeight = 0;
                     for (int jr = -blur; jr <= blur; jr++)
                     {
                         int pixelAmount = (blur - Math.Abs(jr) + 2);
                         int y = ypixel + jr;
                         if (y < 0 || y >= bmp.Height) continue;
                         y *= bmp.Width;
-                        tw += pixelAmount;
+                        totalWeight += pixelAmount;
 
                         r += pixelValues[(xpixel + y) * 4] * pixelAmount;
                         g += pixelValues[(xpixel + y) * 4 + 1] * pixelAmount;
@@ -525,19 +524,19 @@ namespace Zalralix.UI
                     int yp = ypixel * bmp.Width;
 
                     //divide for the weighted average (e.g. if we had 0.528, with 0.528 and 1 weightings - total 2.056, then 0.528 is 25% of the average)
-                    blurredPixelValues[(xpixel + yp) * 4] = (byte)(r / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 1] = (byte)(g / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 2] = (byte)(b / tw);
-                    blurredPixelValues[(xpixel + yp) * 4 + 3] = (byte)(a / tw);
+                    blurredPixelValues[(xpixel + yp) * 4] = (byte)(r / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 1] = (byte)(g / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 2] = (byte)(b / totalWeight);
+                    blurredPixelValues[(xpixel + yp) * 4 + 3] = (byte)(a / totalWeight);
                 }
             }
 
            
             //copy blurred pixels back into image, return it
-            Marshal.Copy(blurredPixelValues, 0, data2.Scan0, blurredPixelValues.Length);
+            Marshal.Copy(blurredPixelValues, 0, resultData.Scan0, blurredPixelValues.Length);
 
-            res.UnlockBits(data2);
-            bmp.UnlockBits(data1);
+            res.UnlockBits(resultData);
+            bmp.UnlockBits(sourceData);
 
             return res;
         }

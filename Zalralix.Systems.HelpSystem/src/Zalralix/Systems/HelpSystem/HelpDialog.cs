@@ -33,9 +33,9 @@ namespace Zalralix.Systems.HelpSystem
 		private System.Windows.Forms.Button Previous;
 		private System.Windows.Forms.Button Next;
 		private System.Windows.Forms.Button CloseButton;
-		private System.Windows.Forms.GroupBox groupBox1;
+		private System.Windows.Forms.GroupBox PageGroup;
 		private System.Windows.Forms.CheckBox NoShowAgain;
-		private System.Windows.Forms.PictureBox pictureBox1;
+		private System.Windows.Forms.PictureBox HelpImageFrame;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -77,7 +77,7 @@ namespace Zalralix.Systems.HelpSystem
 					doc.Load(s);
 				}
                 
-				helpHideList = (XmlElement)doc["hideHelp"];
+				helpHideList = doc["hideHelp"];
 			}
 		}
 
@@ -108,9 +108,9 @@ namespace Zalralix.Systems.HelpSystem
 				}
 				else
 				{
-					XmlAttribute a = helpHideList.OwnerDocument.CreateAttribute(XmlConvert.EncodeLocalName(file));
-					a.Value = (!value).ToString();
-					helpHideList.Attributes.Append(a);
+					XmlAttribute attribute = helpHideList.OwnerDocument.CreateAttribute(XmlConvert.EncodeLocalName(file));
+					attribute.Value = (!value).ToString();
+					helpHideList.Attributes.Append(attribute);
 				}
                 
 				using (System.IO.Stream s = ImgPersistance.Instance.CreateMachinePublicFile(helpHideFile))
@@ -265,15 +265,15 @@ namespace Zalralix.Systems.HelpSystem
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(HelpDialog));
             this.HelpImage = new System.Windows.Forms.WebBrowser();
             this.Title = new System.Windows.Forms.Label();
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.PageGroup = new System.Windows.Forms.GroupBox();
             this.NoShowAgain = new System.Windows.Forms.CheckBox();
             this.CloseButton = new System.Windows.Forms.Button();
             this.Next = new System.Windows.Forms.Button();
             this.Previous = new System.Windows.Forms.Button();
             this.HelpText = new System.Windows.Forms.Label();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.groupBox1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+            this.HelpImageFrame = new System.Windows.Forms.PictureBox();
+            this.PageGroup.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.HelpImageFrame)).BeginInit();
             this.SuspendLayout();
             // 
             // HelpImage
@@ -301,19 +301,19 @@ namespace Zalralix.Systems.HelpSystem
             this.Title.TabIndex = 1;
             this.Title.Text = "Title";
             // 
-            // groupBox1
+            // PageGroup
             // 
-            this.groupBox1.BackColor = System.Drawing.Color.Transparent;
-            this.groupBox1.Controls.Add(this.NoShowAgain);
-            this.groupBox1.Controls.Add(this.CloseButton);
-            this.groupBox1.Controls.Add(this.Next);
-            this.groupBox1.Controls.Add(this.Previous);
-            this.groupBox1.Controls.Add(this.HelpText);
-            this.groupBox1.Location = new System.Drawing.Point(8, 274);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(320, 222);
-            this.groupBox1.TabIndex = 2;
-            this.groupBox1.TabStop = false;
+            this.PageGroup.BackColor = System.Drawing.Color.Transparent;
+            this.PageGroup.Controls.Add(this.NoShowAgain);
+            this.PageGroup.Controls.Add(this.CloseButton);
+            this.PageGroup.Controls.Add(this.Next);
+            this.PageGroup.Controls.Add(this.Previous);
+            this.PageGroup.Controls.Add(this.HelpText);
+            this.PageGroup.Location = new System.Drawing.Point(8, 274);
+            this.PageGroup.Name = "PageGroup";
+            this.PageGroup.Size = new System.Drawing.Size(320, 222);
+            this.PageGroup.TabIndex = 2;
+            this.PageGroup.TabStop = false;
 
             // 
             // NoShowAgain
@@ -361,22 +361,22 @@ namespace Zalralix.Systems.HelpSystem
             this.HelpText.TabIndex = 0;
             this.HelpText.Text = "HelpText";
             // 
-            // pictureBox1
+            // HelpImageFrame
             // 
-            this.pictureBox1.BackColor = System.Drawing.Color.Navy;
-            this.pictureBox1.Location = new System.Drawing.Point(6, 30);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(324, 244);
-            this.pictureBox1.TabIndex = 3;
-            this.pictureBox1.TabStop = false;
+            this.HelpImageFrame.BackColor = System.Drawing.Color.Navy;
+            this.HelpImageFrame.Location = new System.Drawing.Point(6, 30);
+            this.HelpImageFrame.Name = "HelpImageFrame";
+            this.HelpImageFrame.Size = new System.Drawing.Size(324, 244);
+            this.HelpImageFrame.TabIndex = 3;
+            this.HelpImageFrame.TabStop = false;
             // 
             // HelpDialog
             // 
             this.ClientSize = new System.Drawing.Size(336, 506);
-            this.Controls.Add(this.groupBox1);
+            this.Controls.Add(this.PageGroup);
             this.Controls.Add(this.Title);
             this.Controls.Add(this.HelpImage);
-            this.Controls.Add(this.pictureBox1);
+            this.Controls.Add(this.HelpImageFrame);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -384,8 +384,8 @@ namespace Zalralix.Systems.HelpSystem
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Help System";
             this.TopMost = true;
-            this.groupBox1.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+            this.PageGroup.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.HelpImageFrame)).EndInit();
             this.ResumeLayout(false);
 
         }

@@ -23,8 +23,8 @@ namespace Zalralix.Systems.HelpSystem
         private int updateBarIterator;
         private bool updateBarColourSwap = false;
         private System.Windows.Forms.Timer timer;
-        private TextElement textElement1;
-        private Random r = new Random();
+        private TextElement LoadingText;
+        private Random random = new Random();
         private System.Windows.Forms.Panel LoadStrip;
         /// <summary>
         /// Required designer variable.
@@ -43,7 +43,7 @@ namespace Zalralix.Systems.HelpSystem
             timer.Interval = 25;
             timer.Tick += new EventHandler(timer_Tick);
             // The translated text replaces the designer's fixed caption.
-            this.textElement1.TextValue = ResourceLanguage.Translate("Loading");
+            this.LoadingText.TextValue = ResourceLanguage.Translate("Loading");
         }
 
         private void timer_Tick(object sender, EventArgs e)
@@ -59,10 +59,10 @@ namespace Zalralix.Systems.HelpSystem
                 // the panel wipes the strip until the next tick. The frame is built in a bitmap
                 // and drawn in one call so partial fills are never seen.
                 Graphics g = Graphics.FromHwnd(LoadStrip.Handle);
-                Bitmap b = new Bitmap(LoadStrip.Width, LoadStrip.Height);
-                Graphics og = Graphics.FromImage(b);
-                Rectangle r = LoadStrip.ClientRectangle;
-                r.X += updateBarIterator;
+                Bitmap frame = new Bitmap(LoadStrip.Width, LoadStrip.Height);
+                Graphics frameGraphics = Graphics.FromImage(frame);
+                Rectangle area = LoadStrip.ClientRectangle;
+                area.X += updateBarIterator;
                 Color swap = Color.Silver;
                 Color normal = BackColor;
 				
@@ -73,51 +73,51 @@ namespace Zalralix.Systems.HelpSystem
                     normal = tmp;
                 }
 
-                Brush lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, swap, normal, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
+                Brush lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(area, swap, normal, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
                 // The right part runs from the seam to the right edge. Its width becomes W -
                 // offset + 1, e.g. 108 - 20 + 1 = 89 starting at x 20.
-                r.Width -= updateBarIterator - 1;
-                if (r.Width > 0)
-                    og.FillRectangle(lbrush, r);
+                area.Width -= updateBarIterator - 1;
+                if (area.Width > 0)
+                    frameGraphics.FillRectangle(lbrush, area);
                 lbrush.Dispose();
                 // The left part uses a brush one strip wide that ends just past the seam, with the
                 // colours reversed. Both gradients then reach the swap colour at the seam, so the
                 // join does not show.
-                r.Width = LoadStrip.ClientSize.Width + 1;
-                r.X -= LoadStrip.ClientSize.Width;
-                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, normal, swap, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-                r.Width = updateBarIterator + 1;
-                r.X = 0;
-                if (r.Width > 0)
-                    og.FillRectangle(lbrush, r);
+                area.Width = LoadStrip.ClientSize.Width + 1;
+                area.X -= LoadStrip.ClientSize.Width;
+                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(area, normal, swap, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
+                area.Width = updateBarIterator + 1;
+                area.X = 0;
+                if (area.Width > 0)
+                    frameGraphics.FillRectangle(lbrush, area);
                 lbrush.Dispose();
 				
                 // The top and bottom halves fade into BackColor to shade the band vertically.
-                r = new Rectangle(0, 0, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
-                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, BackColor, Color.FromArgb(0, BackColor), System.Drawing.Drawing2D.LinearGradientMode.Vertical);
-                og.FillRectangle(lbrush, r);
+                area = new Rectangle(0, 0, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
+                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(area, BackColor, Color.FromArgb(0, BackColor), System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+                frameGraphics.FillRectangle(lbrush, area);
                 lbrush.Dispose();
-                r = new Rectangle(0, LoadStrip.ClientSize.Height / 2, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
-                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(r, Color.FromArgb(0, BackColor), BackColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
-                og.FillRectangle(lbrush, r);
+                area = new Rectangle(0, LoadStrip.ClientSize.Height / 2, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
+                lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(area, Color.FromArgb(0, BackColor), BackColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+                frameGraphics.FillRectangle(lbrush, area);
                 lbrush.Dispose();
 				
                 
                 // The outer quarters (27 of 108 pixels) fade into BackColor, so the band seems to
                 // come out of one edge and vanish into the other.
                 lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, LoadStrip.ClientSize.Width / 4, LoadStrip.ClientSize.Height), BackColor, Color.FromArgb(0, BackColor), System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-                og.FillRectangle(lbrush, new Rectangle(0, 0, (LoadStrip.ClientSize.Width / 4) - 2, LoadStrip.ClientSize.Height));
+                frameGraphics.FillRectangle(lbrush, new Rectangle(0, 0, (LoadStrip.ClientSize.Width / 4) - 2, LoadStrip.ClientSize.Height));
                 lbrush.Dispose();
 
                 lbrush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(LoadStrip.ClientSize.Width * 3 / 4, 0, LoadStrip.ClientSize.Width / 4, LoadStrip.ClientSize.Height), Color.FromArgb(0, BackColor), BackColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-                og.FillRectangle(lbrush, new Rectangle((LoadStrip.ClientSize.Width * 3 / 4) + 1, 0, (LoadStrip.ClientSize.Width / 4) - 1, LoadStrip.ClientSize.Height));
+                frameGraphics.FillRectangle(lbrush, new Rectangle((LoadStrip.ClientSize.Width * 3 / 4) + 1, 0, (LoadStrip.ClientSize.Width / 4) - 1, LoadStrip.ClientSize.Height));
                 lbrush.Dispose();
 				
-                og.Dispose();
+                frameGraphics.Dispose();
 				
-                g.DrawImage(b, 0, 0);
+                g.DrawImage(frame, 0, 0);
                 g.Dispose();
-                b.Dispose();
+                frame.Dispose();
 
                 // After each full sweep the colours flip, so the next pass runs the opposite
                 // shade.
@@ -177,25 +177,25 @@ namespace Zalralix.Systems.HelpSystem
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Loading));
-            this.textElement1 = new Zalralix.UI.TextElement();
+            this.LoadingText = new Zalralix.UI.TextElement();
             this.LoadStrip = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
-            // textElement1
+            // LoadingText
             // 
-            this.textElement1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.textElement1.DisableFade = false;
-            this.textElement1.Highlight = false;
-            this.textElement1.Location = new System.Drawing.Point(2, 4);
-            this.textElement1.Name = "textElement1";
-            this.textElement1.Size = new System.Drawing.Size(124, 26);
-            this.textElement1.TabIndex = 4;
-            this.textElement1.Tag2 = null;
-            this.textElement1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            this.textElement1.TextColour = System.Drawing.Color.WhiteSmoke;
-            this.textElement1.TextColour2 = ((System.Nullable<System.Drawing.Color>)(System.Drawing.Color.Gainsboro));
-            this.textElement1.TextFont = new System.Drawing.Font("Verdana", 18F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.textElement1.TextValue = "Loading";
+            this.LoadingText.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.LoadingText.DisableFade = false;
+            this.LoadingText.Highlight = false;
+            this.LoadingText.Location = new System.Drawing.Point(2, 4);
+            this.LoadingText.Name = "LoadingText";
+            this.LoadingText.Size = new System.Drawing.Size(124, 26);
+            this.LoadingText.TabIndex = 4;
+            this.LoadingText.Tag2 = null;
+            this.LoadingText.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.LoadingText.TextColour = System.Drawing.Color.WhiteSmoke;
+            this.LoadingText.TextColour2 = ((System.Nullable<System.Drawing.Color>)(System.Drawing.Color.Gainsboro));
+            this.LoadingText.TextFont = new System.Drawing.Font("Verdana", 18F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.LoadingText.TextValue = "Loading";
             // 
             // LoadStrip
             // 
@@ -211,7 +211,7 @@ namespace Zalralix.Systems.HelpSystem
             this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(128, 48);
-            this.Controls.Add(this.textElement1);
+            this.Controls.Add(this.LoadingText);
             this.Controls.Add(this.LoadStrip);
             this.DoubleBuffered = true;
             this.ForeColor = System.Drawing.SystemColors.ControlText;
