@@ -32,17 +32,17 @@ namespace Zalralix.FrontEnd
             this.DescriptionTextElement = new Zalralix.UI.TextElement();
             this.NameElement = new Zalralix.UI.TextElement();
             this.ImageElement = new Zalralix.UI.PictureElement();
-            this.panel1 = new System.Windows.Forms.Panel();
+            this.PricePanel = new System.Windows.Forms.Panel();
             this.PriceTextElement = new Zalralix.UI.TextElement();
-            this.panel2 = new System.Windows.Forms.Panel();
+            this.CategoryPanel = new System.Windows.Forms.Panel();
             this.CategoryElementB = new Zalralix.UI.TextElement();
             this.CategoryElementA = new Zalralix.UI.TextElement();
-            this.panel3 = new System.Windows.Forms.Panel();
+            this.DatePanel = new System.Windows.Forms.Panel();
             this.DateTextElement = new Zalralix.UI.TextElement();
             this.NamePanel.SuspendLayout();
-            this.panel1.SuspendLayout();
-            this.panel2.SuspendLayout();
-            this.panel3.SuspendLayout();
+            this.PricePanel.SuspendLayout();
+            this.CategoryPanel.SuspendLayout();
+            this.DatePanel.SuspendLayout();
             this.SuspendLayout();
             // 
             // NamePanel
@@ -98,14 +98,14 @@ namespace Zalralix.FrontEnd
             this.ImageElement.Size = new System.Drawing.Size(48, 42);
             this.ImageElement.TabIndex = 0;
             // 
-            // panel1
+            // PricePanel
             // 
-            this.panel1.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
-            this.panel1.Controls.Add(this.PriceTextElement);
-            this.panel1.Location = new System.Drawing.Point(290, 2);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(64, 44);
-            this.panel1.TabIndex = 2;
+            this.PricePanel.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
+            this.PricePanel.Controls.Add(this.PriceTextElement);
+            this.PricePanel.Location = new System.Drawing.Point(290, 2);
+            this.PricePanel.Name = "PricePanel";
+            this.PricePanel.Size = new System.Drawing.Size(64, 44);
+            this.PricePanel.TabIndex = 2;
             // 
             // PriceTextElement
             // 
@@ -125,15 +125,15 @@ namespace Zalralix.FrontEnd
             this.PriceTextElement.TextFont = new System.Drawing.Font("Verdana", 24F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.PriceTextElement.TextValue = "$4.00";
             // 
-            // panel2
+            // CategoryPanel
             // 
-            this.panel2.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
-            this.panel2.Controls.Add(this.CategoryElementB);
-            this.panel2.Controls.Add(this.CategoryElementA);
-            this.panel2.Location = new System.Drawing.Point(356, 2);
-            this.panel2.Name = "panel2";
-            this.panel2.Size = new System.Drawing.Size(64, 44);
-            this.panel2.TabIndex = 3;
+            this.CategoryPanel.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
+            this.CategoryPanel.Controls.Add(this.CategoryElementB);
+            this.CategoryPanel.Controls.Add(this.CategoryElementA);
+            this.CategoryPanel.Location = new System.Drawing.Point(356, 2);
+            this.CategoryPanel.Name = "CategoryPanel";
+            this.CategoryPanel.Size = new System.Drawing.Size(64, 44);
+            this.CategoryPanel.TabIndex = 3;
             // 
             // CategoryElementB
             // 
@@ -169,14 +169,14 @@ namespace Zalralix.FrontEnd
             this.CategoryElementA.TextFont = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.CategoryElementA.TextValue = "abc";
             // 
-            // panel3
+            // DatePanel
             // 
-            this.panel3.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
-            this.panel3.Controls.Add(this.DateTextElement);
-            this.panel3.Location = new System.Drawing.Point(422, 2);
-            this.panel3.Name = "panel3";
-            this.panel3.Size = new System.Drawing.Size(64, 44);
-            this.panel3.TabIndex = 4;
+            this.DatePanel.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
+            this.DatePanel.Controls.Add(this.DateTextElement);
+            this.DatePanel.Location = new System.Drawing.Point(422, 2);
+            this.DatePanel.Name = "DatePanel";
+            this.DatePanel.Size = new System.Drawing.Size(64, 44);
+            this.DatePanel.TabIndex = 4;
             // 
             // DateTextElement
             // 
@@ -200,16 +200,16 @@ namespace Zalralix.FrontEnd
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.FromArgb(72, 72, 72);
-            this.Controls.Add(this.panel3);
-            this.Controls.Add(this.panel2);
-            this.Controls.Add(this.panel1);
+            this.Controls.Add(this.DatePanel);
+            this.Controls.Add(this.CategoryPanel);
+            this.Controls.Add(this.PricePanel);
             this.Controls.Add(this.NamePanel);
             this.Name = "ModuleItem2";
             this.Size = new System.Drawing.Size(490, 48);
             this.NamePanel.ResumeLayout(false);
-            this.panel1.ResumeLayout(false);
-            this.panel2.ResumeLayout(false);
-            this.panel3.ResumeLayout(false);
+            this.PricePanel.ResumeLayout(false);
+            this.CategoryPanel.ResumeLayout(false);
+            this.DatePanel.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }
@@ -220,9 +220,9 @@ namespace Zalralix.FrontEnd
         private System.Windows.Forms.Panel NamePanel;
         private Zalralix.UI.TextElement DescriptionTextElement;
         private Zalralix.UI.TextElement NameElement;
-        private System.Windows.Forms.Panel panel1;
-        private System.Windows.Forms.Panel panel2;
-        private System.Windows.Forms.Panel panel3;
+        private System.Windows.Forms.Panel PricePanel;
+        private System.Windows.Forms.Panel CategoryPanel;
+        private System.Windows.Forms.Panel DatePanel;
         private Zalralix.UI.TextElement PriceTextElement;
         private Zalralix.UI.TextElement CategoryElementA;
         private Zalralix.UI.TextElement CategoryElementB;

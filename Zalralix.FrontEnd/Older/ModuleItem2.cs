@@ -74,9 +74,9 @@ namespace Zalralix.FrontEnd
             {
                 BackColor = Color.FromArgb(82,87,94);
                 NamePanel.BackColor = Color.FromArgb(62, 67, 74);
-                panel1.BackColor = Color.FromArgb(62, 67, 74);
-                panel2.BackColor = Color.FromArgb(62, 67, 74);
-                panel3.BackColor = Color.FromArgb(62, 67, 74);
+                PricePanel.BackColor = Color.FromArgb(62, 67, 74);
+                CategoryPanel.BackColor = Color.FromArgb(62, 67, 74);
+                DatePanel.BackColor = Color.FromArgb(62, 67, 74);
             }
 
             if (p != null && p.UnsupportedThirdParty)
@@ -131,22 +131,22 @@ namespace Zalralix.FrontEnd
             Width = width;
             Height = height;
             float fr = 0.136f;
-            panel3.Width = (int)(dWidth*fr);
-            panel3.Height = height - 2;
-            panel3.Location = new Point(width - panel3.Width - 1, 1);
-            panel2.Width = (int)(dWidth * fr);
-            panel2.Height = height - 2;
-            panel2.Location = new Point(width - panel3.Width*2 - 3, 1);
-            panel1.Width = (int)(dWidth * fr);
-            panel1.Height = height - 2;
-            panel1.Location = new Point(width - panel3.Width*3 - 5, 1);
+            DatePanel.Width = (int)(dWidth*fr);
+            DatePanel.Height = height - 2;
+            DatePanel.Location = new Point(width - DatePanel.Width - 1, 1);
+            CategoryPanel.Width = (int)(dWidth * fr);
+            CategoryPanel.Height = height - 2;
+            CategoryPanel.Location = new Point(width - DatePanel.Width*2 - 3, 1);
+            PricePanel.Width = (int)(dWidth * fr);
+            PricePanel.Height = height - 2;
+            PricePanel.Location = new Point(width - DatePanel.Width*3 - 5, 1);
 
             // Must be computed before NamePanel is resized, from the designer height 44: 42*48/42
             // - 42 = 6. This extra width keeps the image at the designer's 48:42 proportions.
             int i = ((NamePanel.Height - 2) * 48 / 42) - (NamePanel.Height - 2);
 
             NamePanel.Location = new Point(1, 1);
-            NamePanel.Width = panel1.Location.X - 3;
+            NamePanel.Width = PricePanel.Location.X - 3;
             NamePanel.Height = height - 2;
 
             ImageElement.Width = NamePanel.Height - 2 + i;
@@ -160,26 +160,26 @@ namespace Zalralix.FrontEnd
             DescriptionTextElement.Width = NamePanel.Width - DescriptionTextElement.Location.X-i;
             DescriptionTextElement.Height = height / 4;
 
-            PriceTextElement.Location = new Point(2, 3 + panel3.Height / 5);
-            PriceTextElement.Width = panel3.Width - 4;
-            PriceTextElement.Height = panel3.Height / 2;
+            PriceTextElement.Location = new Point(2, 3 + DatePanel.Height / 5);
+            PriceTextElement.Width = DatePanel.Width - 4;
+            PriceTextElement.Height = DatePanel.Height / 2;
                  
-            DateTextElement.Location = new Point(0,5 + panel3.Height / 4);
+            DateTextElement.Location = new Point(0,5 + DatePanel.Height / 4);
             // Leaves room for a scrollbar: for width 490 the date column loses 14px.
             if (scrollVisible)
-                DateTextElement.Width = panel3.Width - width * 15 / 500;
+                DateTextElement.Width = DatePanel.Width - width * 15 / 500;
             else
-                DateTextElement.Width = panel3.Width;
+                DateTextElement.Width = DatePanel.Width;
 
-            DateTextElement.Height = panel3.Height / 3;
+            DateTextElement.Height = DatePanel.Height / 3;
             
-            CategoryElementA.Location = new Point(2, 4 + panel3.Height / 10+panel3.Height/20);
-            CategoryElementA.Width = panel3.Width - 4;
-            CategoryElementA.Height = panel3.Height / 3-2;
+            CategoryElementA.Location = new Point(2, 4 + DatePanel.Height / 10+DatePanel.Height/20);
+            CategoryElementA.Width = DatePanel.Width - 4;
+            CategoryElementA.Height = DatePanel.Height / 3-2;
 
-            CategoryElementB.Location = new Point(2, 4 + panel3.Height / 2 - panel3.Height / 10+panel3.Height / 20);
-            CategoryElementB.Width = panel3.Width - 4;
-            CategoryElementB.Height = panel3.Height / 3 - 2;
+            CategoryElementB.Location = new Point(2, 4 + DatePanel.Height / 2 - DatePanel.Height / 10+DatePanel.Height / 20);
+            CategoryElementB.Width = DatePanel.Width - 4;
+            CategoryElementB.Height = DatePanel.Height / 3 - 2;
 
             ResumeLayout();
         }

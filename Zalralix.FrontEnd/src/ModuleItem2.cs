@@ -23,9 +23,9 @@ namespace Zalralix.FrontEnd
 		private Panel NamePanel;
 		private TextElement DescriptionTextElement;
 		private TextElement NameElement;
-		private Panel panel1;
-		private Panel panel2;
-		private Panel panel3;
+		private Panel PricePanel;
+		private Panel CategoryPanel;
+		private Panel DatePanel;
 		private TextElement PriceTextElement;
 		private TextElement CategoryElementA;
 		private TextElement CategoryElementB;
@@ -86,9 +86,9 @@ namespace Zalralix.FrontEnd
 					// Logged-out users see only the name panel, stretched across the whole row.
 					if(!ImgPersistance.UserLoggedIn )
 					{
-						panel1.Visible = false;
-						panel2.Visible = false;
-						panel3.Visible = false;
+						PricePanel.Visible = false;
+						CategoryPanel.Visible = false;
+						DatePanel.Visible = false;
 						NamePanel.Width = this.Width;
 					}
 
@@ -125,9 +125,9 @@ namespace Zalralix.FrontEnd
 			{
 				this.BackColor = Color.FromArgb(82, 87, 94);
 				NamePanel.BackColor = Color.FromArgb(62, 67, 74);
-				panel1.BackColor = Color.FromArgb(62, 67, 74);
-				panel2.BackColor = Color.FromArgb(62, 67, 74);
-				panel3.BackColor = Color.FromArgb(62, 67, 74);
+				PricePanel.BackColor = Color.FromArgb(62, 67, 74);
+				CategoryPanel.BackColor = Color.FromArgb(62, 67, 74);
+				DatePanel.BackColor = Color.FromArgb(62, 67, 74);
 			}
 
 			if (p != null && p.UnsupportedThirdParty == true)
@@ -188,20 +188,20 @@ namespace Zalralix.FrontEnd
 
 			float panelWidth = .136F;
 
-			// Panel 3 - Date
-			panel3.Width = (int)(widthF * panelWidth);
-			panel3.Height = height - 2;
-			panel3.Location = new Point(width - panel3.Width - 1, 1);
+			// Date panel
+			DatePanel.Width = (int)(widthF * panelWidth);
+			DatePanel.Height = height - 2;
+			DatePanel.Location = new Point(width - DatePanel.Width - 1, 1);
 			
-			// Panel 2 - Categori
-			panel2.Width = (int)(widthF * panelWidth);
-			panel2.Height = height - 2;
-			panel2.Location = new Point(width - panel3.Width * 2 - 3, 1);
+			// Category panel
+			CategoryPanel.Width = (int)(widthF * panelWidth);
+			CategoryPanel.Height = height - 2;
+			CategoryPanel.Location = new Point(width - DatePanel.Width * 2 - 3, 1);
 
-			// Panel 1 - Price
-			panel1.Width = (int)(widthF * panelWidth);
-			panel1.Height = height - 2;
-			panel1.Location = new Point(width - panel3.Width * 3 - 5, 1);
+			// Price panel
+			PricePanel.Width = (int)(widthF * panelWidth);
+			PricePanel.Height = height - 2;
+			PricePanel.Location = new Point(width - DatePanel.Width * 3 - 5, 1);
 			
 			// Name Panel
 			int differenceInHeight = ((NamePanel.Height - 2) * 48 / 42) -
@@ -209,7 +209,7 @@ namespace Zalralix.FrontEnd
 			// differenceInHeight above uses NamePanel's height before the resize below. With the
 			// designer height 44 it is 42*48/42-42 = 6, widening the image to a 48:42 ratio.
 			NamePanel.Location = new Point(1, 1);
-			NamePanel.Width = panel1.Location.X - 3;
+			NamePanel.Width = PricePanel.Location.X - 3;
 			NamePanel.Height = height - 2;
 
 			// Image Element
@@ -229,30 +229,30 @@ namespace Zalralix.FrontEnd
 			DescriptionTextElement.Height = height / 4;
 			
 			// Coin Element
-			PriceTextElement.Location = new Point(2, 3 + panel3.Height / 5);
-			PriceTextElement.Width = panel3.Width - 4;
-			PriceTextElement.Height = panel3.Height / 2;
+			PriceTextElement.Location = new Point(2, 3 + DatePanel.Height / 5);
+			PriceTextElement.Width = DatePanel.Width - 4;
+			PriceTextElement.Height = DatePanel.Height / 2;
 
 			// Date Element
-			DateTextElement.Location = new Point(0, 5 + panel3.Height / 4);
+			DateTextElement.Location = new Point(0, 5 + DatePanel.Height / 4);
 			// Leaves room for the scrollbar: width 490 takes 490*15/500 = 14px off the date cell.
 			if (scrollVisible == true)
-				DateTextElement.Width = panel3.Width - width * 15 / 500;
+				DateTextElement.Width = DatePanel.Width - width * 15 / 500;
 			else
-				DateTextElement.Width = panel3.Width;
-			DateTextElement.Height = panel3.Height / 3;
+				DateTextElement.Width = DatePanel.Width;
+			DateTextElement.Height = DatePanel.Height / 3;
 			
 			// Category Element
-			CategoryElementA.Location = new Point(2, 4 + panel3.Height / 10 + panel3.Height / 20);
-			// Uses panel3's size for a panel2 child, since all three columns share width and
-			// height.
-			CategoryElementA.Width = panel3.Width - 4;
-			CategoryElementA.Height = panel3.Height / 3 - 2;
+			CategoryElementA.Location = new Point(2, 4 + DatePanel.Height / 10 + DatePanel.Height / 20);
+			// Uses DatePanel's size for a CategoryPanel child, since all three columns share
+			// width and height.
+			CategoryElementA.Width = DatePanel.Width - 4;
+			CategoryElementA.Height = DatePanel.Height / 3 - 2;
 
 			// Category Element
-			CategoryElementB.Location = new Point(2, 4 + panel3.Height / 2 - panel3.Height / 10 + panel3.Height / 20);
-			CategoryElementB.Width = panel3.Width - 4;
-			CategoryElementB.Height = panel3.Height / 3 - 2;
+			CategoryElementB.Location = new Point(2, 4 + DatePanel.Height / 2 - DatePanel.Height / 10 + DatePanel.Height / 20);
+			CategoryElementB.Width = DatePanel.Width - 4;
+			CategoryElementB.Height = DatePanel.Height / 3 - 2;
 
 			// Pairs with SuspendLayout above so that all resizes apply in one layout pass.
 			this.ResumeLayout();
@@ -284,17 +284,17 @@ namespace Zalralix.FrontEnd
 			this.DescriptionTextElement = new TextElement();
 			this.NameElement = new TextElement();
 			this.ImageElement = new UI.PictureElement();
-			this.panel1 = new System.Windows.Forms.Panel();
+			this.PricePanel = new System.Windows.Forms.Panel();
 			this.PriceTextElement = new TextElement();
-			this.panel2 = new System.Windows.Forms.Panel();
+			this.CategoryPanel = new System.Windows.Forms.Panel();
 			this.CategoryElementB = new Zalralix.UI.TextElement();
 			this.CategoryElementA = new Zalralix.UI.TextElement();
-			this.panel3 = new System.Windows.Forms.Panel();
+			this.DatePanel = new System.Windows.Forms.Panel();
 			this.DateTextElement = new TextElement();
 			this.NamePanel.SuspendLayout();
-			this.panel1.SuspendLayout();
-			this.panel2.SuspendLayout();
-			this.panel3.SuspendLayout();
+			this.PricePanel.SuspendLayout();
+			this.CategoryPanel.SuspendLayout();
+			this.DatePanel.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// NamePanel
@@ -350,14 +350,14 @@ namespace Zalralix.FrontEnd
 			this.ImageElement.Size = new System.Drawing.Size(48, 42);
 			this.ImageElement.TabIndex = 0;
 			// 
-			// panel1
+			// PricePanel
 			// 
-			this.panel1.BackColor = Color.FromArgb(68, 68, 68);
-			this.panel1.Controls.Add(this.PriceTextElement);
-			this.panel1.Location = new System.Drawing.Point(290, 2);
-			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(64, 44);
-			this.panel1.TabIndex = 2;
+			this.PricePanel.BackColor = Color.FromArgb(68, 68, 68);
+			this.PricePanel.Controls.Add(this.PriceTextElement);
+			this.PricePanel.Location = new System.Drawing.Point(290, 2);
+			this.PricePanel.Name = "PricePanel";
+			this.PricePanel.Size = new System.Drawing.Size(64, 44);
+			this.PricePanel.TabIndex = 2;
 			// 
 			// PriceTextElement
 			// 
@@ -377,15 +377,15 @@ namespace Zalralix.FrontEnd
 			this.PriceTextElement.TextFont = new System.Drawing.Font("Verdana", 24F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 			this.PriceTextElement.TextValue = "$4.00";
 			// 
-			// panel2
+			// CategoryPanel
 			// 
-			this.panel2.BackColor = Color.FromArgb(68, 68, 68);
-			this.panel2.Controls.Add(this.CategoryElementB);
-			this.panel2.Controls.Add(this.CategoryElementA);
-			this.panel2.Location = new System.Drawing.Point(356, 2);
-			this.panel2.Name = "panel2";
-			this.panel2.Size = new System.Drawing.Size(64, 44);
-			this.panel2.TabIndex = 3;
+			this.CategoryPanel.BackColor = Color.FromArgb(68, 68, 68);
+			this.CategoryPanel.Controls.Add(this.CategoryElementB);
+			this.CategoryPanel.Controls.Add(this.CategoryElementA);
+			this.CategoryPanel.Location = new System.Drawing.Point(356, 2);
+			this.CategoryPanel.Name = "CategoryPanel";
+			this.CategoryPanel.Size = new System.Drawing.Size(64, 44);
+			this.CategoryPanel.TabIndex = 3;
 			// 
 			// CategoryElementB
 			// 
@@ -421,14 +421,14 @@ namespace Zalralix.FrontEnd
 			this.CategoryElementA.TextFont = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 			this.CategoryElementA.TextValue = "abc";
 			// 
-			// panel3
+			// DatePanel
 			// 
-			this.panel3.BackColor = Color.FromArgb(68, 68, 68);
-			this.panel3.Controls.Add(this.DateTextElement);
-			this.panel3.Location = new System.Drawing.Point(422, 2);
-			this.panel3.Name = "panel3";
-			this.panel3.Size = new System.Drawing.Size(64, 44);
-			this.panel3.TabIndex = 4;
+			this.DatePanel.BackColor = Color.FromArgb(68, 68, 68);
+			this.DatePanel.Controls.Add(this.DateTextElement);
+			this.DatePanel.Location = new System.Drawing.Point(422, 2);
+			this.DatePanel.Name = "DatePanel";
+			this.DatePanel.Size = new System.Drawing.Size(64, 44);
+			this.DatePanel.TabIndex = 4;
 			// 
 			// DateTextElement
 			// 
@@ -452,16 +452,16 @@ namespace Zalralix.FrontEnd
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.BackColor = Color.FromArgb(72, 72, 72);
-			this.Controls.Add(this.panel3);
-			this.Controls.Add(this.panel2);
-			this.Controls.Add(this.panel1);
+			this.Controls.Add(this.DatePanel);
+			this.Controls.Add(this.CategoryPanel);
+			this.Controls.Add(this.PricePanel);
 			this.Controls.Add(this.NamePanel);
 			this.Name = "ModuleItem2";
 			this.Size = new System.Drawing.Size(490, 48);
 			this.NamePanel.ResumeLayout(false);
-			this.panel1.ResumeLayout(false);
-			this.panel2.ResumeLayout(false);
-			this.panel3.ResumeLayout(false);
+			this.PricePanel.ResumeLayout(false);
+			this.CategoryPanel.ResumeLayout(false);
+			this.DatePanel.ResumeLayout(false);
 			this.ResumeLayout(false);
 
 		}
