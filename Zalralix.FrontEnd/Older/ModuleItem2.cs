@@ -29,10 +29,10 @@ namespace Zalralix.FrontEnd
                 string date = p.Date.ToString("d", Thread.CurrentThread.CurrentCulture);
                 // Shortens the year to two digits in the culture's short date, e.g. 2007 gives
                 // "07" and 2015 gives "15".
-                string photoYear = p.Date.Year - 2000 + "";
+                string Year = p.Date.Year - 2000 + "";
                 if (p.Date.Year < 2010)
-                    photoYear = "0" + photoYear;
-                date = date.Replace(p.Date.Year.ToString(), photoYear);
+                    Year = "0" + Year;
+                date = date.Replace(p.Date.Year.ToString(), Year);
 
                 DateTextElement.TextValue = date;
 
@@ -130,34 +130,34 @@ namespace Zalralix.FrontEnd
             SuspendLayout();
             Width = width;
             Height = height;
-            float fr = 0.136f;
-            DatePanel.Width = (int)(dWidth*fr);
+            float panelWidth = 0.136f;
+            DatePanel.Width = (int)(dWidth*panelWidth);
             DatePanel.Height = height - 2;
             DatePanel.Location = new Point(width - DatePanel.Width - 1, 1);
-            CategoryPanel.Width = (int)(dWidth * fr);
+            CategoryPanel.Width = (int)(dWidth * panelWidth);
             CategoryPanel.Height = height - 2;
             CategoryPanel.Location = new Point(width - DatePanel.Width*2 - 3, 1);
-            PricePanel.Width = (int)(dWidth * fr);
+            PricePanel.Width = (int)(dWidth * panelWidth);
             PricePanel.Height = height - 2;
             PricePanel.Location = new Point(width - DatePanel.Width*3 - 5, 1);
 
             // Must be computed before NamePanel is resized, from the designer height 44: 42*48/42
             // - 42 = 6. This extra width keeps the image at the designer's 48:42 proportions.
-            int i = ((NamePanel.Height - 2) * 48 / 42) - (NamePanel.Height - 2);
+            int differenceInHeight = ((NamePanel.Height - 2) * 48 / 42) - (NamePanel.Height - 2);
 
             NamePanel.Location = new Point(1, 1);
             NamePanel.Width = PricePanel.Location.X - 3;
             NamePanel.Height = height - 2;
 
-            ImageElement.Width = NamePanel.Height - 2 + i;
+            ImageElement.Width = NamePanel.Height - 2 + differenceInHeight;
             ImageElement.Height = NamePanel.Height - 2;
 
-            NameElement.Location = new Point(height + i, 1);
-            NameElement.Width = NamePanel.Width - height - i;
+            NameElement.Location = new Point(height + differenceInHeight, 1);
+            NameElement.Width = NamePanel.Width - height - differenceInHeight;
             NameElement.Height = NamePanel.Height / 2;
 
-            DescriptionTextElement.Location = new Point(height + height / 16+i, height / 2);
-            DescriptionTextElement.Width = NamePanel.Width - DescriptionTextElement.Location.X-i;
+            DescriptionTextElement.Location = new Point(height + height / 16+differenceInHeight, height / 2);
+            DescriptionTextElement.Width = NamePanel.Width - DescriptionTextElement.Location.X-differenceInHeight;
             DescriptionTextElement.Height = height / 4;
 
             PriceTextElement.Location = new Point(2, 3 + DatePanel.Height / 5);

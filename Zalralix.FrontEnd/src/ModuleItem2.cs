@@ -53,10 +53,10 @@ namespace Zalralix.FrontEnd
 				CategoryElementB.TextValue = p.CategoryMinor;
 
 				// Stays blank when there is no date, so the date cell shows nothing.
-				string d = " ";
+				string date = " ";
 
 				if (p.Date != null)
-					d = Zalralix.Resources.ResourceManager.GetDate(p.Date);
+					date = Zalralix.Resources.ResourceManager.GetDate(p.Date);
 
 				if (p.Date != null)
 				{
@@ -69,10 +69,10 @@ namespace Zalralix.FrontEnd
 
 					// Every occurrence of the four-digit year is swapped, for example "4/04/2006"
 					// becomes "4/04/06".
-					d = d.Replace(p.Date.Year.ToString(), Year);
+					date = date.Replace(p.Date.Year.ToString(), Year);
 				}
 
-				DateTextElement.TextValue = d;
+				DateTextElement.TextValue = date;
 
 				// Price
 				if (p.Owned == true || p.Price == 500)
