@@ -16,7 +16,7 @@ namespace Zalralix.FrontEnd
         private ModuleItem2 item;
         private bool downloading;
         private bool eventHooked;
-        private Product p;
+        private Product product;
         internal static bool scrollVisible;
 
         public event EventHandler KeyClick;
@@ -28,22 +28,22 @@ namespace Zalralix.FrontEnd
         /// row starts in downloading mode, so Rejig keeps and reuses one ModuleItem2 for progress
         /// updates.
         /// </summary>
-        public ModuleItemContainer(Product p)
+        public ModuleItemContainer(Product product)
         {
-            this.p = p;
-            p.ImageDownloadedThumb += new EventHandler(p_ImageDownloaded);
+            this.product = product;
+            product.ImageDownloadedThumb += new EventHandler(product_ImageDownloaded);
             InitializeComponent();
 
             this.DoubleBuffered = true;
 
             this.BackColor = Color.FromArgb(68,68,68);
 
-            if (p.Owned)
+            if (product.Owned)
             {
-                if (!p.ModuleInstalled)
+                if (!product.ModuleInstalled)
                 {
                     eventHooked = true;
-                    p.InstallModule.ProgressUpdated += new EventHandler(InstallModule_ProgressUpdated);
+                    product.InstallModule.ProgressUpdated += new EventHandler(InstallModule_ProgressUpdated);
                     downloading = true;
                 }
             }
@@ -60,13 +60,13 @@ namespace Zalralix.FrontEnd
             {
                 this.BeginInvoke((EventHandler)delegate(object c, EventArgs h)
                 {
-                    if (p.InstallModule.Completed || p.InstallModule.Failed)
+                    if (product.InstallModule.Completed || product.InstallModule.Failed)
                     {
 
                         downloading = false;
                         eventHooked = false;
                         item = null;
-                        p.InstallModule.ProgressUpdated -= InstallModule_ProgressUpdated;
+                        product.InstallModule.ProgressUpdated -= InstallModule_ProgressUpdated;
                     }
                     Rejig();
                     Invalidate();
@@ -81,7 +81,7 @@ namespace Zalralix.FrontEnd
             if (Focused & Highlight)
                 if (e.KeyChar == ' ' || e.KeyChar == '\n' || e.KeyChar == '\r')
                     if (KeyClick != null)
-                        KeyClick(p, EventArgs.Empty);
+                        KeyClick(product, EventArgs.Empty);
             
         
             base.OnKeyPress(e);
@@ -92,9 +92,9 @@ namespace Zalralix.FrontEnd
         /// Rejig build a new ModuleItem2, which fetches the thumbnail again instead of reusing one
         /// that may hold the placeholder.
         /// </summary>
-        private void p_ImageDownloaded(object sender, EventArgs e)
+        private void product_ImageDownloaded(object sender, EventArgs e)
         {
-            p.ImageDownloadedThumb -= p_ImageDownloaded;
+            product.ImageDownloadedThumb -= product_ImageDownloaded;
             eventHooked = false;
             if (this.InvokeRequired && !this.IsDisposed)
             {
@@ -115,7 +115,7 @@ namespace Zalralix.FrontEnd
 
         public Product Product
         {
-            get { return p; }
+            get { return product; }
         }
 
         public bool IsSelected
@@ -151,7 +151,7 @@ namespace Zalralix.FrontEnd
         /// </summary>
         void UpdateHighlight()
         {
-            if (!p.Owned && ImgPersistance.UserLoggedInWithoutPassword)
+            if (!product.Owned && ImgPersistance.UserLoggedInWithoutPassword)
                 Enabled = false;
             else
                 Enabled = true;
@@ -160,8 +160,8 @@ namespace Zalralix.FrontEnd
             {
                 if (image != null)
                 {
-                    Bitmap nb = new Bitmap(image.Width, image.Height);
-                    Graphics g = Graphics.FromImage(nb);
+                    Bitmap highlighted = new Bitmap(image.Width, image.Height);
+                    Graphics g = Graphics.FromImage(highlighted);
                     g.DrawImage(image, 0, 0);
 
                     Brush b = null;
@@ -182,7 +182,7 @@ namespace Zalralix.FrontEnd
                     // The composed copy it replaces is freed, never the cached image itself.
                     if (BackgroundImage != null && BackgroundImage != image)
                         BackgroundImage.Dispose();
-                    BackgroundImage = nb;
+                    BackgroundImage = highlighted;
                 } 
             }
             else
@@ -191,7 +191,7 @@ namespace Zalralix.FrontEnd
                 if (BackgroundImage != null && BackgroundImage != image)
                     BackgroundImage.Dispose();
 
-                if (!p.Owned && ImgPersistance.UserLoggedInWithoutPassword)
+                if (!product.Owned && ImgPersistance.UserLoggedInWithoutPassword)
                 {
                     // imageRefreshed makes the 160-alpha dimming apply once per rendered image;
                     // painting it again would stack and darken further. Rejig resets the flag.
@@ -260,39 +260,39 @@ namespace Zalralix.FrontEnd
         /// </summary>
         void Rejig()
         {
-            ModuleItem2 ni = item;
+            ModuleItem2 drawnItem = item;
 
             if (downloading)
             {
-                if (ni == null || ni.Width != Width || ni.Height != Height)
+                if (drawnItem == null || drawnItem.Width != Width || drawnItem.Height != Height)
                 {
-                    ni = new ModuleItem2(p, this.Width, this.Height,scrollVisible);
+                    drawnItem = new ModuleItem2(product, this.Width, this.Height,scrollVisible);
                 }
-                item = ni;
+                item = drawnItem;
                 // DownloadPercent is scaled to a fraction for P00: 37 becomes 0.37, shown as a
                 // whole percentage.
-                item.PriceText = string.Format("{0:P00}",(0.01f * p.InstallModule.DownloadPercent));
+                item.PriceText = string.Format("{0:P00}",(0.01f * product.InstallModule.DownloadPercent));
             }
             else
             {
-                ni = new ModuleItem2(p, this.Width, this.Height, scrollVisible);
+                drawnItem = new ModuleItem2(product, this.Width, this.Height, scrollVisible);
             }
             // Hooks progress at most once, for an owned, uninstalled module whose install exists
             // and has not failed.
             if (!eventHooked)
             {
-                if (p.Owned)
+                if (product.Owned)
                 {
-                    if (!p.ModuleInstalled)
+                    if (!product.ModuleInstalled)
                     {
-                        if (p.InstallModule != null)
+                        if (product.InstallModule != null)
                         {
-                            if(!p.InstallModule.Failed)
+                            if(!product.InstallModule.Failed)
                             {
                                 eventHooked = true;
                                 // The thumbnail handler clears eventHooked too, so a hook made before is removed first.
-                                p.InstallModule.ProgressUpdated -= InstallModule_ProgressUpdated;
-                                p.InstallModule.ProgressUpdated += new EventHandler(InstallModule_ProgressUpdated);
+                                product.InstallModule.ProgressUpdated -= InstallModule_ProgressUpdated;
+                                product.InstallModule.ProgressUpdated += new EventHandler(InstallModule_ProgressUpdated);
                             }
                         }
                     }
@@ -309,34 +309,35 @@ namespace Zalralix.FrontEnd
             }
             image = new Bitmap(Width, Height);
             imageRefreshed = true;
-            ni.DrawToBitmap(image, this.ClientRectangle);
+            drawnItem.DrawToBitmap(image, this.ClientRectangle);
             if (Type.GetType("Mono.Runtime") != null)
-                DrawControlsOn(ni, image, Point.Empty);
+                DrawControlsOn(drawnItem, image, Point.Empty);
             // The badge marks products dated within the last 14 days and exists only for English.
-            if (DateTime.Now - p.Date < new TimeSpan(14, 0, 0, 0,0))
+            if (DateTime.Now - product.Date < new TimeSpan(14, 0, 0, 0,0))
             {
-                Image ss = null;
+                Image badge = null;
                 if(ResourceLanguage.CurrentLanguage == "eng")
                 {
-                    ss = global::Zalralix.FrontEnd.Frontend2_res.new_module;
+                    badge = global::Zalralix.FrontEnd.Frontend2_res.new_module;
                 }
 
-                if (ss != null)
+                if (badge != null)
                 {
                     Graphics g = Graphics.FromImage(image);
                     g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                     g.SmoothingMode = SmoothingMode.HighQuality;
                     // The badge is placed from the height alone: for Height 48 it is drawn at (29,
                     // 32) and sized 24x16.
-                    g.DrawImage(ss, image.Height - image.Height / 3 - image.Height / 10 + 1, image.Height - (image.Height - 2) / 3 - 1, (image.Height) / 2, (image.Height) / 3);
+                    g.DrawImage(badge, image.Height - image.Height / 3 - image.Height / 10 + 1, image.Height - (image.Height - 2) / 3 - 1, (image.Height) / 2, (image.Height) / 3);
                     g.Dispose();
                 }
             }
 
-            // In downloading mode ni is held as item for reuse, so it is disposed only otherwise.
+            // In downloading mode drawnItem is held as item for reuse, so it is disposed only
+            // otherwise.
             if (!downloading)
             {
-                ni.Dispose();
+                drawnItem.Dispose();
             }
             // Runs last so BackgroundImage picks up the new bitmap and the current highlight
             // state.
