@@ -1,210 +1,267 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Drawing.Text;
-
-using Zalralix.Data;
-
-using Zalralix.UI;
-using Zalralix.Languages;
-using Zalralix.FrontEnd;
-using System.Collections.Generic;
-using Zalralix.Systems.HelpSystem;
-
 namespace Zalralix.FrontEnd
 {
-    partial class ModuleListFilterPanel : UserControl
+    partial class ModuleListFilterPanel
     {
-        bool save;
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
 
-        public ModuleListFilterPanel()
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
         {
-            InitializeComponent();
-            Translate(this);
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
-        public void AlignForPopup(Frontend2 portal, float scale)
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
         {
-            int offsetX = 189;
-            int offsetY = -112;
+            this.div = new Zalralix.UI.PictureElement();
+            this.fancyLabel1 = new Zalralix.UI.FancyLabel();
+            this.CategoryList = new System.Windows.Forms.ListBox();
+            this.freeMod_tx = new Zalralix.UI.TextElement();
+            this.freeMod_cb = new Zalralix.UI.SkinnedCheckBox();
+            this.ownedMod_tx = new Zalralix.UI.TextElement();
+            this.ownedMod_cb = new Zalralix.UI.SkinnedCheckBox();
+            this.hardware_tx = new Zalralix.UI.TextElement();
+            this.hardware_cb = new Zalralix.UI.SkinnedCheckBox();
+            this.title1 = new Zalralix.UI.FancyLabel();
+            this.title2 = new Zalralix.UI.FancyLabel();
+            this.groupPanel = new System.Windows.Forms.Panel();
+            this.groupPanel.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // div
+            // 
+            this.div.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
+            this.div.Location = new System.Drawing.Point(3, 107);
+            this.div.Name = "div";
+            this.div.Size = new System.Drawing.Size(515, 2);
+            this.div.TabIndex = 26;
+            this.div.Tag = "515, 2";
+            // 
+            // fancyLabel1
+            // 
+            this.fancyLabel1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.fancyLabel1.DisableFade = false;
+            this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F);
+            this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
+            this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
+            this.fancyLabel1.Name = "fancyLabel1";
+            this.fancyLabel1.Size = new System.Drawing.Size(442, 44);
+            this.fancyLabel1.TabIndex = 25;
+            this.fancyLabel1.Tag = "442, 44";
+            this.fancyLabel1.Text = "Module List Filter";
+            // 
+            // CategoryList
+            // 
+            this.CategoryList.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(48)))), ((int)(((byte)(48)))), ((int)(((byte)(48)))));
+            this.CategoryList.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.CategoryList.Font = new System.Drawing.Font("Courier New", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.CategoryList.ForeColor = System.Drawing.Color.Gainsboro;
+            this.CategoryList.FormattingEnabled = true;
+            this.CategoryList.ItemHeight = 15;
+            this.CategoryList.Location = new System.Drawing.Point(8, 132);
+            this.CategoryList.Name = "CategoryList";
+            this.CategoryList.SelectionMode = System.Windows.Forms.SelectionMode.MultiSimple;
+            this.CategoryList.Size = new System.Drawing.Size(242, 77);
+            this.CategoryList.TabIndex = 27;
+            this.CategoryList.Tag = "242, 77";
+            // 
+            // freeMod_tx
+            // 
+            this.freeMod_tx.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.freeMod_tx.DisableFade = true;
+            this.freeMod_tx.Highlight = false;
+            this.freeMod_tx.Location = new System.Drawing.Point(27, 20);
+            this.freeMod_tx.Name = "freeMod_tx";
+            this.freeMod_tx.Size = new System.Drawing.Size(168, 15);
+            this.freeMod_tx.TabIndex = 47;
+            this.freeMod_tx.Tag = "168, 15";
+            this.freeMod_tx.Tag2 = null;
+            this.freeMod_tx.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.freeMod_tx.TextColour = System.Drawing.Color.Gainsboro;
+            this.freeMod_tx.TextColour2 = null;
+            this.freeMod_tx.TextFont = new System.Drawing.Font("Verdana", 15.75F);
+            this.freeMod_tx.TextValue = "Only show free modules";
+            // 
+            // freeMod_cb
+            // 
+            this.freeMod_cb.BrightnessBias = 0;
+            this.freeMod_cb.ButtonFont = null;
+            this.freeMod_cb.ButtonText = null;
+            this.freeMod_cb.Checked = false;
+            this.freeMod_cb.CheckText = this.freeMod_tx;
+            this.freeMod_cb.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.freeMod_cb.DisableFade = true;
+            this.freeMod_cb.Location = new System.Drawing.Point(4, 16);
+            this.freeMod_cb.Name = "freeMod_cb";
+            this.freeMod_cb.Size = new System.Drawing.Size(23, 22);
+            this.freeMod_cb.TabIndex = 46;
+            this.freeMod_cb.TabStop = false;
+            this.freeMod_cb.Tag = "23, 22";
+            this.freeMod_cb.Underlined = false;
+            // 
+            // ownedMod_tx
+            // 
+            this.ownedMod_tx.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.ownedMod_tx.DisableFade = true;
+            this.ownedMod_tx.Highlight = false;
+            this.ownedMod_tx.Location = new System.Drawing.Point(27, 44);
+            this.ownedMod_tx.Name = "ownedMod_tx";
+            this.ownedMod_tx.Size = new System.Drawing.Size(168, 15);
+            this.ownedMod_tx.TabIndex = 49;
+            this.ownedMod_tx.Tag = "168, 15";
+            this.ownedMod_tx.Tag2 = null;
+            this.ownedMod_tx.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.ownedMod_tx.TextColour = System.Drawing.Color.Gainsboro;
+            this.ownedMod_tx.TextColour2 = null;
+            this.ownedMod_tx.TextFont = new System.Drawing.Font("Verdana", 15.75F);
+            this.ownedMod_tx.TextValue = "Only show installed modules";
+            // 
+            // ownedMod_cb
+            // 
+            this.ownedMod_cb.BrightnessBias = 0;
+            this.ownedMod_cb.ButtonFont = null;
+            this.ownedMod_cb.ButtonText = null;
+            this.ownedMod_cb.Checked = false;
+            this.ownedMod_cb.CheckText = this.ownedMod_tx;
+            this.ownedMod_cb.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.ownedMod_cb.DisableFade = true;
+            this.ownedMod_cb.Location = new System.Drawing.Point(4, 40);
+            this.ownedMod_cb.Name = "ownedMod_cb";
+            this.ownedMod_cb.Size = new System.Drawing.Size(23, 22);
+            this.ownedMod_cb.TabIndex = 48;
+            this.ownedMod_cb.TabStop = false;
+            this.ownedMod_cb.Tag = "23, 22";
+            this.ownedMod_cb.Underlined = false;
+            // 
+            // hardware_tx
+            // 
+            this.hardware_tx.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.hardware_tx.DisableFade = true;
+            this.hardware_tx.Highlight = false;
+            this.hardware_tx.Location = new System.Drawing.Point(27, 68);
+            this.hardware_tx.Name = "hardware_tx";
+            this.hardware_tx.Size = new System.Drawing.Size(168, 15);
+            this.hardware_tx.TabIndex = 51;
+            this.hardware_tx.Tag = "168, 15";
+            this.hardware_tx.Tag2 = null;
+            this.hardware_tx.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.hardware_tx.TextColour = System.Drawing.Color.Gainsboro;
+            this.hardware_tx.TextColour2 = null;
+            this.hardware_tx.TextFont = new System.Drawing.Font("Verdana", 15.75F);
+            this.hardware_tx.TextValue = "Hide Hardware and Tools";
+            // 
+            // hardware_cb
+            // 
+            this.hardware_cb.BrightnessBias = 0;
+            this.hardware_cb.ButtonFont = null;
+            this.hardware_cb.ButtonText = null;
+            this.hardware_cb.Checked = false;
+            this.hardware_cb.CheckText = this.hardware_tx;
+            this.hardware_cb.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.hardware_cb.DisableFade = true;
+            this.hardware_cb.Location = new System.Drawing.Point(4, 64);
+            this.hardware_cb.Name = "hardware_cb";
+            this.hardware_cb.Size = new System.Drawing.Size(23, 22);
+            this.hardware_cb.TabIndex = 50;
+            this.hardware_cb.TabStop = false;
+            this.hardware_cb.Tag = "23, 22";
+            this.hardware_cb.Underlined = false;
+            // 
+            // title1
+            // 
+            this.title1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.title1.DisableFade = false;
+            this.title1.Font = new System.Drawing.Font("Verdana", 15.75F);
+            this.title1.ForeColor = System.Drawing.Color.Gainsboro;
+            this.title1.Location = new System.Drawing.Point(3, 0);
+            this.title1.Name = "title1";
+            this.title1.Size = new System.Drawing.Size(169, 17);
+            this.title1.TabIndex = 54;
+            this.title1.Tag = "169, 17";
+            this.title1.Text = "Module Filter";
+            // 
+            // title2
+            // 
+            this.title2.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.title2.DisableFade = false;
+            this.title2.Font = new System.Drawing.Font("Verdana", 15.75F);
+            this.title2.ForeColor = System.Drawing.Color.Gainsboro;
+            this.title2.Location = new System.Drawing.Point(3, 112);
+            this.title2.Name = "title2";
+            this.title2.Size = new System.Drawing.Size(169, 17);
+            this.title2.TabIndex = 55;
+            this.title2.Tag = "169, 17";
+            this.title2.Text = "Category Filter";
+            // 
+            // groupPanel
+            // 
+            this.groupPanel.Controls.Add(this.title1);
+            this.groupPanel.Controls.Add(this.div);
+            this.groupPanel.Controls.Add(this.title2);
+            this.groupPanel.Controls.Add(this.CategoryList);
+            this.groupPanel.Controls.Add(this.freeMod_cb);
+            this.groupPanel.Controls.Add(this.hardware_tx);
+            this.groupPanel.Controls.Add(this.freeMod_tx);
+            this.groupPanel.Controls.Add(this.hardware_cb);
+            this.groupPanel.Controls.Add(this.ownedMod_cb);
+            this.groupPanel.Controls.Add(this.ownedMod_tx);
+            this.groupPanel.Location = new System.Drawing.Point(3, 53);
+            this.groupPanel.Name = "groupPanel";
+            this.groupPanel.Size = new System.Drawing.Size(529, 239);
+            this.groupPanel.TabIndex = 57;
+            this.groupPanel.Tag = "529, 239";
+            // 
+            // ModuleListFilterPanel
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.Controls.Add(this.groupPanel);
+            this.Controls.Add(this.fancyLabel1);
+            this.Name = "ModuleListFilterPanel";
+            this.Size = new System.Drawing.Size(535, 300);
+            this.Tag = "535, 300";
+            this.groupPanel.ResumeLayout(false);
+            this.ResumeLayout(false);
 
-            title2.Location = new System.Drawing.Point(title2.Location.X + offsetX, title2.Location.Y + offsetY);
-            CategoryList.Location = new System.Drawing.Point(CategoryList.Location.X + offsetX, CategoryList.Location.Y + offsetY);
-            div.Visible = false;
-            fancyLabel1.Visible = false;
-
-            groupPanel.Location = new System.Drawing.Point(1, 1);
-            CategoryList.Size = new System.Drawing.Size(143, 77);
-            CategoryList.Tag = "143, 77";
-            Size = new System.Drawing.Size(354, 125);
-            Tag = "354, 125";
-            groupPanel.Size = new System.Drawing.Size(352, 123);
-            groupPanel.Tag = "352, 123";
-            EventHandler change = (c, e) => { save = true; Save(portal); };
-            freeMod_cb.CheckedChanged += change;
-            hardware_cb.CheckedChanged += change;
-            ownedMod_cb.CheckedChanged += change;
-            CategoryList.SelectedIndexChanged += change;
-            groupPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle; 
-            ResizeControls(this, scale);
         }
 
-        void Translate(Control control)
-        {
-            foreach (Control c in control.Controls)
-                Translate(c);
-            try
-            {
-                if (control is SkinnedCheckBox)
-                    return;
-                else if (control is TextElement)
-                {
-                    string s = ResourceLanguage.Translate(((TextElement)control).TextValue);
-                    if (s != null)
-                        ((TextElement)control).TextValue = s;
-                }
-                else if (control is SkinnedButton)
-                {
-                    string s = ResourceLanguage.Translate(((SkinnedButton)control).ButtonText);
-                    if (s != null)
-                        ((SkinnedButton)control).ButtonText = s;
-                }
-                else
-                {
-                    string s = ResourceLanguage.Translate(control.Text);
-                    if (s != null)
-                        control.Text = s;
-                }
-            }
-            catch (NotSupportedException) { }
-        }
+        #endregion
 
-        static string Trans(string t)
-        {
-            string s = ResourceLanguage.Translate(t);
-            return s == null ? t : s;
-        }
-
-        public void Save(Frontend2 frontend)
-        {
-            if (!save)
-                return;
-            save = false;
-
-            Dictionary<string, bool> dic = new Dictionary<string, bool>();
-
-            foreach (object s in CategoryList.Items)
-                dic.Add(s.ToString(), false);
-
-            foreach (int i in CategoryList.SelectedIndices)
-                dic[CategoryList.Items[i].ToString()] = true;
-
-            string name = "";
-            foreach (KeyValuePair<string, bool> kvp in dic)
-                if (!kvp.Value)
-                    name += kvp.Key + "\0";
-
-            FrontEnd.Properties.Settings cache = FrontEnd.Properties.Settings.Default;
-            bool changed = false;
-            if (cache.CategoryFilter != name)
-            {
-                cache.CategoryFilter = name;
-                changed = true;
-            }
-            if (cache.ModuleFilterFree != freeMod_cb.Checked)
-            {
-                cache.ModuleFilterFree = freeMod_cb.Checked;
-                changed = true;
-            }
-            if (cache.ModuleFilterHardware != hardware_cb.Checked)
-            {
-                cache.ModuleFilterHardware = hardware_cb.Checked;
-                changed = true;
-            }
-            if (cache.ModuleFilterInstalled != ownedMod_cb.Checked)
-            {
-                cache.ModuleFilterInstalled = ownedMod_cb.Checked;
-                changed = true;
-            }
-            if (changed && frontend != null)
-                frontend.ResortProducts();
-        }
-
-        public void Initialise()
-        {
-            save = true;
-
-            Dictionary<string, bool> dic = new Dictionary<string, bool>();
-            foreach (Product p in ImgPersistance.Instance.AllProducts)
-                if (p.CategoryMinor.Length > 0 && !dic.ContainsKey(p.CategoryMinor))
-                    dic.Add(p.CategoryMinor, true);
-
-            string[] split;
-            try
-            {
-                split = FrontEnd.Properties.Settings.Default.CategoryFilter.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (string s1 in split)
-                    if (dic.ContainsKey(s1))
-                        dic[s1] = false;
-            }
-            catch
-            {
-                FrontEnd.Properties.Settings.Default.CategoryFilter = "";
-            }
-
-
-
-            CategoryList.Items.Clear();
-            foreach (KeyValuePair<string, bool> kvp in dic)
-            {
-                CategoryList.Items.Add(kvp.Key);
-                if (kvp.Value)
-                    CategoryList.SelectedIndices.Add(CategoryList.Items.Count - 1);
-            }
-
-            freeMod_cb.Checked = FrontEnd.Properties.Settings.Default.ModuleFilterFree;
-            hardware_cb.Checked = FrontEnd.Properties.Settings.Default.ModuleFilterHardware;
-            ownedMod_cb.Checked = FrontEnd.Properties.Settings.Default.ModuleFilterInstalled;
-
-        }
-
-        void ResizeControls(Control control, float scale)
-        {
-            // Resize
-            if (control.Tag is string)
-            {
-                string s = (string)control.Tag;
-                if (s.Length > 0 && s[0] == '!')
-                    s = s.Substring(1);
-                string[] parts = s.Split(new char[] { ',' });
-                int x, y;
-                if (parts.Length == 2 && int.TryParse(parts[0], out x) && int.TryParse(parts[1], out y))
-                    if (control is TransPanel)
-                        control.Size = new Size((int)((x * scale)), (int)((y * scale)));
-                    else
-                        switch (control.Dock)
-                        {
-                            case DockStyle.Fill: break;
-                            case DockStyle.Left:
-                            case DockStyle.Right:
-                                control.Width = (int)((x * scale));
-                                break;
-                            case DockStyle.Top:
-                            case DockStyle.Bottom:
-                                control.Height = (int)((y * scale));
-                                break;
-                            default:
-                                control.Size = new Size((int)((x * scale)), (int)((y * scale)));
-                                break;
-                        }
-            }
-
-            // Children
-            foreach (Control child in control.Controls)
-                ResizeControls(child, scale);
-
-            // Relocate
-            control.Location = new System.Drawing.Point((int)(control.Location.X * scale), (int)(control.Location.Y * scale));
-        }
+        private Zalralix.UI.FancyLabel fancyLabel1;
+        /// <summary>
+        /// Multi-select list of distinct minor categories, where a selected entry is shown. Save
+        /// stores the unselected names in CategoryFilter, each followed by '\0'.
+        /// </summary>
+        private System.Windows.Forms.ListBox CategoryList;
+        private Zalralix.UI.TextElement freeMod_tx;
+        /// <summary>
+        /// These mirror ModuleFilterFree, ModuleFilterInstalled and ModuleFilterHardware. Changes
+        /// are saved only after AlignForPopup wires the handlers.
+        /// </summary>
+        private Zalralix.UI.SkinnedCheckBox freeMod_cb;
+        private Zalralix.UI.TextElement ownedMod_tx;
+        private Zalralix.UI.SkinnedCheckBox ownedMod_cb;
+        private Zalralix.UI.TextElement hardware_tx;
+        private Zalralix.UI.SkinnedCheckBox hardware_cb;
+        private Zalralix.UI.FancyLabel title1;
+        private Zalralix.UI.FancyLabel title2;
+        private System.Windows.Forms.Panel groupPanel;
+        private Zalralix.UI.PictureElement div;
     }
 }
