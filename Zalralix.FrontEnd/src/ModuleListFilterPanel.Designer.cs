@@ -29,7 +29,7 @@ namespace Zalralix.FrontEnd
         private void InitializeComponent()
         {
             this.div = new Zalralix.UI.PictureElement();
-            this.fancyLabel1 = new Zalralix.UI.FancyLabel();
+            this.headingLabel = new Zalralix.UI.FancyLabel();
             this.CategoryList = new System.Windows.Forms.ListBox();
             this.freeMod_tx = new Zalralix.UI.TextElement();
             this.freeMod_cb = new Zalralix.UI.SkinnedCheckBox();
@@ -37,8 +37,8 @@ namespace Zalralix.FrontEnd
             this.ownedMod_cb = new Zalralix.UI.SkinnedCheckBox();
             this.hardware_tx = new Zalralix.UI.TextElement();
             this.hardware_cb = new Zalralix.UI.SkinnedCheckBox();
-            this.title1 = new Zalralix.UI.FancyLabel();
-            this.title2 = new Zalralix.UI.FancyLabel();
+            this.moduleFilterTitle = new Zalralix.UI.FancyLabel();
+            this.categoryFilterTitle = new Zalralix.UI.FancyLabel();
             this.groupPanel = new System.Windows.Forms.Panel();
             this.groupPanel.SuspendLayout();
             this.SuspendLayout();
@@ -52,18 +52,18 @@ namespace Zalralix.FrontEnd
             this.div.TabIndex = 26;
             this.div.Tag = "515, 2";
             // 
-            // fancyLabel1
+            // headingLabel
             // 
-            this.fancyLabel1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.fancyLabel1.DisableFade = false;
-            this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F);
-            this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
-            this.fancyLabel1.Name = "fancyLabel1";
-            this.fancyLabel1.Size = new System.Drawing.Size(442, 44);
-            this.fancyLabel1.TabIndex = 25;
-            this.fancyLabel1.Tag = "442, 44";
-            this.fancyLabel1.Text = "Module List Filter";
+            this.headingLabel.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.headingLabel.DisableFade = false;
+            this.headingLabel.Font = new System.Drawing.Font("Verdana", 36F);
+            this.headingLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.headingLabel.Location = new System.Drawing.Point(3, 6);
+            this.headingLabel.Name = "headingLabel";
+            this.headingLabel.Size = new System.Drawing.Size(442, 44);
+            this.headingLabel.TabIndex = 25;
+            this.headingLabel.Tag = "442, 44";
+            this.headingLabel.Text = "Module List Filter";
             // 
             // CategoryList
             // 
@@ -182,37 +182,37 @@ namespace Zalralix.FrontEnd
             this.hardware_cb.Tag = "23, 22";
             this.hardware_cb.Underlined = false;
             // 
-            // title1
+            // moduleFilterTitle
             // 
-            this.title1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.title1.DisableFade = false;
-            this.title1.Font = new System.Drawing.Font("Verdana", 15.75F);
-            this.title1.ForeColor = System.Drawing.Color.Gainsboro;
-            this.title1.Location = new System.Drawing.Point(3, 0);
-            this.title1.Name = "title1";
-            this.title1.Size = new System.Drawing.Size(169, 17);
-            this.title1.TabIndex = 54;
-            this.title1.Tag = "169, 17";
-            this.title1.Text = "Module Filter";
+            this.moduleFilterTitle.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.moduleFilterTitle.DisableFade = false;
+            this.moduleFilterTitle.Font = new System.Drawing.Font("Verdana", 15.75F);
+            this.moduleFilterTitle.ForeColor = System.Drawing.Color.Gainsboro;
+            this.moduleFilterTitle.Location = new System.Drawing.Point(3, 0);
+            this.moduleFilterTitle.Name = "moduleFilterTitle";
+            this.moduleFilterTitle.Size = new System.Drawing.Size(169, 17);
+            this.moduleFilterTitle.TabIndex = 54;
+            this.moduleFilterTitle.Tag = "169, 17";
+            this.moduleFilterTitle.Text = "Module Filter";
             // 
-            // title2
+            // categoryFilterTitle
             // 
-            this.title2.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.title2.DisableFade = false;
-            this.title2.Font = new System.Drawing.Font("Verdana", 15.75F);
-            this.title2.ForeColor = System.Drawing.Color.Gainsboro;
-            this.title2.Location = new System.Drawing.Point(3, 112);
-            this.title2.Name = "title2";
-            this.title2.Size = new System.Drawing.Size(169, 17);
-            this.title2.TabIndex = 55;
-            this.title2.Tag = "169, 17";
-            this.title2.Text = "Category Filter";
+            this.categoryFilterTitle.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.categoryFilterTitle.DisableFade = false;
+            this.categoryFilterTitle.Font = new System.Drawing.Font("Verdana", 15.75F);
+            this.categoryFilterTitle.ForeColor = System.Drawing.Color.Gainsboro;
+            this.categoryFilterTitle.Location = new System.Drawing.Point(3, 112);
+            this.categoryFilterTitle.Name = "categoryFilterTitle";
+            this.categoryFilterTitle.Size = new System.Drawing.Size(169, 17);
+            this.categoryFilterTitle.TabIndex = 55;
+            this.categoryFilterTitle.Tag = "169, 17";
+            this.categoryFilterTitle.Text = "Category Filter";
             // 
             // groupPanel
             // 
-            this.groupPanel.Controls.Add(this.title1);
+            this.groupPanel.Controls.Add(this.moduleFilterTitle);
             this.groupPanel.Controls.Add(this.div);
-            this.groupPanel.Controls.Add(this.title2);
+            this.groupPanel.Controls.Add(this.categoryFilterTitle);
             this.groupPanel.Controls.Add(this.CategoryList);
             this.groupPanel.Controls.Add(this.freeMod_cb);
             this.groupPanel.Controls.Add(this.hardware_tx);
@@ -232,7 +232,7 @@ namespace Zalralix.FrontEnd
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
             this.Controls.Add(this.groupPanel);
-            this.Controls.Add(this.fancyLabel1);
+            this.Controls.Add(this.headingLabel);
             this.Name = "ModuleListFilterPanel";
             this.Size = new System.Drawing.Size(535, 300);
             this.Tag = "535, 300";
@@ -243,7 +243,7 @@ namespace Zalralix.FrontEnd
 
         #endregion
 
-        private Zalralix.UI.FancyLabel fancyLabel1;
+        private Zalralix.UI.FancyLabel headingLabel;
         /// <summary>
         /// Multi-select list of distinct minor categories, where a selected entry is shown. Save
         /// stores the unselected names in CategoryFilter, each followed by '\0'.
@@ -259,8 +259,8 @@ namespace Zalralix.FrontEnd
         private Zalralix.UI.SkinnedCheckBox ownedMod_cb;
         private Zalralix.UI.TextElement hardware_tx;
         private Zalralix.UI.SkinnedCheckBox hardware_cb;
-        private Zalralix.UI.FancyLabel title1;
-        private Zalralix.UI.FancyLabel title2;
+        private Zalralix.UI.FancyLabel moduleFilterTitle;
+        private Zalralix.UI.FancyLabel categoryFilterTitle;
         private System.Windows.Forms.Panel groupPanel;
         private Zalralix.UI.PictureElement div;
     }

@@ -28,10 +28,10 @@ namespace Zalralix.FrontEnd
             int offsetX = 189;
             int offsetY = -112;
 
-            title2.Location = new System.Drawing.Point(title2.Location.X + offsetX, title2.Location.Y + offsetY);
+            categoryFilterTitle.Location = new System.Drawing.Point(categoryFilterTitle.Location.X + offsetX, categoryFilterTitle.Location.Y + offsetY);
             CategoryList.Location = new System.Drawing.Point(CategoryList.Location.X + offsetX, CategoryList.Location.Y + offsetY);
             div.Visible = false;
-            fancyLabel1.Visible = false;
+            headingLabel.Visible = false;
 
             groupPanel.Location = new System.Drawing.Point(1, 1);
             CategoryList.Size = new System.Drawing.Size(143, 77);
