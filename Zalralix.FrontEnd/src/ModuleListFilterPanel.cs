@@ -99,31 +99,31 @@ namespace Zalralix.FrontEnd
             foreach (int i in CategoryList.SelectedIndices)
                 dic[CategoryList.Items[i].ToString()] = true;
 
-            string name = "";
+            string hiddenCategories = "";
             foreach (KeyValuePair<string, bool> kvp in dic)
                 if (!kvp.Value)
-                    name += kvp.Key + "\0";
+                    hiddenCategories += kvp.Key + "\0";
 
-            FrontEnd.Properties.Settings cache = FrontEnd.Properties.Settings.Default;
+            FrontEnd.Properties.Settings settings = FrontEnd.Properties.Settings.Default;
             bool changed = false;
-            if (cache.CategoryFilter != name)
+            if (settings.CategoryFilter != hiddenCategories)
             {
-                cache.CategoryFilter = name;
+                settings.CategoryFilter = hiddenCategories;
                 changed = true;
             }
-            if (cache.ModuleFilterFree != freeMod_cb.Checked)
+            if (settings.ModuleFilterFree != freeMod_cb.Checked)
             {
-                cache.ModuleFilterFree = freeMod_cb.Checked;
+                settings.ModuleFilterFree = freeMod_cb.Checked;
                 changed = true;
             }
-            if (cache.ModuleFilterHardware != hardware_cb.Checked)
+            if (settings.ModuleFilterHardware != hardware_cb.Checked)
             {
-                cache.ModuleFilterHardware = hardware_cb.Checked;
+                settings.ModuleFilterHardware = hardware_cb.Checked;
                 changed = true;
             }
-            if (cache.ModuleFilterInstalled != ownedMod_cb.Checked)
+            if (settings.ModuleFilterInstalled != ownedMod_cb.Checked)
             {
-                cache.ModuleFilterInstalled = ownedMod_cb.Checked;
+                settings.ModuleFilterInstalled = ownedMod_cb.Checked;
                 changed = true;
             }
             if (changed && frontend != null)
@@ -143,9 +143,9 @@ namespace Zalralix.FrontEnd
             try
             {
                 split = FrontEnd.Properties.Settings.Default.CategoryFilter.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (string s1 in split)
-                    if (dic.ContainsKey(s1))
-                        dic[s1] = false;
+                foreach (string category in split)
+                    if (dic.ContainsKey(category))
+                        dic[category] = false;
             }
             catch
             {
