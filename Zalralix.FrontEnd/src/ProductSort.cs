@@ -50,7 +50,7 @@ namespace Zalralix.FrontEnd
         /// The DescriptionSort class provides methds to sort the Product class by its description.
         /// </summary>
         /// <seealso cref="Zalralix.FrontEnd.ProductSort.Sorter"/>
-        private class DecriptionSort : Sorter
+        private class DescriptionSort : Sorter
         {
             /// <summary>
             /// Compares strings based upon their comparative alphabetic ordering.
@@ -137,7 +137,7 @@ namespace Zalralix.FrontEnd
         #endregion
 
         private LinkedList<Sorter> sorters;
-        private DecriptionSort ns;
+        private DescriptionSort ns;
         private PriceSort ps;
         private CategorySort cs;
         private DateSort ds;
@@ -147,7 +147,7 @@ namespace Zalralix.FrontEnd
 
         public ProductSort()
         {
-            this.ns = new DecriptionSort();
+            this.ns = new DescriptionSort();
             this.ps = new PriceSort();
             this.cs = new CategorySort();
             this.ds = new DateSort();
