@@ -137,30 +137,30 @@ namespace Zalralix.FrontEnd
         #endregion
 
         private LinkedList<Sorter> sorters;
-        private DescriptionSort ns;
-        private PriceSort ps;
-        private CategorySort cs;
-        private DateSort ds;
-        private HardwareSort hs;
+        private DescriptionSort descriptionSorter;
+        private PriceSort priceSorter;
+        private CategorySort categorySorter;
+        private DateSort dateSorter;
+        private HardwareSort hardwareSorter;
 
         private Dictionary<Sorter, byte> indices;
 
         public ProductSort()
         {
-            this.ns = new DescriptionSort();
-            this.ps = new PriceSort();
-            this.cs = new CategorySort();
-            this.ds = new DateSort();
-            this.hs = new HardwareSort();
+            this.descriptionSorter = new DescriptionSort();
+            this.priceSorter = new PriceSort();
+            this.categorySorter = new CategorySort();
+            this.dateSorter = new DateSort();
+            this.hardwareSorter = new HardwareSort();
 
-            this.sorters = new LinkedList<Sorter>(new Sorter[] { hs, ds, ps, cs, ns});
+            this.sorters = new LinkedList<Sorter>(new Sorter[] { hardwareSorter, dateSorter, priceSorter, categorySorter, descriptionSorter});
             this.indices = new Dictionary<Sorter, byte>();
 
-            this.indices.Add(ns, 0);
-            this.indices.Add(ps, 1);
-            this.indices.Add(cs, 2);
-            this.indices.Add(ds, 3);
-            this.indices.Add(hs, 4);
+            this.indices.Add(descriptionSorter, 0);
+            this.indices.Add(priceSorter, 1);
+            this.indices.Add(categorySorter, 2);
+            this.indices.Add(dateSorter, 3);
+            this.indices.Add(hardwareSorter, 4);
 
             SortStateInt = Properties.Settings.Default.ModuleSortState;
         }
@@ -170,13 +170,13 @@ namespace Zalralix.FrontEnd
             get
             {
                 byte[] val = new byte[8];
-                if(ns.Ascending)
+                if(descriptionSorter.Ascending)
                     val[0] |= (byte)1;
-                if(ps.Ascending)
+                if(priceSorter.Ascending)
                     val[0] |= (byte)2;
-                if(cs.Ascending)
+                if(categorySorter.Ascending)
                     val[0] |= (byte)4;
-                if(ds.Ascending)
+                if(dateSorter.Ascending)
                     val[0] |= (byte)8;
 
                 LinkedListNode<Sorter> cur = this.sorters.First;
@@ -194,10 +194,10 @@ namespace Zalralix.FrontEnd
                     return ;
                 //We don't want to get the state from it then.
                 byte[] val = BitConverter.GetBytes(value);
-                this.ns.Ascending = (val[0] & 1) != 0;
-                this.ps.Ascending = (val[0] & 2) != 0;
-                this.cs.Ascending = (val[0] & 4) != 0;
-                this.ds.Ascending = (val[0] & 8) != 0;
+                this.descriptionSorter.Ascending = (val[0] & 1) != 0;
+                this.priceSorter.Ascending = (val[0] & 2) != 0;
+                this.categorySorter.Ascending = (val[0] & 4) != 0;
+                this.dateSorter.Ascending = (val[0] & 8) != 0;
 
                 int count = this.sorters.Count;
                 this.sorters.Clear();
@@ -290,28 +290,28 @@ namespace Zalralix.FrontEnd
         /// </summary>
         public void ToggleDescription()
         {
-            ToggleSort(ns);
+            ToggleSort(descriptionSorter);
         }
         /// <summary>
         /// Toggles the date sorting to the next ordering.
         /// </summary>
         public void ToggleDate()
         {
-            ToggleSort(ds);
+            ToggleSort(dateSorter);
         }
         /// <summary>
         /// Toggles the category sorting to the next ordering.
         /// </summary>
         public void ToggleCategory()
         {
-            ToggleSort(cs);
+            ToggleSort(categorySorter);
         }
         /// <summary>
         /// Toggles the price sorting to the next ordering.
         /// </summary>
         public void TogglePrice()
         {
-            ToggleSort(ps);
+            ToggleSort(priceSorter);
         }
 
         private SortState State(Sorter s)
@@ -327,7 +327,7 @@ namespace Zalralix.FrontEnd
         {
             get
             {
-                return State(this.ns);
+                return State(this.descriptionSorter);
             }
         }
         /// <summary>
@@ -337,7 +337,7 @@ namespace Zalralix.FrontEnd
         {
             get
             {
-                return State(ps);
+                return State(priceSorter);
             }
         }
         /// <summary>
@@ -347,7 +347,7 @@ namespace Zalralix.FrontEnd
         {
             get
             {
-                return State(cs);
+                return State(categorySorter);
             }
         }
         /// <summary>
@@ -357,7 +357,7 @@ namespace Zalralix.FrontEnd
         {
             get
             {
-                return State(ds);
+                return State(dateSorter);
             }
         }
     }
