@@ -24,7 +24,7 @@ namespace Zalralix.FrontEnd
         Image thumb_btm_h;
         Image thumb_bg_h;
 
-        bool highligh;
+        bool highlight;
         bool dragging;
         int start;
         int end;
@@ -65,7 +65,7 @@ namespace Zalralix.FrontEnd
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            if (this.highligh && e.Button == MouseButtons.Left)
+            if (this.highlight && e.Button == MouseButtons.Left)
             {
                 this.dragStart = e.Y;
                 this.dragStartValue = this.start;
@@ -80,7 +80,7 @@ namespace Zalralix.FrontEnd
             {
                 this.Invalidate();
                 this.Cursor = Cursors.Default;
-                this.highligh = false;
+                this.highlight = false;
                 this.dragging = false;
             }
             base.OnMouseUp(e);
@@ -93,11 +93,11 @@ namespace Zalralix.FrontEnd
 
         protected override void OnMouseLeave(EventArgs e)
         {
-            if (this.highligh && !this.dragging)
+            if (this.highlight && !this.dragging)
             {
                 this.Invalidate();
                 this.Cursor = Cursors.Default;
-                this.highligh = false;
+                this.highlight = false;
             }
             base.OnMouseLeave(e);
         }
@@ -112,17 +112,17 @@ namespace Zalralix.FrontEnd
 
             if (e.Y >= startY && e.Y <= endY && e.X >= 0 && e.X <= this.Width)
             {
-                if (!this.highligh)
+                if (!this.highlight)
                 {
                     this.Invalidate();
-                    this.highligh = true;
+                    this.highlight = true;
                     this.Cursor = Cursors.SizeNS;
                 }
             }
-            else if (this.highligh && !this.dragging)
+            else if (this.highlight && !this.dragging)
             {
                 this.Invalidate();
-                this.highligh = false;
+                this.highlight = false;
                 this.Cursor = Cursors.Default;
             }
             if (this.dragging)
@@ -139,7 +139,7 @@ namespace Zalralix.FrontEnd
 
         protected override void OnMouseClick(MouseEventArgs e)
         {
-            if (!this.highligh && !this.dragging)
+            if (!this.highlight && !this.dragging)
             {
                 float startPos = (float)this.start / (float)this.range;
                 float endPos = (float)this.end / (float)this.range;
@@ -201,7 +201,7 @@ namespace Zalralix.FrontEnd
                         dragStart = center - 10;
                     }
 
-                    if (highligh)
+                    if (highlight)
                     {
                         Frontend2.DisplayEdgeFixedImage(this.thumb_bg_h, e.Graphics, 0, dragStart, this.Width, dragEnd - dragStart, false);
                         Frontend2.DisplayEdgeFixedImage(this.thumb_top_h, e.Graphics, 0, dragStart - this.Width / 2, this.Width, this.Width / 2, false);
