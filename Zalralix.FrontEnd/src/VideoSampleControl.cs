@@ -84,7 +84,7 @@ namespace Zalralix.FrontEnd
         /// <summary>
         /// Requires a password login, an internet connection and a video for the product.
         /// </summary>
-        public bool VideoAvaliable(Product p)
+        public bool VideoAvailable(Product p)
         {
             if (ImgPersistance.UserLoggedInWithoutPassword) return false;
             return Connection.InternetConnectionAvaliable && p.VideoAvaliable;
