@@ -45,7 +45,7 @@ namespace Zalralix.FrontEnd
 
             // The animation timer runs only while the strip is visible, so a hidden strip costs no
             // ticks.
-            loadStrip.VisibleChanged += new EventHandler(transition_VisibleChanged);
+            loadStrip.VisibleChanged += new EventHandler(loadStrip_VisibleChanged);
             timer = new System.Windows.Forms.Timer();
             // 40 ms ticks give about 25 frames a second. At 8 px per tick the band moves about 200
             // px a second.
@@ -148,7 +148,7 @@ namespace Zalralix.FrontEnd
             base.OnResize(e);
         }
 
-        private void transition_VisibleChanged(object sender, EventArgs e)
+        private void loadStrip_VisibleChanged(object sender, EventArgs e)
         {
             if (loadStrip.Visible)
             {

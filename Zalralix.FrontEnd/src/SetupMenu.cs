@@ -42,7 +42,7 @@ namespace Zalralix.FrontEnd
 			//
 			InitializeComponent();
 
-			loadStrip.VisibleChanged += new EventHandler(transition_VisibleChanged);
+			loadStrip.VisibleChanged += new EventHandler(loadStrip_VisibleChanged);
 			timer = new System.Windows.Forms.Timer();
             // Was 20, caused app to 'jam' when many modules loaded and n dynamics mounted. Try 40 instead
             timer.Interval = 40;
@@ -139,7 +139,7 @@ namespace Zalralix.FrontEnd
 		#endregion
 		#region Reactions
 
-		private void transition_VisibleChanged(object sender, EventArgs e)
+		private void loadStrip_VisibleChanged(object sender, EventArgs e)
 		{
 			// The animation timer runs only while the strip is visible.
 			if (loadStrip.Visible)
