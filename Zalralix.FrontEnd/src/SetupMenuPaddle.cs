@@ -30,8 +30,8 @@ namespace Zalralix.FrontEnd
             : this()
         {
             btnContinue.Visible = isStartupScreen;
-            textElement3.Visible = isStartupScreen;
-            linkLabel1.Visible = isStartupScreen;
+            startupNote.Visible = isStartupScreen;
+            goThereNowLink.Visible = isStartupScreen;
             myFrontEnd = frontend;
             myForm = form;
 
@@ -42,8 +42,8 @@ namespace Zalralix.FrontEnd
 
         private void SetupTranslation()
         {
-            textElement1.TextValue = Trans("Handheld paddles enable you to get the") + Environment.NewLine + Trans("best experience with Zalralix.") + Environment.NewLine + Environment.NewLine + Trans("If you do not already have 12 paddles") + Environment.NewLine + Trans("you can print the following PDF.") + Environment.NewLine + Environment.NewLine + Trans("This PDF also includes instructions and") + Environment.NewLine + Trans("tips on how to best use them.");
-            textElement2.TextValue = Trans("To print the Paddles you need a pdf reader") + Environment.NewLine + Trans("installed.");
+            introText.TextValue = Trans("Handheld paddles enable you to get the") + Environment.NewLine + Trans("best experience with Zalralix.") + Environment.NewLine + Environment.NewLine + Trans("If you do not already have 12 paddles") + Environment.NewLine + Trans("you can print the following PDF.") + Environment.NewLine + Environment.NewLine + Trans("This PDF also includes instructions and") + Environment.NewLine + Trans("tips on how to best use them.");
+            pdfReaderText.TextValue = Trans("To print the Paddles you need a pdf reader") + Environment.NewLine + Trans("installed.");
             btnPaddles.ButtonText = Trans("View PDF");
             btnAdobe.ButtonText = Trans("Install PDF Viewer");
 
@@ -57,7 +57,7 @@ namespace Zalralix.FrontEnd
         /// </summary>
         public void AlignForPopup(Frontend2 portal, float scale)
         {
-            fancyLabel1.Visible = false;
+            headingLabel.Visible = false;
             this.groupPanel.Location = new Point(1, 1);
 
             this.Size = new System.Drawing.Size(354, 125);
@@ -278,7 +278,7 @@ namespace Zalralix.FrontEnd
             }
         }
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void goThereNowLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // The frontend is shown before the hosting form is disposed.
             myFrontEnd.ShowPaddlePanel();
@@ -307,25 +307,25 @@ namespace Zalralix.FrontEnd
         {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(SetupMenuPaddle));
             this.groupPanel = new System.Windows.Forms.Panel();
-            this.pictureBox1 = new PictureBox();
-            this.linkLabel1 = new LinkLabel();
+            this.paddlesPicture = new PictureBox();
+            this.goThereNowLink = new LinkLabel();
             this.btnContinue = new SkinnedButton();
-            this.textElement3 = new TextElement();
-            this.textElement2 = new TextElement();
-            this.textElement1 = new TextElement();
+            this.startupNote = new TextElement();
+            this.pdfReaderText = new TextElement();
+            this.introText = new TextElement();
             this.btnAdobe = new SkinnedButton();
             this.btnPaddles = new SkinnedButton();
             this.lblGettingPDF = new FancyLabel();
-            this.fancyLabel1 = new FancyLabel();
+            this.headingLabel = new FancyLabel();
             this.groupPanel.SuspendLayout();
-            ((ISupportInitialize)(this.pictureBox1)).BeginInit();
+            ((ISupportInitialize)(this.paddlesPicture)).BeginInit();
             this.SuspendLayout();
             // 
             // groupPanel
             // 
-            this.groupPanel.Controls.Add(this.textElement2);
-            this.groupPanel.Controls.Add(this.textElement1);
-            this.groupPanel.Controls.Add(this.pictureBox1);
+            this.groupPanel.Controls.Add(this.pdfReaderText);
+            this.groupPanel.Controls.Add(this.introText);
+            this.groupPanel.Controls.Add(this.paddlesPicture);
             this.groupPanel.Controls.Add(this.btnAdobe);
             this.groupPanel.Controls.Add(this.btnPaddles);
             this.groupPanel.Controls.Add(this.lblGettingPDF);
@@ -335,25 +335,25 @@ namespace Zalralix.FrontEnd
             this.groupPanel.TabIndex = 57;
             this.groupPanel.Tag = "529, 239";
             // 
-            // pictureBox1
+            // paddlesPicture
             // 
-            this.pictureBox1.Image = ((Image)(resources.GetObject("pictureBox1.Image")));
-            this.pictureBox1.Location = new Point(264, 0);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new Size(257, 239);
-            this.pictureBox1.TabIndex = 70;
-            this.pictureBox1.TabStop = false;
+            this.paddlesPicture.Image = ((Image)(resources.GetObject("paddlesPicture.Image")));
+            this.paddlesPicture.Location = new Point(264, 0);
+            this.paddlesPicture.Name = "paddlesPicture";
+            this.paddlesPicture.Size = new Size(257, 239);
+            this.paddlesPicture.TabIndex = 70;
+            this.paddlesPicture.TabStop = false;
             // 
-            // linkLabel1
+            // goThereNowLink
             // 
-            this.linkLabel1.AutoSize = true;
-            this.linkLabel1.Location = new Point(3, 317);
-            this.linkLabel1.Name = "linkLabel1";
-            this.linkLabel1.Size = new Size(74, 13);
-            this.linkLabel1.TabIndex = 74;
-            this.linkLabel1.TabStop = true;
-            this.linkLabel1.Text = "Go there now.";
-            this.linkLabel1.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.goThereNowLink.AutoSize = true;
+            this.goThereNowLink.Location = new Point(3, 317);
+            this.goThereNowLink.Name = "goThereNowLink";
+            this.goThereNowLink.Size = new Size(74, 13);
+            this.goThereNowLink.TabIndex = 74;
+            this.goThereNowLink.TabStop = true;
+            this.goThereNowLink.Text = "Go there now.";
+            this.goThereNowLink.LinkClicked += new LinkLabelLinkClickedEventHandler(this.goThereNowLink_LinkClicked);
             // 
             // btnContinue
             // 
@@ -370,53 +370,53 @@ namespace Zalralix.FrontEnd
             this.btnContinue.Underlined = false;
             this.btnContinue.Click += new EventHandler(this.btnContinue_Click);
             // 
-            // textElement3
+            // startupNote
             // 
-            this.textElement3.BackColor = Color.Transparent;
-            this.textElement3.DisableFade = false;
-            this.textElement3.Highlight = false;
-            this.textElement3.Location = new Point(3, 300);
-            this.textElement3.Name = "textElement3";
-            this.textElement3.Size = new Size(475, 30);
-            this.textElement3.TabIndex = 72;
-            this.textElement3.Tag2 = null;
-            this.textElement3.TextAlign = ContentAlignment.TopLeft;
-            this.textElement3.TextColour = Color.WhiteSmoke;
-            this.textElement3.TextColour2 = null;
-            this.textElement3.TextFont = new Font("Verdana", 15.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            this.textElement3.TextValue = "NOTE: You can do this any time by clicking the 'Setup' tab and choosing 'Download Paddles'.";
+            this.startupNote.BackColor = Color.Transparent;
+            this.startupNote.DisableFade = false;
+            this.startupNote.Highlight = false;
+            this.startupNote.Location = new Point(3, 300);
+            this.startupNote.Name = "startupNote";
+            this.startupNote.Size = new Size(475, 30);
+            this.startupNote.TabIndex = 72;
+            this.startupNote.Tag2 = null;
+            this.startupNote.TextAlign = ContentAlignment.TopLeft;
+            this.startupNote.TextColour = Color.WhiteSmoke;
+            this.startupNote.TextColour2 = null;
+            this.startupNote.TextFont = new Font("Verdana", 15.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.startupNote.TextValue = "NOTE: You can do this any time by clicking the 'Setup' tab and choosing 'Download Paddles'.";
             // 
-            // textElement2
+            // pdfReaderText
             // 
-            this.textElement2.BackColor = Color.Transparent;
-            this.textElement2.DisableFade = false;
-            this.textElement2.Highlight = false;
-            this.textElement2.Location = new Point(0, 163);
-            this.textElement2.Name = "textElement2";
-            this.textElement2.Size = new Size(262, 30);
-            this.textElement2.TabIndex = 71;
-            this.textElement2.Tag2 = null;
-            this.textElement2.TextAlign = ContentAlignment.TopLeft;
-            this.textElement2.TextColour = Color.WhiteSmoke;
-            this.textElement2.TextColour2 = null;
-            this.textElement2.TextFont = new Font("Verdana", 15.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            this.textElement2.TextValue = "To print the Paddles you need a pdf reader installed. ";
+            this.pdfReaderText.BackColor = Color.Transparent;
+            this.pdfReaderText.DisableFade = false;
+            this.pdfReaderText.Highlight = false;
+            this.pdfReaderText.Location = new Point(0, 163);
+            this.pdfReaderText.Name = "pdfReaderText";
+            this.pdfReaderText.Size = new Size(262, 30);
+            this.pdfReaderText.TabIndex = 71;
+            this.pdfReaderText.Tag2 = null;
+            this.pdfReaderText.TextAlign = ContentAlignment.TopLeft;
+            this.pdfReaderText.TextColour = Color.WhiteSmoke;
+            this.pdfReaderText.TextColour2 = null;
+            this.pdfReaderText.TextFont = new Font("Verdana", 15.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.pdfReaderText.TextValue = "To print the Paddles you need a pdf reader installed. ";
             // 
-            // textElement1
+            // introText
             // 
-            this.textElement1.BackColor = Color.Transparent;
-            this.textElement1.DisableFade = false;
-            this.textElement1.Highlight = false;
-            this.textElement1.Location = new Point(0, 3);
-            this.textElement1.Name = "textElement1";
-            this.textElement1.Size = new Size(262, 113);
-            this.textElement1.TabIndex = 58;
-            this.textElement1.Tag2 = null;
-            this.textElement1.TextAlign = ContentAlignment.TopLeft;
-            this.textElement1.TextColour = Color.WhiteSmoke;
-            this.textElement1.TextColour2 = null;
-            this.textElement1.TextFont = new Font("Verdana", 15.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            this.textElement1.TextValue = resources.GetString("textElement1.TextValue");
+            this.introText.BackColor = Color.Transparent;
+            this.introText.DisableFade = false;
+            this.introText.Highlight = false;
+            this.introText.Location = new Point(0, 3);
+            this.introText.Name = "introText";
+            this.introText.Size = new Size(262, 113);
+            this.introText.TabIndex = 58;
+            this.introText.Tag2 = null;
+            this.introText.TextAlign = ContentAlignment.TopLeft;
+            this.introText.TextColour = Color.WhiteSmoke;
+            this.introText.TextColour2 = null;
+            this.introText.TextFont = new Font("Verdana", 15.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.introText.TextValue = resources.GetString("introText.TextValue");
             // 
             // btnAdobe
             // 
@@ -460,50 +460,50 @@ namespace Zalralix.FrontEnd
             this.lblGettingPDF.TabIndex = 63;
             this.lblGettingPDF.Text = "getting pdf";
             // 
-            // fancyLabel1
+            // headingLabel
             // 
-            this.fancyLabel1.BackColor = Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.fancyLabel1.DisableFade = false;
-            this.fancyLabel1.Font = new Font("Verdana", 36F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            this.fancyLabel1.ForeColor = Color.Gainsboro;
-            this.fancyLabel1.Location = new Point(3, 6);
-            this.fancyLabel1.Name = "fancyLabel1";
-            this.fancyLabel1.Size = new Size(228, 44);
-            this.fancyLabel1.TabIndex = 25;
-            this.fancyLabel1.Tag = "";
-            this.fancyLabel1.Text = "Paddles";
+            this.headingLabel.BackColor = Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.headingLabel.DisableFade = false;
+            this.headingLabel.Font = new Font("Verdana", 36F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.headingLabel.ForeColor = Color.Gainsboro;
+            this.headingLabel.Location = new Point(3, 6);
+            this.headingLabel.Name = "headingLabel";
+            this.headingLabel.Size = new Size(228, 44);
+            this.headingLabel.TabIndex = 25;
+            this.headingLabel.Tag = "";
+            this.headingLabel.Text = "Paddles";
             // 
             // SetupMenuPaddle
             // 
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.Controls.Add(this.linkLabel1);
+            this.Controls.Add(this.goThereNowLink);
             this.Controls.Add(this.btnContinue);
-            this.Controls.Add(this.textElement3);
+            this.Controls.Add(this.startupNote);
             this.Controls.Add(this.groupPanel);
-            this.Controls.Add(this.fancyLabel1);
+            this.Controls.Add(this.headingLabel);
             this.Name = "SetupMenuPaddle";
             this.Size = new Size(535, 365);
             this.Tag = "535, 300";
             this.groupPanel.ResumeLayout(false);
             this.groupPanel.PerformLayout();
-            ((ISupportInitialize)(this.pictureBox1)).EndInit();
+            ((ISupportInitialize)(this.paddlesPicture)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }
 
-        private FancyLabel fancyLabel1;
+        private FancyLabel headingLabel;
         private System.Windows.Forms.Panel groupPanel;
         private SkinnedButton btnAdobe;
         private SkinnedButton btnPaddles;
         private FancyLabel lblGettingPDF;
-        private PictureBox pictureBox1;
-        private TextElement textElement1;
-        private TextElement textElement2;
-        private TextElement textElement3;
+        private PictureBox paddlesPicture;
+        private TextElement introText;
+        private TextElement pdfReaderText;
+        private TextElement startupNote;
         private SkinnedButton btnContinue;
-        private LinkLabel linkLabel1;
+        private LinkLabel goThereNowLink;
 
 
 
