@@ -135,8 +135,8 @@ namespace Zalralix.FrontEnd
             try
             {
                 // The filter is a NUL-separated list, and empty entries are dropped.
-                string[] majors = Settings.Default.CategoryFilter.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (string s in majors)
+                string[] hiddenMinors = Settings.Default.CategoryFilter.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (string s in hiddenMinors)
                     if (CategoryMinors.ContainsKey(s))
                         CategoryMinors[s] = false;
             }
