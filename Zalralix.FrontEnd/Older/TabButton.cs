@@ -384,7 +384,7 @@ namespace Zalralix.FrontEnd
                         shift++;
                 }
 
-                b = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, (int)image.Height / 2, 1, (int)image.Height),
+                b = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, image.Height / 2, 1, image.Height),
                     Color.FromArgb(211, 211, 204), Color.FromArgb(120, 120, 115), System.Drawing.Drawing2D.LinearGradientMode.Vertical);
                 ((System.Drawing.Drawing2D.LinearGradientBrush)b).WrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipXY;
 
@@ -440,7 +440,7 @@ namespace Zalralix.FrontEnd
                 if (logo != null)
                 {
                     // Both offsets derive from the image width, and y also follows the text shift.
-                    int logoX = (int)(image.Width / 48);
+                    int logoX = image.Width / 48;
                     int logoY = (int)(image.Width / 20f + shift);
 
                     Bitmap logoMask;

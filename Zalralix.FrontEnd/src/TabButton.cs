@@ -327,7 +327,7 @@ namespace Zalralix.FrontEnd
                 if (this.logo != null)
                 {
                     // start edge-blend
-                    int targetX = (int)(target.Width / 48);
+                    int targetX = target.Width / 48;
                     int targetY = (int)(target.Width / 20 + extra);
                     Bitmap mask;
                     if (this.isForward || this.isMouseOver)
