@@ -456,36 +456,36 @@ namespace Zalralix.FrontEnd
                         logoMask = (Bitmap)Frontend2_res.logo_mask2.Clone();
                     }
 
-                    byte[] backgroundData = new byte[logo.Width * logo.Height * 4];
-                    byte[] logoData = (byte[])backgroundData.Clone();
-                    byte[] maskData = (byte[])backgroundData.Clone();
+                    byte[] logoData = new byte[logo.Width * logo.Height * 4];
+                    byte[] backgroundData = (byte[])logoData.Clone();
+                    byte[] maskData = (byte[])logoData.Clone();
 
-                    System.Drawing.Imaging.BitmapData logoLock, maskLock, logoRebounceLock;
+                    System.Drawing.Imaging.BitmapData logoLock, maskLock, backgroundLock;
                     logoLock = ((Bitmap)logo).LockBits(new Rectangle(0, 0, logo.Width, logo.Height),
                         System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
                     maskLock = logoMask.LockBits(new Rectangle(0, 0, logo.Width, logo.Height),
                         System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
-                    logoRebounceLock = ((Bitmap)currentImage).LockBits(new Rectangle(logoX, logoY, logo.Width, logo.Height),
+                    backgroundLock = ((Bitmap)currentImage).LockBits(new Rectangle(logoX, logoY, logo.Width, logo.Height),
                         System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
-                    System.Runtime.InteropServices.Marshal.Copy(logoLock.Scan0, backgroundData, 0, backgroundData.Length);
-                    System.Runtime.InteropServices.Marshal.Copy(logoRebounceLock.Scan0, logoData, 0, logoData.Length);
+                    System.Runtime.InteropServices.Marshal.Copy(logoLock.Scan0, logoData, 0, logoData.Length);
+                    System.Runtime.InteropServices.Marshal.Copy(backgroundLock.Scan0, backgroundData, 0, backgroundData.Length);
                     System.Runtime.InteropServices.Marshal.Copy(maskLock.Scan0, maskData, 0, maskData.Length);
 
                     // Per byte: face * mask / 256 + logo * (255 - mask) / 256, where
-                    // backgroundData holds the logo pixels and logoData the face area. Mask 255
+                    // logoData holds the logo pixels and backgroundData the face area. Mask 255
                     // keeps the face and mask 0 shows the logo. Face 200, logo 100 and mask 128
                     // give 100 + 49 = 149.
-                    for (int i = 0; i < backgroundData.Length; i++)
+                    for (int i = 0; i < logoData.Length; i++)
                     {
-                        logoData[i] = (byte)(((logoData[i] * maskData[i]) >> 8) + ((backgroundData[i] * (255 - maskData[i])) >> 8));
+                        backgroundData[i] = (byte)(((backgroundData[i] * maskData[i]) >> 8) + ((logoData[i] * (255 - maskData[i])) >> 8));
                     }
 
-                    System.Runtime.InteropServices.Marshal.Copy(logoData, 0, logoRebounceLock.Scan0, logoData.Length);
+                    System.Runtime.InteropServices.Marshal.Copy(backgroundData, 0, backgroundLock.Scan0, backgroundData.Length);
 
                     ((Bitmap)logo).UnlockBits(logoLock);
-                    ((Bitmap)currentImage).UnlockBits(logoRebounceLock);
+                    ((Bitmap)currentImage).UnlockBits(backgroundLock);
                     logoMask.UnlockBits(maskLock);
 
                     logoMask.Dispose();
