@@ -17,7 +17,7 @@ namespace Zalralix.FrontEnd
         private ListBox ModuleList;
         private SkinnedButton UpdateButton;
         private SkinnedButton UpdateModules;
-        private FancyLabel fancyLabel1;
+        private FancyLabel headingLabel;
         private FancyLabel VersionString;
         private FancyLabel UpdateAvaliable;
         private FancyLabel ModuleUpdateNotice;
@@ -50,7 +50,7 @@ namespace Zalralix.FrontEnd
             this.ModuleUpdateNotice = new Zalralix.UI.FancyLabel();
             this.VersionString = new Zalralix.UI.FancyLabel();
             this.ModulesUpdate = new Zalralix.UI.FancyLabel();
-            this.fancyLabel1 = new Zalralix.UI.FancyLabel();
+            this.headingLabel = new Zalralix.UI.FancyLabel();
             this.UpdateModules = new Zalralix.UI.SkinnedButton();
             this.UpdateButton = new Zalralix.UI.SkinnedButton();
             Zalralix.UI.PictureElement divider = new Zalralix.UI.PictureElement();
@@ -132,18 +132,18 @@ namespace Zalralix.FrontEnd
             this.ModulesUpdate.Tag = "503, 17";
             this.ModulesUpdate.Text = "ModulesUpdate";
             // 
-            // fancyLabel1
+            // headingLabel
             // 
-            this.fancyLabel1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.fancyLabel1.DisableFade = false;
-            this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
-            this.fancyLabel1.Name = "fancyLabel1";
-            this.fancyLabel1.Size = new System.Drawing.Size(442, 44);
-            this.fancyLabel1.TabIndex = 23;
-            this.fancyLabel1.Tag = "442, 44";
-            this.fancyLabel1.Text = "Update Manager";
+            this.headingLabel.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.headingLabel.DisableFade = false;
+            this.headingLabel.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.headingLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.headingLabel.Location = new System.Drawing.Point(3, 6);
+            this.headingLabel.Name = "headingLabel";
+            this.headingLabel.Size = new System.Drawing.Size(442, 44);
+            this.headingLabel.TabIndex = 23;
+            this.headingLabel.Tag = "442, 44";
+            this.headingLabel.Text = "Update Manager";
             // 
             // UpdateModules
             // 
@@ -181,7 +181,7 @@ namespace Zalralix.FrontEnd
             this.Controls.Add(this.VersionString);
             this.Controls.Add(divider);
             this.Controls.Add(this.ModulesUpdate);
-            this.Controls.Add(this.fancyLabel1);
+            this.Controls.Add(this.headingLabel);
             this.Controls.Add(this.ModuleList);
             this.Controls.Add(this.UpdateModules);
             this.Controls.Add(this.UpdateButton);
