@@ -36,7 +36,7 @@ namespace Zalralix.FrontEnd
             this.headingLabel = new Zalralix.UI.FancyLabel();
             this.UpdateModules = new Zalralix.UI.SkinnedButton();
             this.UpdateButton = new Zalralix.UI.SkinnedButton();
-            Zalralix.UI.PictureElement p = new Zalralix.UI.PictureElement();
+            Zalralix.UI.PictureElement divider = new Zalralix.UI.PictureElement();
             this.SuspendLayout();
 
             #region ModuleList
@@ -107,14 +107,14 @@ namespace Zalralix.FrontEnd
 
             #endregion
 
-            #region pictureElement4
+            #region divider
 
-            p.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
-            p.Location = new System.Drawing.Point(13, 100);
-            p.Name = "pictureElement4";
-            p.Size = new System.Drawing.Size(515, 2);
-            p.TabIndex = 24;
-            p.Tag = "515, 2";
+            divider.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
+            divider.Location = new System.Drawing.Point(13, 100);
+            divider.Name = "divider";
+            divider.Size = new System.Drawing.Size(515, 2);
+            divider.TabIndex = 24;
+            divider.Tag = "515, 2";
 
 
             #endregion
@@ -193,7 +193,7 @@ namespace Zalralix.FrontEnd
             this.Controls.Add(this.UpdateAvaliable);
             this.Controls.Add(this.ModuleUpdateNotice);
             this.Controls.Add(this.VersionString);
-            this.Controls.Add(p);
+            this.Controls.Add(divider);
             this.Controls.Add(this.ModulesUpdate);
             this.Controls.Add(this.headingLabel);
             this.Controls.Add(this.ModuleList);

@@ -114,7 +114,7 @@ namespace Zalralix.FrontEnd
             // 
             divider.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
             divider.Location = new System.Drawing.Point(13, 100);
-            divider.Name = "pictureElement4";
+            divider.Name = "divider";
             divider.Size = new System.Drawing.Size(515, 2);
             divider.TabIndex = 24;
             divider.Tag = "515, 2";
