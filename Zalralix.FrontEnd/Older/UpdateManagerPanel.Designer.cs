@@ -29,7 +29,7 @@ namespace Zalralix.FrontEnd
         private void InitializeComponent()
         {
             this.ModuleList = new System.Windows.Forms.ListBox();
-            this.UpdateAvaliable = new Zalralix.UI.FancyLabel();
+            this.UpdateAvailable = new Zalralix.UI.FancyLabel();
             this.ModuleUpdateNotice = new Zalralix.UI.FancyLabel();
             this.VersionString = new Zalralix.UI.FancyLabel();
             this.ModulesUpdate = new Zalralix.UI.FancyLabel();
@@ -58,19 +58,19 @@ namespace Zalralix.FrontEnd
 
             #endregion
 
-            #region UpdateAvaliable
+            #region UpdateAvailable
 
-            this.UpdateAvaliable.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
-            this.UpdateAvaliable.DisableFade = false;
-            this.UpdateAvaliable.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point,
+            this.UpdateAvailable.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
+            this.UpdateAvailable.DisableFade = false;
+            this.UpdateAvailable.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point,
                 ((byte)(0)));
-            this.UpdateAvaliable.ForeColor = System.Drawing.Color.Gainsboro;
-            this.UpdateAvaliable.Location = new System.Drawing.Point(23, 80);
-            this.UpdateAvaliable.Name = "UpdateAvaliable";
-            this.UpdateAvaliable.Size = new System.Drawing.Size(350, 17);
-            this.UpdateAvaliable.TabIndex = 3;
-            this.UpdateAvaliable.Tag = "350, 17";
-            this.UpdateAvaliable.Text = "UpdateAvaliable";
+            this.UpdateAvailable.ForeColor = System.Drawing.Color.Gainsboro;
+            this.UpdateAvailable.Location = new System.Drawing.Point(23, 80);
+            this.UpdateAvailable.Name = "UpdateAvailable";
+            this.UpdateAvailable.Size = new System.Drawing.Size(350, 17);
+            this.UpdateAvailable.TabIndex = 3;
+            this.UpdateAvailable.Tag = "350, 17";
+            this.UpdateAvailable.Text = "UpdateAvaliable";
 
             #endregion
 
@@ -190,7 +190,7 @@ namespace Zalralix.FrontEnd
             #region Main
             this.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
 
-            this.Controls.Add(this.UpdateAvaliable);
+            this.Controls.Add(this.UpdateAvailable);
             this.Controls.Add(this.ModuleUpdateNotice);
             this.Controls.Add(this.VersionString);
             this.Controls.Add(divider);
@@ -212,7 +212,7 @@ namespace Zalralix.FrontEnd
         private System.Windows.Forms.ListBox ModuleList;
         private Zalralix.UI.FancyLabel headingLabel;
         private Zalralix.UI.FancyLabel VersionString;
-        private Zalralix.UI.FancyLabel UpdateAvaliable;
+        private Zalralix.UI.FancyLabel UpdateAvailable;
         private Zalralix.UI.FancyLabel ModulesUpdate;
         private Zalralix.UI.FancyLabel ModuleUpdateNotice;
     }

@@ -182,7 +182,7 @@ namespace Zalralix.FrontEnd
         {
             error = "";
             VersionString.Text = "";
-            UpdateAvaliable.Text = "";
+            UpdateAvailable.Text = "";
             UpdateButton.Enabled = false;
             ModuleUpdateNotice.Visible = false;
 
@@ -259,7 +259,7 @@ namespace Zalralix.FrontEnd
 
                     // Integer division plus one always rounds up, and exact multiples gain one
                     // too: 1500 bytes shows 2kb, 2048 bytes shows 3kb.
-                    UpdateAvaliable.Text = Trans("Update size:") + "\t" + (((info.UpdateSizeBytes / 1024) + 1)) + Trans("kb");
+                    UpdateAvailable.Text = Trans("Update size:") + "\t" + (((info.UpdateSizeBytes / 1024) + 1)) + Trans("kb");
                     ModuleUpdateNotice.Visible = true;
                     UpdateButton.Enabled = true;
                 }
@@ -364,7 +364,7 @@ namespace Zalralix.FrontEnd
                 UpdateButton.ButtonText = Trans("Cancel");
                 updating = true;
                 VersionString.Text = Trans("Initalising Update");
-                UpdateAvaliable.Text = "";
+                UpdateAvailable.Text = "";
             }
         }
 
@@ -398,7 +398,7 @@ namespace Zalralix.FrontEnd
                     return;
                 }
                 up.VersionString.Text = Trans("Update Complete");
-                up.UpdateAvaliable.Text = "";
+                up.UpdateAvailable.Text = "";
                 up.UpdateButton.Enabled = false;
                 Info("The application must be restarted", "Information");
 
@@ -428,7 +428,7 @@ namespace Zalralix.FrontEnd
 
                 // The percentage is scaled to a fraction for the P format, so 45 becomes 0.45 and
                 // shows as 45 %. With BytesTotal zero the figure is forced to 0.
-                up.UpdateAvaliable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", ((float)c) * 0.01F);
+                up.UpdateAvailable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", ((float)c) * 0.01F);
             }));
         }
 

@@ -19,7 +19,7 @@ namespace Zalralix.FrontEnd
         private SkinnedButton UpdateModules;
         private FancyLabel headingLabel;
         private FancyLabel VersionString;
-        private FancyLabel UpdateAvaliable;
+        private FancyLabel UpdateAvailable;
         private FancyLabel ModuleUpdateNotice;
         private FancyLabel ModulesUpdate;
 
@@ -46,7 +46,7 @@ namespace Zalralix.FrontEnd
         private void InitializeComponent()
         {
             this.ModuleList = new System.Windows.Forms.ListBox();
-            this.UpdateAvaliable = new Zalralix.UI.FancyLabel();
+            this.UpdateAvailable = new Zalralix.UI.FancyLabel();
             this.ModuleUpdateNotice = new Zalralix.UI.FancyLabel();
             this.VersionString = new Zalralix.UI.FancyLabel();
             this.ModulesUpdate = new Zalralix.UI.FancyLabel();
@@ -71,18 +71,18 @@ namespace Zalralix.FrontEnd
             this.ModuleList.TabIndex = 1;
             this.ModuleList.Tag = "498, 114";
             // 
-            // UpdateAvaliable
+            // UpdateAvailable
             // 
-            this.UpdateAvaliable.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.UpdateAvaliable.DisableFade = false;
-            this.UpdateAvaliable.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.UpdateAvaliable.ForeColor = System.Drawing.Color.Gainsboro;
-            this.UpdateAvaliable.Location = new System.Drawing.Point(23, 80);
-            this.UpdateAvaliable.Name = "UpdateAvaliable";
-            this.UpdateAvaliable.Size = new System.Drawing.Size(350, 17);
-            this.UpdateAvaliable.TabIndex = 3;
-            this.UpdateAvaliable.Tag = "350, 17";
-            this.UpdateAvaliable.Text = "UpdateAvaliable";
+            this.UpdateAvailable.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.UpdateAvailable.DisableFade = false;
+            this.UpdateAvailable.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.UpdateAvailable.ForeColor = System.Drawing.Color.Gainsboro;
+            this.UpdateAvailable.Location = new System.Drawing.Point(23, 80);
+            this.UpdateAvailable.Name = "UpdateAvailable";
+            this.UpdateAvailable.Size = new System.Drawing.Size(350, 17);
+            this.UpdateAvailable.TabIndex = 3;
+            this.UpdateAvailable.Tag = "350, 17";
+            this.UpdateAvailable.Text = "UpdateAvaliable";
             // 
             // ModuleUpdateNotice
             // 
@@ -176,7 +176,7 @@ namespace Zalralix.FrontEnd
             // UpdateManagerPanel
             // 
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.Controls.Add(this.UpdateAvaliable);
+            this.Controls.Add(this.UpdateAvailable);
             this.Controls.Add(this.ModuleUpdateNotice);
             this.Controls.Add(this.VersionString);
             this.Controls.Add(divider);
@@ -225,11 +225,11 @@ namespace Zalralix.FrontEnd
             if (!Initalise(out error))
             {
                 UpdateButton.Enabled = false;
-                UpdateAvaliable.Text = Trans("No Update at this time");
+                UpdateAvailable.Text = Trans("No Update at this time");
             }
             else
             {
-                UpdateAvaliable.Text = Trans("Update available. Play will restart when update completed.");
+                UpdateAvailable.Text = Trans("Update available. Play will restart when update completed.");
                 UpdateButton.Enabled = true;
             }
             InitaliseModules();
@@ -324,7 +324,7 @@ namespace Zalralix.FrontEnd
         {
             error = "";
             VersionString.Text = "";
-            UpdateAvaliable.Text = "";
+            UpdateAvailable.Text = "";
             UpdateButton.Enabled = false;
             ModuleUpdateNotice.Visible = false;
 
@@ -437,7 +437,7 @@ namespace Zalralix.FrontEnd
             UpdateButton.ButtonText = Trans("Cancel");
             updating = true;
             VersionString.Text = Trans("Initalising Update"); 
-            UpdateAvaliable.Text = "";
+            UpdateAvailable.Text = "";
         }
 
         private static void deploy_UpdateCompleted(object sender, AsyncCompletedEventArgs e)
@@ -463,7 +463,7 @@ namespace Zalralix.FrontEnd
                     return;
                 }
                 u.VersionString.Text = Trans("Update Complete");
-                u.UpdateAvaliable.Text = "";
+                u.UpdateAvailable.Text = "";
                 // CurrentVersion.ToString(4) logs all four version components, for example
                 // 1.2.3.4.
                 ZalralixLog.getInstance().writeToLogFile("update", "app", deploy.CurrentVersion.ToString(4), "");
@@ -487,7 +487,7 @@ namespace Zalralix.FrontEnd
                 u.updating = true;
                 u.VersionString.Text = Trans("Downloading Update");
                 int c = e.BytesTotal == 0 ? 0 : e.ProgressPercentage;
-                u.UpdateAvaliable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", c * 0.01f);
+                u.UpdateAvailable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", c * 0.01f);
             }));
         }
 
