@@ -145,17 +145,17 @@ namespace Zalralix.FrontEnd
 
                 foreach (Product prod in modules)
                 {
-                    string s = "";
+                    string padding = "";
 
                     // Pads names to 42 characters so the version text lines up in the monospaced
                     // Courier New list. A 10-character name gets 32 spaces; names of 42 characters
                     // or more get none.
                     for (int i = prod.Name.Length; i < 42; i++)
                     {
-                        s += " ";
+                        padding += " ";
                     }
 
-                    ModuleList.Items.Add(prod.Name + s + Trans("Version avaliable:")
+                    ModuleList.Items.Add(prod.Name + padding + Trans("Version avaliable:")
                         + " " + prod.ModuleVersion.ToString());
                 }
 
@@ -375,7 +375,7 @@ namespace Zalralix.FrontEnd
 
             deploy = ApplicationDeployment.CurrentDeployment;
 
-            UpdateManagerPanel up = instance;
+            UpdateManagerPanel panel = instance;
 
             modem = Connection.ModemConnectionActive;
             // Cleared before the instance check so FrontEndClosing stops blocking the close even
@@ -384,22 +384,22 @@ namespace Zalralix.FrontEnd
 
             // The handlers are static and outlive the panel. With no live instance, only the
             // static state is updated.
-            if (up == null) { return; }
+            if (panel == null) { return; }
 
-            up.Invoke(new EventHandler((object s, EventArgs ev) =>
+            panel.Invoke(new EventHandler((object s, EventArgs ev) =>
             {
-                up.UpdateButton.ButtonText = Trans("Update");
-                up.updating = false;
+                panel.UpdateButton.ButtonText = Trans("Update");
+                panel.updating = false;
                 // A cancelled or failed update installed nothing, so no restart is asked for.
                 if (e.Cancelled || e.Error != null)
                 {
-                    up.VersionString.Text = e.Cancelled ? Trans("Update Canceled") : e.Error.Message;
-                    up.UpdateButton.Enabled = true;
+                    panel.VersionString.Text = e.Cancelled ? Trans("Update Canceled") : e.Error.Message;
+                    panel.UpdateButton.Enabled = true;
                     return;
                 }
-                up.VersionString.Text = Trans("Update Complete");
-                up.UpdateAvailable.Text = "";
-                up.UpdateButton.Enabled = false;
+                panel.VersionString.Text = Trans("Update Complete");
+                panel.UpdateAvailable.Text = "";
+                panel.UpdateButton.Enabled = false;
                 Info("The application must be restarted", "Information");
 
             }));
@@ -410,25 +410,25 @@ namespace Zalralix.FrontEnd
             if (frontEndClosing == true)
             { return; }
 
-            UpdateManagerPanel up = instance;
-            if (up == null) { return; }
+            UpdateManagerPanel panel = instance;
+            if (panel == null) { return; }
 
-            up.Invoke(new EventHandler((object s, EventArgs ev) =>
+            panel.Invoke(new EventHandler((object s, EventArgs ev) =>
             {
-                up.UpdateButton.Enabled = true;
-                up.UpdateButton.ButtonText = Trans("Cancel");
-                up.updating = true;
-                up.VersionString.Text = Trans("Downloading Update");
-                int c = e.ProgressPercentage;
+                panel.UpdateButton.Enabled = true;
+                panel.UpdateButton.ButtonText = Trans("Cancel");
+                panel.updating = true;
+                panel.VersionString.Text = Trans("Downloading Update");
+                int percent = e.ProgressPercentage;
 
                 if (e.BytesTotal == 0)
                 {
-                    c = 0;
+                    percent = 0;
                 }
 
                 // The percentage is scaled to a fraction for the P format, so 45 becomes 0.45 and
                 // shows as 45 %. With BytesTotal zero the figure is forced to 0.
-                up.UpdateAvailable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", ((float)c) * 0.01F);
+                panel.UpdateAvailable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", ((float)percent) * 0.01F);
             }));
         }
 
@@ -479,24 +479,24 @@ namespace Zalralix.FrontEnd
 
         private static void pack_ProgressUpdated(object sender, EventArgs e)
         {
-            UpdateManagerPanel up = instance;
-            if (up == null)
+            UpdateManagerPanel panel = instance;
+            if (panel == null)
             {
                 return;
             }
 
-            up.Invoke(new EventHandler((object s, EventArgs ev) =>
+            panel.Invoke(new EventHandler((object s, EventArgs ev) =>
             {
 
                 var products = ImgPersistance.Instance.AllProducts;
-                up.ModuleList.BeginUpdate();
-                up.UpdateModules.Enabled = false;
+                panel.ModuleList.BeginUpdate();
+                panel.UpdateModules.Enabled = false;
 
-                up.ModuleList.Items.Clear();
-                up.ModuleList.Enabled = true;
+                panel.ModuleList.Items.Clear();
+                panel.ModuleList.Enabled = true;
                 // During downloads the rows show progress and cannot be selected.
-                up.ModuleList.SelectionMode = SelectionMode.None;
-                up.ModulesUpdate.Text = Trans("Updating modules");
+                panel.ModuleList.SelectionMode = SelectionMode.None;
+                panel.ModulesUpdate.Text = Trans("Updating modules");
 
                 int processes = 0;
 
@@ -509,14 +509,14 @@ namespace Zalralix.FrontEnd
                         {
                             if (pack.Completed == false)
                             {
-                                string m = "";
+                                string padding = "";
 
                                 for (int i = prod.Name.Length; i < 60; i++)
                                 {
-                                    m += " ";
+                                    padding += " ";
                                 }
 
-                                up.ModuleList.Items.Add(prod.Name + m + string.Format("{0:P00}", ((float)pack.DownloadPercent) * 0.01F));
+                                panel.ModuleList.Items.Add(prod.Name + padding + string.Format("{0:P00}", ((float)pack.DownloadPercent) * 0.01F));
 
                                 processes++;
                             }
@@ -524,7 +524,7 @@ namespace Zalralix.FrontEnd
                     }
                 }
 
-                up.ModuleList.EndUpdate();
+                panel.ModuleList.EndUpdate();
 
                 // Once no package is still downloading, the handler is detached from every product
                 // and the list is rebuilt with the current versions.
@@ -539,7 +539,7 @@ namespace Zalralix.FrontEnd
                         }
                     }
 
-                    up.InitaliseModules();
+                    panel.InitaliseModules();
                 }
             }));
         }

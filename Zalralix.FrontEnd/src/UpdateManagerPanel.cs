@@ -297,12 +297,12 @@ namespace Zalralix.FrontEnd
 
                 foreach (Product p in updWithPlayModules)
                 {
-                    string stop = "";
+                    string padding = "";
                     for (int n = p.Name.Length; n < 42; n++)
                     {
-                        stop += " ";
+                        padding += " ";
                     }
-                    ModuleList.Items.Add(p.Name + stop + Trans("Version avaliable:") + " " + p.MetadataVersion.ToString());
+                    ModuleList.Items.Add(p.Name + padding + Trans("Version avaliable:") + " " + p.MetadataVersion.ToString());
                 }
                 // Every row starts selected, so a plain click on Update installs all listed
                 // modules. MultiSimple lets single clicks toggle rows off.
@@ -446,28 +446,28 @@ namespace Zalralix.FrontEnd
                 return;
             // updateInProgress is cleared before the null check, so closing is no longer blocked
             // even when the panel is already gone.
-            UpdateManagerPanel u = instance;
+            UpdateManagerPanel panel = instance;
             modem = Zalralix.Data.Connection.ModemConnectionActive;
             updateInProgress = false;
-            if (u == null)
+            if (panel == null)
                 return;
-            u.Invoke(new EventHandler((s, a) =>
+            panel.Invoke(new EventHandler((s, a) =>
             {
-                u.UpdateButton.ButtonText = Trans("Update");
-                u.updating = false;
+                panel.UpdateButton.ButtonText = Trans("Update");
+                panel.updating = false;
                 // A cancelled or failed update installed nothing, so no restart is asked for.
                 if (e.Cancelled || e.Error != null)
                 {
-                    u.VersionString.Text = e.Cancelled ? Trans("Update Canceled") : e.Error.Message;
-                    u.UpdateButton.Enabled = true;
+                    panel.VersionString.Text = e.Cancelled ? Trans("Update Canceled") : e.Error.Message;
+                    panel.UpdateButton.Enabled = true;
                     return;
                 }
-                u.VersionString.Text = Trans("Update Complete");
-                u.UpdateAvailable.Text = "";
+                panel.VersionString.Text = Trans("Update Complete");
+                panel.UpdateAvailable.Text = "";
                 // CurrentVersion.ToString(4) logs all four version components, for example
                 // 1.2.3.4.
                 ZalralixLog.getInstance().writeToLogFile("update", "app", deploy.CurrentVersion.ToString(4), "");
-                u.UpdateButton.Enabled = false;
+                panel.UpdateButton.Enabled = false;
                 Info("The application must be restarted", "Information");
             }));
         }
@@ -476,18 +476,18 @@ namespace Zalralix.FrontEnd
         {
             if (frontEndClosing)
                 return;
-            UpdateManagerPanel u = instance;
-            if (u == null)
+            UpdateManagerPanel panel = instance;
+            if (panel == null)
                 return;
-            u.Invoke(new EventHandler((s, a) =>
+            panel.Invoke(new EventHandler((s, a) =>
             {
                 // The first progress makes the button a Cancel button.
-                u.UpdateButton.Enabled = true;
-                u.UpdateButton.ButtonText = Trans("Cancel");
-                u.updating = true;
-                u.VersionString.Text = Trans("Downloading Update");
-                int c = e.BytesTotal == 0 ? 0 : e.ProgressPercentage;
-                u.UpdateAvailable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", c * 0.01f);
+                panel.UpdateButton.Enabled = true;
+                panel.UpdateButton.ButtonText = Trans("Cancel");
+                panel.updating = true;
+                panel.VersionString.Text = Trans("Downloading Update");
+                int percent = e.BytesTotal == 0 ? 0 : e.ProgressPercentage;
+                panel.UpdateAvailable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", percent * 0.01f);
             }));
         }
 
@@ -542,22 +542,22 @@ namespace Zalralix.FrontEnd
 
         static void pack_ProgressUpdated(object sender, EventArgs e)
         {
-            UpdateManagerPanel u = instance;
-            if (u == null)
+            UpdateManagerPanel panel = instance;
+            if (panel == null)
                 return;
             // Invoke runs the list rebuild on the panel's own thread. It reads the static instance
             // into a local first, so a Shutdown in between cannot null it mid-call.
-            u.Invoke(new EventHandler((s, a) =>
+            panel.Invoke(new EventHandler((s, a) =>
             {
                 // repopulate the list box with only those modules that the user have asked to update
                 Product[] prod = ImgPersistance.Instance.AllProducts;
-                u.ModuleList.BeginUpdate();
-                u.UpdateModules.Enabled = false;
-                u.ModuleList.Items.Clear();
-                u.ModuleList.Enabled = true;
+                panel.ModuleList.BeginUpdate();
+                panel.UpdateModules.Enabled = false;
+                panel.ModuleList.Items.Clear();
+                panel.ModuleList.Enabled = true;
                 // The list becomes a read-only progress view until every download completes.
-                u.ModuleList.SelectionMode = SelectionMode.None;
-                u.ModulesUpdate.Text = Trans("Updating modules");
+                panel.ModuleList.SelectionMode = SelectionMode.None;
+                panel.ModulesUpdate.Text = Trans("Updating modules");
                 int i = 0;
                 foreach (Product p in prod)
                 {
@@ -565,27 +565,27 @@ namespace Zalralix.FrontEnd
                     {
                         if (p.Owned)
                         {
-                            ModulePackage md = p.InstallModule;
+                            ModulePackage pack = p.InstallModule;
 
                             // if not null, and not completed, add to the list box
-                            if ((md != null) && !md.Completed)
+                            if ((pack != null) && !pack.Completed)
                             {
-                                string stop = "";
+                                string padding = "";
                                 for (int n = p.Name.Length; n < 60; n++)
                                 {
-                                    stop += " ";
+                                    padding += " ";
                                 }
 
                                 // DownloadPercent is scaled to a fraction for the P format, which
                                 // multiplies by 100 again. A value of 57 becomes 0.57 and prints
                                 // as 57% with no decimals.
-                                u.ModuleList.Items.Add(p.Name + stop + string.Format("{0:P00}", md.DownloadPercent * 0.01f));
+                                panel.ModuleList.Items.Add(p.Name + padding + string.Format("{0:P00}", pack.DownloadPercent * 0.01f));
                                 i++;
                             }
                         }
                     }
                 }
-                u.ModuleList.EndUpdate();
+                panel.ModuleList.EndUpdate();
 
                 // if counter == 0 repopulate the list and reset the modules update button text
                 if (i == 0)
@@ -593,11 +593,11 @@ namespace Zalralix.FrontEnd
                     // release the event handler from the module packages
                     foreach (Product p in prod)
                     {
-                        ModulePackage md = p.InstallModule;
-                        if (md != null)
-                            md.ProgressUpdated -= new EventHandler(pack_ProgressUpdated);
+                        ModulePackage pack = p.InstallModule;
+                        if (pack != null)
+                            pack.ProgressUpdated -= new EventHandler(pack_ProgressUpdated);
                     }
-                    u.InitaliseModules();
+                    panel.InitaliseModules();
                 }
             }));
         }
