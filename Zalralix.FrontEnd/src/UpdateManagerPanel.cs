@@ -356,8 +356,7 @@ namespace Zalralix.FrontEnd
 
             // The return value reports whether an update is available, and error carries any
             // reason.
-            bool ret = Zalralix.Platform.ZalralixPlatformManager.Installer.CheckForUpdatePlay(out error);
-            return ret;
+            return Zalralix.Platform.ZalralixPlatformManager.Installer.CheckForUpdatePlay(out error);
         }
 
         private void Translate(Control control)
