@@ -29,14 +29,14 @@ namespace Zalralix.FrontEnd
         private void InitializeComponent()
         {
             this.ModuleList = new System.Windows.Forms.ListBox();
-            this.UpdateAvaliable = new Zalralix.UI.FancyLabel();
+            this.UpdateAvailable = new Zalralix.UI.FancyLabel();
             this.ModuleUpdateNotice = new Zalralix.UI.FancyLabel();
             this.VersionString = new Zalralix.UI.FancyLabel();
             this.ModulesUpdate = new Zalralix.UI.FancyLabel();
-            this.fancyLabel1 = new Zalralix.UI.FancyLabel();
+            this.headingLabel = new Zalralix.UI.FancyLabel();
             this.UpdateModules = new Zalralix.UI.SkinnedButton();
             this.UpdateButton = new Zalralix.UI.SkinnedButton();
-            Zalralix.UI.PictureElement p = new Zalralix.UI.PictureElement();
+            Zalralix.UI.PictureElement divider = new Zalralix.UI.PictureElement();
             this.SuspendLayout();
 
             #region ModuleList
@@ -58,19 +58,19 @@ namespace Zalralix.FrontEnd
 
             #endregion
 
-            #region UpdateAvaliable
+            #region UpdateAvailable
 
-            this.UpdateAvaliable.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
-            this.UpdateAvaliable.DisableFade = false;
-            this.UpdateAvaliable.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point,
+            this.UpdateAvailable.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
+            this.UpdateAvailable.DisableFade = false;
+            this.UpdateAvailable.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point,
                 ((byte)(0)));
-            this.UpdateAvaliable.ForeColor = System.Drawing.Color.Gainsboro;
-            this.UpdateAvaliable.Location = new System.Drawing.Point(23, 80);
-            this.UpdateAvaliable.Name = "UpdateAvaliable";
-            this.UpdateAvaliable.Size = new System.Drawing.Size(350, 17);
-            this.UpdateAvaliable.TabIndex = 3;
-            this.UpdateAvaliable.Tag = "350, 17";
-            this.UpdateAvaliable.Text = "UpdateAvaliable";
+            this.UpdateAvailable.ForeColor = System.Drawing.Color.Gainsboro;
+            this.UpdateAvailable.Location = new System.Drawing.Point(23, 80);
+            this.UpdateAvailable.Name = "UpdateAvailable";
+            this.UpdateAvailable.Size = new System.Drawing.Size(350, 17);
+            this.UpdateAvailable.TabIndex = 3;
+            this.UpdateAvailable.Tag = "350, 17";
+            this.UpdateAvailable.Text = "UpdateAvaliable";
 
             #endregion
 
@@ -107,14 +107,14 @@ namespace Zalralix.FrontEnd
 
             #endregion
 
-            #region pictureElement4
+            #region divider
 
-            p.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
-            p.Location = new System.Drawing.Point(13, 100);
-            p.Name = "pictureElement4";
-            p.Size = new System.Drawing.Size(515, 2);
-            p.TabIndex = 24;
-            p.Tag = "515, 2";
+            divider.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
+            divider.Location = new System.Drawing.Point(13, 100);
+            divider.Name = "divider";
+            divider.Size = new System.Drawing.Size(515, 2);
+            divider.TabIndex = 24;
+            divider.Tag = "515, 2";
 
 
             #endregion
@@ -135,19 +135,19 @@ namespace Zalralix.FrontEnd
 
             #endregion
 
-            #region fancyLabel1
+            #region headingLabel
 
-            this.fancyLabel1.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
-            this.fancyLabel1.DisableFade = false;
-            this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point,
+            this.headingLabel.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
+            this.headingLabel.DisableFade = false;
+            this.headingLabel.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point,
                 ((byte)(0)));
-            this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
-            this.fancyLabel1.Name = "fancyLabel1";
-            this.fancyLabel1.Size = new System.Drawing.Size(442, 44);
-            this.fancyLabel1.TabIndex = 23;
-            this.fancyLabel1.Tag = "442, 44";
-            this.fancyLabel1.Text = "Update Manager";
+            this.headingLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.headingLabel.Location = new System.Drawing.Point(3, 6);
+            this.headingLabel.Name = "headingLabel";
+            this.headingLabel.Size = new System.Drawing.Size(442, 44);
+            this.headingLabel.TabIndex = 23;
+            this.headingLabel.Tag = "442, 44";
+            this.headingLabel.Text = "Update Manager";
 
             #endregion
 
@@ -190,12 +190,12 @@ namespace Zalralix.FrontEnd
             #region Main
             this.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
 
-            this.Controls.Add(this.UpdateAvaliable);
+            this.Controls.Add(this.UpdateAvailable);
             this.Controls.Add(this.ModuleUpdateNotice);
             this.Controls.Add(this.VersionString);
-            this.Controls.Add(p);
+            this.Controls.Add(divider);
             this.Controls.Add(this.ModulesUpdate);
-            this.Controls.Add(this.fancyLabel1);
+            this.Controls.Add(this.headingLabel);
             this.Controls.Add(this.ModuleList);
             this.Controls.Add(this.UpdateModules);
             this.Controls.Add(this.UpdateButton);
@@ -210,9 +210,9 @@ namespace Zalralix.FrontEnd
         private Zalralix.UI.SkinnedButton UpdateButton;
         private Zalralix.UI.SkinnedButton UpdateModules;
         private System.Windows.Forms.ListBox ModuleList;
-        private Zalralix.UI.FancyLabel fancyLabel1;
+        private Zalralix.UI.FancyLabel headingLabel;
         private Zalralix.UI.FancyLabel VersionString;
-        private Zalralix.UI.FancyLabel UpdateAvaliable;
+        private Zalralix.UI.FancyLabel UpdateAvailable;
         private Zalralix.UI.FancyLabel ModulesUpdate;
         private Zalralix.UI.FancyLabel ModuleUpdateNotice;
     }

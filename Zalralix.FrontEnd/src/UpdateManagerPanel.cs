@@ -17,9 +17,9 @@ namespace Zalralix.FrontEnd
         private ListBox ModuleList;
         private SkinnedButton UpdateButton;
         private SkinnedButton UpdateModules;
-        private FancyLabel fancyLabel1;
+        private FancyLabel headingLabel;
         private FancyLabel VersionString;
-        private FancyLabel UpdateAvaliable;
+        private FancyLabel UpdateAvailable;
         private FancyLabel ModuleUpdateNotice;
         private FancyLabel ModulesUpdate;
 
@@ -46,11 +46,11 @@ namespace Zalralix.FrontEnd
         private void InitializeComponent()
         {
             this.ModuleList = new System.Windows.Forms.ListBox();
-            this.UpdateAvaliable = new Zalralix.UI.FancyLabel();
+            this.UpdateAvailable = new Zalralix.UI.FancyLabel();
             this.ModuleUpdateNotice = new Zalralix.UI.FancyLabel();
             this.VersionString = new Zalralix.UI.FancyLabel();
             this.ModulesUpdate = new Zalralix.UI.FancyLabel();
-            this.fancyLabel1 = new Zalralix.UI.FancyLabel();
+            this.headingLabel = new Zalralix.UI.FancyLabel();
             this.UpdateModules = new Zalralix.UI.SkinnedButton();
             this.UpdateButton = new Zalralix.UI.SkinnedButton();
             Zalralix.UI.PictureElement divider = new Zalralix.UI.PictureElement();
@@ -71,18 +71,18 @@ namespace Zalralix.FrontEnd
             this.ModuleList.TabIndex = 1;
             this.ModuleList.Tag = "498, 114";
             // 
-            // UpdateAvaliable
+            // UpdateAvailable
             // 
-            this.UpdateAvaliable.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.UpdateAvaliable.DisableFade = false;
-            this.UpdateAvaliable.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.UpdateAvaliable.ForeColor = System.Drawing.Color.Gainsboro;
-            this.UpdateAvaliable.Location = new System.Drawing.Point(23, 80);
-            this.UpdateAvaliable.Name = "UpdateAvaliable";
-            this.UpdateAvaliable.Size = new System.Drawing.Size(350, 17);
-            this.UpdateAvaliable.TabIndex = 3;
-            this.UpdateAvaliable.Tag = "350, 17";
-            this.UpdateAvaliable.Text = "UpdateAvaliable";
+            this.UpdateAvailable.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.UpdateAvailable.DisableFade = false;
+            this.UpdateAvailable.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.UpdateAvailable.ForeColor = System.Drawing.Color.Gainsboro;
+            this.UpdateAvailable.Location = new System.Drawing.Point(23, 80);
+            this.UpdateAvailable.Name = "UpdateAvailable";
+            this.UpdateAvailable.Size = new System.Drawing.Size(350, 17);
+            this.UpdateAvailable.TabIndex = 3;
+            this.UpdateAvailable.Tag = "350, 17";
+            this.UpdateAvailable.Text = "UpdateAvaliable";
             // 
             // ModuleUpdateNotice
             // 
@@ -114,7 +114,7 @@ namespace Zalralix.FrontEnd
             // 
             divider.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
             divider.Location = new System.Drawing.Point(13, 100);
-            divider.Name = "pictureElement4";
+            divider.Name = "divider";
             divider.Size = new System.Drawing.Size(515, 2);
             divider.TabIndex = 24;
             divider.Tag = "515, 2";
@@ -132,18 +132,18 @@ namespace Zalralix.FrontEnd
             this.ModulesUpdate.Tag = "503, 17";
             this.ModulesUpdate.Text = "ModulesUpdate";
             // 
-            // fancyLabel1
+            // headingLabel
             // 
-            this.fancyLabel1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.fancyLabel1.DisableFade = false;
-            this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
-            this.fancyLabel1.Name = "fancyLabel1";
-            this.fancyLabel1.Size = new System.Drawing.Size(442, 44);
-            this.fancyLabel1.TabIndex = 23;
-            this.fancyLabel1.Tag = "442, 44";
-            this.fancyLabel1.Text = "Update Manager";
+            this.headingLabel.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+            this.headingLabel.DisableFade = false;
+            this.headingLabel.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.headingLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.headingLabel.Location = new System.Drawing.Point(3, 6);
+            this.headingLabel.Name = "headingLabel";
+            this.headingLabel.Size = new System.Drawing.Size(442, 44);
+            this.headingLabel.TabIndex = 23;
+            this.headingLabel.Tag = "442, 44";
+            this.headingLabel.Text = "Update Manager";
             // 
             // UpdateModules
             // 
@@ -176,12 +176,12 @@ namespace Zalralix.FrontEnd
             // UpdateManagerPanel
             // 
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-            this.Controls.Add(this.UpdateAvaliable);
+            this.Controls.Add(this.UpdateAvailable);
             this.Controls.Add(this.ModuleUpdateNotice);
             this.Controls.Add(this.VersionString);
             this.Controls.Add(divider);
             this.Controls.Add(this.ModulesUpdate);
-            this.Controls.Add(this.fancyLabel1);
+            this.Controls.Add(this.headingLabel);
             this.Controls.Add(this.ModuleList);
             this.Controls.Add(this.UpdateModules);
             this.Controls.Add(this.UpdateButton);
@@ -225,11 +225,11 @@ namespace Zalralix.FrontEnd
             if (!Initalise(out error))
             {
                 UpdateButton.Enabled = false;
-                UpdateAvaliable.Text = Trans("No Update at this time");
+                UpdateAvailable.Text = Trans("No Update at this time");
             }
             else
             {
-                UpdateAvaliable.Text = Trans("Update available. Play will restart when update completed.");
+                UpdateAvailable.Text = Trans("Update available. Play will restart when update completed.");
                 UpdateButton.Enabled = true;
             }
             InitaliseModules();
@@ -297,12 +297,12 @@ namespace Zalralix.FrontEnd
 
                 foreach (Product p in updWithPlayModules)
                 {
-                    string stop = "";
+                    string padding = "";
                     for (int n = p.Name.Length; n < 42; n++)
                     {
-                        stop += " ";
+                        padding += " ";
                     }
-                    ModuleList.Items.Add(p.Name + stop + Trans("Version avaliable:") + " " + p.MetadataVersion.ToString());
+                    ModuleList.Items.Add(p.Name + padding + Trans("Version avaliable:") + " " + p.MetadataVersion.ToString());
                 }
                 // Every row starts selected, so a plain click on Update installs all listed
                 // modules. MultiSimple lets single clicks toggle rows off.
@@ -324,7 +324,7 @@ namespace Zalralix.FrontEnd
         {
             error = "";
             VersionString.Text = "";
-            UpdateAvaliable.Text = "";
+            UpdateAvailable.Text = "";
             UpdateButton.Enabled = false;
             ModuleUpdateNotice.Visible = false;
 
@@ -356,8 +356,7 @@ namespace Zalralix.FrontEnd
 
             // The return value reports whether an update is available, and error carries any
             // reason.
-            bool ret = Zalralix.Platform.ZalralixPlatformManager.Installer.CheckForUpdatePlay(out error);
-            return ret;
+            return Zalralix.Platform.ZalralixPlatformManager.Installer.CheckForUpdatePlay(out error);
         }
 
         private void Translate(Control control)
@@ -437,7 +436,7 @@ namespace Zalralix.FrontEnd
             UpdateButton.ButtonText = Trans("Cancel");
             updating = true;
             VersionString.Text = Trans("Initalising Update"); 
-            UpdateAvaliable.Text = "";
+            UpdateAvailable.Text = "";
         }
 
         private static void deploy_UpdateCompleted(object sender, AsyncCompletedEventArgs e)
@@ -446,28 +445,28 @@ namespace Zalralix.FrontEnd
                 return;
             // updateInProgress is cleared before the null check, so closing is no longer blocked
             // even when the panel is already gone.
-            UpdateManagerPanel u = instance;
+            UpdateManagerPanel panel = instance;
             modem = Zalralix.Data.Connection.ModemConnectionActive;
             updateInProgress = false;
-            if (u == null)
+            if (panel == null)
                 return;
-            u.Invoke(new EventHandler((s, a) =>
+            panel.Invoke(new EventHandler((s, a) =>
             {
-                u.UpdateButton.ButtonText = Trans("Update");
-                u.updating = false;
+                panel.UpdateButton.ButtonText = Trans("Update");
+                panel.updating = false;
                 // A cancelled or failed update installed nothing, so no restart is asked for.
                 if (e.Cancelled || e.Error != null)
                 {
-                    u.VersionString.Text = e.Cancelled ? Trans("Update Canceled") : e.Error.Message;
-                    u.UpdateButton.Enabled = true;
+                    panel.VersionString.Text = e.Cancelled ? Trans("Update Canceled") : e.Error.Message;
+                    panel.UpdateButton.Enabled = true;
                     return;
                 }
-                u.VersionString.Text = Trans("Update Complete");
-                u.UpdateAvaliable.Text = "";
+                panel.VersionString.Text = Trans("Update Complete");
+                panel.UpdateAvailable.Text = "";
                 // CurrentVersion.ToString(4) logs all four version components, for example
                 // 1.2.3.4.
                 ZalralixLog.getInstance().writeToLogFile("update", "app", deploy.CurrentVersion.ToString(4), "");
-                u.UpdateButton.Enabled = false;
+                panel.UpdateButton.Enabled = false;
                 Info("The application must be restarted", "Information");
             }));
         }
@@ -476,18 +475,18 @@ namespace Zalralix.FrontEnd
         {
             if (frontEndClosing)
                 return;
-            UpdateManagerPanel u = instance;
-            if (u == null)
+            UpdateManagerPanel panel = instance;
+            if (panel == null)
                 return;
-            u.Invoke(new EventHandler((s, a) =>
+            panel.Invoke(new EventHandler((s, a) =>
             {
                 // The first progress makes the button a Cancel button.
-                u.UpdateButton.Enabled = true;
-                u.UpdateButton.ButtonText = Trans("Cancel");
-                u.updating = true;
-                u.VersionString.Text = Trans("Downloading Update");
-                int c = e.BytesTotal == 0 ? 0 : e.ProgressPercentage;
-                u.UpdateAvaliable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", c * 0.01f);
+                panel.UpdateButton.Enabled = true;
+                panel.UpdateButton.ButtonText = Trans("Cancel");
+                panel.updating = true;
+                panel.VersionString.Text = Trans("Downloading Update");
+                int percent = e.BytesTotal == 0 ? 0 : e.ProgressPercentage;
+                panel.UpdateAvailable.Text = Trans("Downloaded:") + " " + string.Format("{0:P00}", percent * 0.01f);
             }));
         }
 
@@ -542,22 +541,22 @@ namespace Zalralix.FrontEnd
 
         static void pack_ProgressUpdated(object sender, EventArgs e)
         {
-            UpdateManagerPanel u = instance;
-            if (u == null)
+            UpdateManagerPanel panel = instance;
+            if (panel == null)
                 return;
             // Invoke runs the list rebuild on the panel's own thread. It reads the static instance
             // into a local first, so a Shutdown in between cannot null it mid-call.
-            u.Invoke(new EventHandler((s, a) =>
+            panel.Invoke(new EventHandler((s, a) =>
             {
                 // repopulate the list box with only those modules that the user have asked to update
                 Product[] prod = ImgPersistance.Instance.AllProducts;
-                u.ModuleList.BeginUpdate();
-                u.UpdateModules.Enabled = false;
-                u.ModuleList.Items.Clear();
-                u.ModuleList.Enabled = true;
+                panel.ModuleList.BeginUpdate();
+                panel.UpdateModules.Enabled = false;
+                panel.ModuleList.Items.Clear();
+                panel.ModuleList.Enabled = true;
                 // The list becomes a read-only progress view until every download completes.
-                u.ModuleList.SelectionMode = SelectionMode.None;
-                u.ModulesUpdate.Text = Trans("Updating modules");
+                panel.ModuleList.SelectionMode = SelectionMode.None;
+                panel.ModulesUpdate.Text = Trans("Updating modules");
                 int i = 0;
                 foreach (Product p in prod)
                 {
@@ -565,27 +564,27 @@ namespace Zalralix.FrontEnd
                     {
                         if (p.Owned)
                         {
-                            ModulePackage md = p.InstallModule;
+                            ModulePackage pack = p.InstallModule;
 
                             // if not null, and not completed, add to the list box
-                            if ((md != null) && !md.Completed)
+                            if ((pack != null) && !pack.Completed)
                             {
-                                string stop = "";
+                                string padding = "";
                                 for (int n = p.Name.Length; n < 60; n++)
                                 {
-                                    stop += " ";
+                                    padding += " ";
                                 }
 
                                 // DownloadPercent is scaled to a fraction for the P format, which
                                 // multiplies by 100 again. A value of 57 becomes 0.57 and prints
                                 // as 57% with no decimals.
-                                u.ModuleList.Items.Add(p.Name + stop + string.Format("{0:P00}", md.DownloadPercent * 0.01f));
+                                panel.ModuleList.Items.Add(p.Name + padding + string.Format("{0:P00}", pack.DownloadPercent * 0.01f));
                                 i++;
                             }
                         }
                     }
                 }
-                u.ModuleList.EndUpdate();
+                panel.ModuleList.EndUpdate();
 
                 // if counter == 0 repopulate the list and reset the modules update button text
                 if (i == 0)
@@ -593,11 +592,11 @@ namespace Zalralix.FrontEnd
                     // release the event handler from the module packages
                     foreach (Product p in prod)
                     {
-                        ModulePackage md = p.InstallModule;
-                        if (md != null)
-                            md.ProgressUpdated -= new EventHandler(pack_ProgressUpdated);
+                        ModulePackage pack = p.InstallModule;
+                        if (pack != null)
+                            pack.ProgressUpdated -= new EventHandler(pack_ProgressUpdated);
                     }
-                    u.InitaliseModules();
+                    panel.InitaliseModules();
                 }
             }));
         }
