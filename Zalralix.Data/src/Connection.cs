@@ -171,7 +171,7 @@ namespace Zalralix.Data
 			if (ModemConnectionActive)
 				return true;
 
-			return InternetDial(IntPtr.Zero, "", 8192/*InternetDialFlags.INTERNET_DIAL_FORCE_PROMPT*/, ref connection, 0) == 0;
+			return InternetDial(IntPtr.Zero, "", (int)InternetDialFlags.INTERNET_DIAL_FORCE_PROMPT, ref connection, 0) == 0;
 		}
 
 		#endregion
