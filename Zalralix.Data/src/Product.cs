@@ -727,7 +727,7 @@ namespace Zalralix.Data
                     {
                         Byte[] data = new Byte[inStream.Length];
                         IAsyncResult r = inStream.BeginRead(data, 0, (int)inStream.Length, null, null);
-                        if (r.AsyncWaitHandle.WaitOne((int)2000, false))
+                        if (r.AsyncWaitHandle.WaitOne(2000, false))
                         {
                             try
                             {
@@ -781,7 +781,7 @@ namespace Zalralix.Data
                     {
                         Byte[] data = new Byte[inStream.Length];
                         IAsyncResult r = inStream.BeginRead(data, 0, (int)inStream.Length, null, null);
-                        if (r.AsyncWaitHandle.WaitOne((int)2000, false))
+                        if (r.AsyncWaitHandle.WaitOne(2000, false))
                         {
                             try
                             {
