@@ -804,7 +804,7 @@ namespace Zalralix.Data
             {
                 if (Connection.InternetConnectionAvaliable)
                 {
-                    downloadThread = new Thread(new ThreadStart(ImageDownloadedThreadStart2));
+                    downloadThread = new Thread(new ThreadStart(ImageDownloadedThreadStart));
                     downloadThread.Start();
                     return null;
                 }
@@ -976,7 +976,7 @@ namespace Zalralix.Data
             }
         }
 
-        private void ImageDownloadedThreadStart2()
+        private void ImageDownloadedThreadStart()
         {
 
             try
