@@ -459,7 +459,7 @@ namespace Zalralix.Data
                     // message loop in thread safe method - therefore this would allow us to get into 
                     // a live-lock condition.
                     Connection.UsingConnection();
-                    output = ImgDBConnection.ExecuteWebDownload2(commandName, 0, inputs);
+                    output = ImgDBConnection.ExecuteWebRequest(commandName, 0, inputs);
                 }
                 catch (Exception e)
                 {
@@ -542,7 +542,7 @@ namespace Zalralix.Data
             return str;
         }
 
-        private static string ExecuteWebDownload2(string commandName, int retry, params string[] inputs)
+        private static string ExecuteWebRequest(string commandName, int retry, params string[] inputs)
         {
             if (inputs.Length % 2 != 0)
                 throw new ArgumentException("inputs.Length");
@@ -599,7 +599,7 @@ namespace Zalralix.Data
                                 if (retry++ < 5)
                                 {
                                     Thread.Sleep(50);
-                                    return ImgDBConnection.ExecuteWebDownload2(commandName, retry, inputs);
+                                    return ImgDBConnection.ExecuteWebRequest(commandName, retry, inputs);
                                 }
                                 error = "Connection rejected by the server";
                                 return "";
@@ -627,7 +627,7 @@ namespace Zalralix.Data
                     if (retry++ < 6)
                     {
                         Thread.Sleep(50);
-                        return ImgDBConnection.ExecuteWebDownload2(commandName, retry, inputs);
+                        return ImgDBConnection.ExecuteWebRequest(commandName, retry, inputs);
                     }
                     error = "Connection rejected by the server: " + ex.Message;
                     return "";
