@@ -72,23 +72,23 @@ namespace Zalralix.Data
             langsList.Padding = Padding.Empty;
             langsList.Margin = Padding.Empty;
 
-            foreach (string lc in languageCollection)
+            foreach (string language in languageCollection)
             {
-                Button b = new Button();
-                b.Text = ResourceLanguage.LanguageFullname(lc);
-                b.Image = ResourceLanguage.LanguageImage(lc);
-                b.ImageAlign = ContentAlignment.MiddleRight;
-                b.TextAlign = ContentAlignment.MiddleLeft;
-                b.Font = new Font("Verdana", 20.25F, FontStyle.Regular, GraphicsUnit.Point, (byte)0);
+                Button button = new Button();
+                button.Text = ResourceLanguage.LanguageFullname(language);
+                button.Image = ResourceLanguage.LanguageImage(language);
+                button.ImageAlign = ContentAlignment.MiddleRight;
+                button.TextAlign = ContentAlignment.MiddleLeft;
+                button.Font = new Font("Verdana", 20.25F, FontStyle.Regular, GraphicsUnit.Point, (byte)0);
                 // The 20 left margin plus the 256 button width gives 276, which fits the 300-wide
                 // client area.
-                b.Margin = new Padding(20, 8, 0, 8);
-                b.Padding = new Padding(12, 0, 12, 0);
-                b.Size = new Size(256, 56);
-                b.Click += new EventHandler(b_Click);
-                // b_Click reads the language code back from the tag.
-                b.Tag = lc;
-                langsList.Controls.Add(b);
+                button.Margin = new Padding(20, 8, 0, 8);
+                button.Padding = new Padding(12, 0, 12, 0);
+                button.Size = new Size(256, 56);
+                button.Click += new EventHandler(LanguageButton_Click);
+                // LanguageButton_Click reads the language code back from the tag.
+                button.Tag = language;
+                langsList.Controls.Add(button);
             }
 
             // Both checks run in the constructor after the buttons are built, so the message
@@ -108,10 +108,10 @@ namespace Zalralix.Data
             }
         }
 
-        void b_Click(object sender, EventArgs e)
+        void LanguageButton_Click(object sender, EventArgs e)
         {
-            Button b = (Button)sender;
-            selected = (string)b.Tag;
+            Button button = (Button)sender;
+            selected = (string)button.Tag;
             Close();
         }
         protected override void OnClosing(CancelEventArgs e)
