@@ -9,7 +9,7 @@ namespace Zalralix.Data {
 	internal class Updating : System.Windows.Forms.Form {
 		private System.Windows.Forms.Panel LoadStrip;
 		private System.Windows.Forms.Timer timer;
-		private Zalralix.UI.TextElement textElement1;
+		private Zalralix.UI.TextElement UpdatingText;
 		private System.ComponentModel.Container components;
 		private System.Random r = new System.Random();
 		private int updateBarIterator;
@@ -24,7 +24,7 @@ namespace Zalralix.Data {
 			timer.Interval = 25;
 			timer.Tick += new System.EventHandler(timer_Tick);
 
-			this.textElement1.TextValue = Zalralix.Languages.ResourceLanguage.Translate("Updating");
+			this.UpdatingText.TextValue = Zalralix.Languages.ResourceLanguage.Translate("Updating");
 		}
 
 		private void timer_Tick(object sender, System.EventArgs e) {
@@ -159,7 +159,7 @@ namespace Zalralix.Data {
 		private void InitializeComponent() {
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Updating));
 			this.LoadStrip = new System.Windows.Forms.Panel();
-			this.textElement1 = new Zalralix.UI.TextElement();
+			this.UpdatingText = new Zalralix.UI.TextElement();
 			this.SuspendLayout();
 			// 
 			// LoadStrip
@@ -169,21 +169,21 @@ namespace Zalralix.Data {
 			this.LoadStrip.Size = new System.Drawing.Size(108, 8);
 			this.LoadStrip.TabIndex = 1;
 			// 
-			// textElement1
+			// UpdatingText
 			// 
-			this.textElement1.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(68)), ((System.Byte)(68)), ((System.Byte)(68)));
-			this.textElement1.DisableFade = false;
-			this.textElement1.Highlight = false;
-			this.textElement1.Location = new System.Drawing.Point(2, 4);
-			this.textElement1.Name = "textElement1";
-			this.textElement1.Size = new System.Drawing.Size(124, 26);
-			this.textElement1.TabIndex = 2;
-			this.textElement1.Tag2 = null;
-			this.textElement1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-			this.textElement1.TextColour = System.Drawing.Color.WhiteSmoke;
-			this.textElement1.TextColour2 = System.Drawing.Color.Gainsboro;
-			this.textElement1.TextFont = new System.Drawing.Font("Verdana", 18F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.textElement1.TextValue = "Updating";
+			this.UpdatingText.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(68)), ((System.Byte)(68)), ((System.Byte)(68)));
+			this.UpdatingText.DisableFade = false;
+			this.UpdatingText.Highlight = false;
+			this.UpdatingText.Location = new System.Drawing.Point(2, 4);
+			this.UpdatingText.Name = "UpdatingText";
+			this.UpdatingText.Size = new System.Drawing.Size(124, 26);
+			this.UpdatingText.TabIndex = 2;
+			this.UpdatingText.Tag2 = null;
+			this.UpdatingText.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			this.UpdatingText.TextColour = System.Drawing.Color.WhiteSmoke;
+			this.UpdatingText.TextColour2 = System.Drawing.Color.Gainsboro;
+			this.UpdatingText.TextFont = new System.Drawing.Font("Verdana", 18F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.UpdatingText.TextValue = "Updating";
 			// 
 			// Updating
 			// 
@@ -192,7 +192,7 @@ namespace Zalralix.Data {
 			this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
 			this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
 			this.ClientSize = new System.Drawing.Size(128, 48);
-			this.Controls.Add(this.textElement1);
+			this.Controls.Add(this.UpdatingText);
 			this.Controls.Add(this.LoadStrip);
 			this.DoubleBuffered = true;
 			this.ForeColor = System.Drawing.SystemColors.ControlText;
