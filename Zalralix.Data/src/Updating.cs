@@ -11,7 +11,7 @@ namespace Zalralix.Data {
 		private System.Windows.Forms.Timer timer;
 		private Zalralix.UI.TextElement UpdatingText;
 		private System.ComponentModel.Container components;
-		private System.Random r = new System.Random();
+		private System.Random random = new System.Random();
 		private int updateBarIterator;
 		private bool updateBarColourSwap;
 		public Updating() {
@@ -34,8 +34,8 @@ namespace Zalralix.Data {
 		private void AnimateLoadingBar() {
 			lock(this) {
 				Graphics g = Graphics.FromHwnd(LoadStrip.Handle);
-				Bitmap b = new Bitmap(LoadStrip.Width, LoadStrip.Height);
-				Graphics bg = Graphics.FromImage(b);
+				Bitmap bitmap = new Bitmap(LoadStrip.Width, LoadStrip.Height);
+				Graphics offScreen = Graphics.FromImage(bitmap);
 
 				Rectangle rect = LoadStrip.ClientRectangle;
 				rect.X += updateBarIterator;
@@ -44,9 +44,9 @@ namespace Zalralix.Data {
 				Color c2 = this.BackColor;
 
 				if(updateBarColourSwap) {
-					Color ct = c1;
+					Color colour = c1;
 					c1 = c2;
-					c2 = ct;
+					c2 = colour;
 				}
 
 				Brush brush = new LinearGradientBrush(rect, c1, c2,
@@ -57,7 +57,7 @@ namespace Zalralix.Data {
 				rect.Width = rect.Width - updateBarIterator + 1;
 
 				if(rect.Width > 0) {
-					bg.FillRectangle(brush, rect);
+					offScreen.FillRectangle(brush, rect);
 				}
 
 				brush.Dispose();
@@ -70,7 +70,7 @@ namespace Zalralix.Data {
 				rect.X = 0;
 
 				if(rect.Width > 0) {
-					bg.FillRectangle(brush, rect);
+					offScreen.FillRectangle(brush, rect);
 				}
 
 				brush.Dispose();
@@ -78,19 +78,19 @@ namespace Zalralix.Data {
 				rect = new Rectangle(0, 0, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
 				brush = new LinearGradientBrush(rect, this.BackColor, Color.FromArgb(0, this.BackColor),
 					LinearGradientMode.Vertical);
-				bg.FillRectangle(brush, rect);
+				offScreen.FillRectangle(brush, rect);
 				brush.Dispose();
 
 				rect = new Rectangle(0, LoadStrip.ClientSize.Height / 2, LoadStrip.ClientSize.Width, LoadStrip.ClientSize.Height / 2);
 				brush = new LinearGradientBrush(rect, Color.FromArgb(0, this.BackColor), this.BackColor,
 					LinearGradientMode.Vertical);
-				bg.FillRectangle(brush, rect);
+				offScreen.FillRectangle(brush, rect);
 				brush.Dispose();
 			
 				brush = new LinearGradientBrush(new Rectangle(0, 0, LoadStrip.ClientSize.Width / 4, LoadStrip.ClientSize.Height),
 					this.BackColor, Color.FromArgb(0, this.BackColor),
 					LinearGradientMode.Horizontal);
-				bg.FillRectangle(brush, new Rectangle(0, 0, LoadStrip.ClientSize.Width / 4 - 2, LoadStrip.ClientSize.Height)
+				offScreen.FillRectangle(brush, new Rectangle(0, 0, LoadStrip.ClientSize.Width / 4 - 2, LoadStrip.ClientSize.Height)
 					);
 				brush.Dispose();
 
@@ -98,14 +98,14 @@ namespace Zalralix.Data {
 					LoadStrip.ClientSize.Height),
 					Color.FromArgb(0, this.BackColor), this.BackColor,
 					LinearGradientMode.Horizontal);
-				bg.FillRectangle(brush, new Rectangle(LoadStrip.ClientSize.Width * 3 / 4 + 1, 0, LoadStrip.ClientSize.Width / 4 - 1, LoadStrip.ClientSize.Height));
+				offScreen.FillRectangle(brush, new Rectangle(LoadStrip.ClientSize.Width * 3 / 4 + 1, 0, LoadStrip.ClientSize.Width / 4 - 1, LoadStrip.ClientSize.Height));
 				brush.Dispose();
 
-				bg.Dispose();
+				offScreen.Dispose();
 
-				g.DrawImage(b, 0, 0);
+				g.DrawImage(bitmap, 0, 0);
 				g.Dispose();
-				b.Dispose();
+				bitmap.Dispose();
 
 
 				updateBarIterator += 5;
