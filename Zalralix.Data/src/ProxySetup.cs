@@ -16,27 +16,27 @@ namespace Zalralix.Data
         private System.ComponentModel.Container components;
 
         ImgDBConnection connection;
-        private Panel panel4;
-        private Panel panel5;
-        private Panel panel1;
-        private TextElement textElement1;
-        private PictureBox pictureBox1;
+        private Panel ControlsLineGrey;
+        private Panel ControlsLineBlack;
+        private Panel HeaderPanel;
+        private TextElement ProxySetupText;
+        private PictureBox HeaderPicture;
         private Panel ControlsPanel;
         private SkinnedButton Cancel;
         private SkinnedButton OK;
 
         string proxy;
-        private Panel panel3;
-        private Panel panel2;
+        private Panel HeaderLineWhite;
+        private Panel HeaderLineBlack;
         private FancyLabel proxyTextWarning;
-        private TextElement textElement2;
-        private TextElement textElement3;
+        private TextElement AddressLabel;
+        private TextElement UserLabel;
         private TextBox UserNameBox;
-        private TextElement textElement4;
+        private TextElement PasswordLabel;
         private TextBox PasswordBox;
         string user;
 
-        private TextElement textElement5;
+        private TextElement DomainLabel;
         private TextBox DomainBox;
         string pass;
         string domain;
@@ -156,26 +156,26 @@ namespace Zalralix.Data
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ProxySetup));
             this.ProxyText = new System.Windows.Forms.TextBox();
-            this.panel4 = new System.Windows.Forms.Panel();
-            this.panel5 = new System.Windows.Forms.Panel();
-            this.panel1 = new System.Windows.Forms.Panel();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.textElement1 = new Zalralix.UI.TextElement();
+            this.ControlsLineGrey = new System.Windows.Forms.Panel();
+            this.ControlsLineBlack = new System.Windows.Forms.Panel();
+            this.HeaderPanel = new System.Windows.Forms.Panel();
+            this.HeaderPicture = new System.Windows.Forms.PictureBox();
+            this.ProxySetupText = new Zalralix.UI.TextElement();
             this.ControlsPanel = new System.Windows.Forms.Panel();
             this.Cancel = new Zalralix.UI.SkinnedButton();
             this.OK = new Zalralix.UI.SkinnedButton();
-            this.panel3 = new System.Windows.Forms.Panel();
-            this.panel2 = new System.Windows.Forms.Panel();
+            this.HeaderLineWhite = new System.Windows.Forms.Panel();
+            this.HeaderLineBlack = new System.Windows.Forms.Panel();
             this.proxyTextWarning = new Zalralix.UI.FancyLabel();
-            this.textElement2 = new Zalralix.UI.TextElement();
-            this.textElement3 = new Zalralix.UI.TextElement();
+            this.AddressLabel = new Zalralix.UI.TextElement();
+            this.UserLabel = new Zalralix.UI.TextElement();
             this.UserNameBox = new System.Windows.Forms.TextBox();
-            this.textElement4 = new Zalralix.UI.TextElement();
+            this.PasswordLabel = new Zalralix.UI.TextElement();
             this.PasswordBox = new System.Windows.Forms.TextBox();
-            this.textElement5 = new Zalralix.UI.TextElement();
+            this.DomainLabel = new Zalralix.UI.TextElement();
             this.DomainBox = new System.Windows.Forms.TextBox();
-            this.panel1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+            this.HeaderPanel.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.HeaderPicture)).BeginInit();
             this.ControlsPanel.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -190,59 +190,59 @@ namespace Zalralix.Data
             this.ProxyText.TabIndex = 0;
             this.ProxyText.Text = "http://";
             // 
-            // panel4
+            // ControlsLineGrey
             // 
-            this.panel4.BackColor = System.Drawing.Color.FromArgb(120, 120, 120);
-            this.panel4.Location = new System.Drawing.Point(0, 211);
-            this.panel4.Name = "panel4";
-            this.panel4.Size = new System.Drawing.Size(260, 1);
-            this.panel4.TabIndex = 50;
+            this.ControlsLineGrey.BackColor = System.Drawing.Color.FromArgb(120, 120, 120);
+            this.ControlsLineGrey.Location = new System.Drawing.Point(0, 211);
+            this.ControlsLineGrey.Name = "ControlsLineGrey";
+            this.ControlsLineGrey.Size = new System.Drawing.Size(260, 1);
+            this.ControlsLineGrey.TabIndex = 50;
             // 
-            // panel5
+            // ControlsLineBlack
             // 
-            this.panel5.BackColor = System.Drawing.Color.Black;
-            this.panel5.Location = new System.Drawing.Point(0, 210);
-            this.panel5.Name = "panel5";
-            this.panel5.Size = new System.Drawing.Size(260, 1);
-            this.panel5.TabIndex = 49;
+            this.ControlsLineBlack.BackColor = System.Drawing.Color.Black;
+            this.ControlsLineBlack.Location = new System.Drawing.Point(0, 210);
+            this.ControlsLineBlack.Name = "ControlsLineBlack";
+            this.ControlsLineBlack.Size = new System.Drawing.Size(260, 1);
+            this.ControlsLineBlack.TabIndex = 49;
             // 
-            // panel1
+            // HeaderPanel
             // 
-            this.panel1.BackColor = System.Drawing.Color.FromArgb(250, 250, 240);
-            this.panel1.Controls.Add(this.pictureBox1);
-            this.panel1.Controls.Add(this.textElement1);
-            this.panel1.Location = new System.Drawing.Point(0, 1);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(257, 38);
-            this.panel1.TabIndex = 48;
+            this.HeaderPanel.BackColor = System.Drawing.Color.FromArgb(250, 250, 240);
+            this.HeaderPanel.Controls.Add(this.HeaderPicture);
+            this.HeaderPanel.Controls.Add(this.ProxySetupText);
+            this.HeaderPanel.Location = new System.Drawing.Point(0, 1);
+            this.HeaderPanel.Name = "HeaderPanel";
+            this.HeaderPanel.Size = new System.Drawing.Size(257, 38);
+            this.HeaderPanel.TabIndex = 48;
             // 
-            // pictureBox1
+            // HeaderPicture
             // 
-            this.pictureBox1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.pictureBox1.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("pictureBox1.BackgroundImage")));
-            this.pictureBox1.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-            this.pictureBox1.Location = new System.Drawing.Point(222, 5);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(26, 30);
-            this.pictureBox1.TabIndex = 19;
-            this.pictureBox1.TabStop = false;
+            this.HeaderPicture.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.HeaderPicture.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("HeaderPicture.BackgroundImage")));
+            this.HeaderPicture.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+            this.HeaderPicture.Location = new System.Drawing.Point(222, 5);
+            this.HeaderPicture.Name = "HeaderPicture";
+            this.HeaderPicture.Size = new System.Drawing.Size(26, 30);
+            this.HeaderPicture.TabIndex = 19;
+            this.HeaderPicture.TabStop = false;
             // 
-            // textElement1
+            // ProxySetupText
             // 
-            this.textElement1.BackColor = System.Drawing.Color.FromArgb(250, 250, 240);
-            this.textElement1.DisableFade = true;
-            this.textElement1.Highlight = false;
-            this.textElement1.Location = new System.Drawing.Point(3, 7);
-            this.textElement1.Name = "textElement1";
-            this.textElement1.Size = new System.Drawing.Size(148, 30);
-            this.textElement1.TabIndex = 18;
-            this.textElement1.TabStop = false;
-            this.textElement1.Tag2 = null;
-            this.textElement1.TextAlign = System.Drawing.ContentAlignment.TopLeft;
-            this.textElement1.TextColour = System.Drawing.Color.FromArgb(20, 20, 20);
-            this.textElement1.TextColour2 = null;
-            this.textElement1.TextFont = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.textElement1.TextValue = ResourceLanguage.Translate("Proxy Setup");
+            this.ProxySetupText.BackColor = System.Drawing.Color.FromArgb(250, 250, 240);
+            this.ProxySetupText.DisableFade = true;
+            this.ProxySetupText.Highlight = false;
+            this.ProxySetupText.Location = new System.Drawing.Point(3, 7);
+            this.ProxySetupText.Name = "ProxySetupText";
+            this.ProxySetupText.Size = new System.Drawing.Size(148, 30);
+            this.ProxySetupText.TabIndex = 18;
+            this.ProxySetupText.TabStop = false;
+            this.ProxySetupText.Tag2 = null;
+            this.ProxySetupText.TextAlign = System.Drawing.ContentAlignment.TopLeft;
+            this.ProxySetupText.TextColour = System.Drawing.Color.FromArgb(20, 20, 20);
+            this.ProxySetupText.TextColour2 = null;
+            this.ProxySetupText.TextFont = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.ProxySetupText.TextValue = ResourceLanguage.Translate("Proxy Setup");
             // 
             // ControlsPanel
             // 
@@ -281,21 +281,21 @@ namespace Zalralix.Data
             this.OK.Underlined = false;
             this.OK.Click += new System.EventHandler(this.OK_Click);
             // 
-            // panel3
+            // HeaderLineWhite
             // 
-            this.panel3.BackColor = System.Drawing.Color.White;
-            this.panel3.Location = new System.Drawing.Point(0, 38);
-            this.panel3.Name = "panel3";
-            this.panel3.Size = new System.Drawing.Size(260, 1);
-            this.panel3.TabIndex = 52;
+            this.HeaderLineWhite.BackColor = System.Drawing.Color.White;
+            this.HeaderLineWhite.Location = new System.Drawing.Point(0, 38);
+            this.HeaderLineWhite.Name = "HeaderLineWhite";
+            this.HeaderLineWhite.Size = new System.Drawing.Size(260, 1);
+            this.HeaderLineWhite.TabIndex = 52;
             // 
-            // panel2
+            // HeaderLineBlack
             // 
-            this.panel2.BackColor = System.Drawing.Color.Black;
-            this.panel2.Location = new System.Drawing.Point(0, 39);
-            this.panel2.Name = "panel2";
-            this.panel2.Size = new System.Drawing.Size(260, 1);
-            this.panel2.TabIndex = 51;
+            this.HeaderLineBlack.BackColor = System.Drawing.Color.Black;
+            this.HeaderLineBlack.Location = new System.Drawing.Point(0, 39);
+            this.HeaderLineBlack.Name = "HeaderLineBlack";
+            this.HeaderLineBlack.Size = new System.Drawing.Size(260, 1);
+            this.HeaderLineBlack.TabIndex = 51;
             // 
             // proxyTextWarning
             // 
@@ -308,39 +308,39 @@ namespace Zalralix.Data
             this.proxyTextWarning.TabIndex = 53;
             this.proxyTextWarning.Text = "ProxyRequired";
             // 
-            // textElement2
+            // AddressLabel
             // 
-            this.textElement2.BackColor = System.Drawing.Color.Transparent;
-            this.textElement2.DisableFade = false;
-            this.textElement2.Highlight = false;
-            this.textElement2.Location = new System.Drawing.Point(3, 86);
-            this.textElement2.Name = "textElement2";
-            this.textElement2.Size = new System.Drawing.Size(68, 16);
-            this.textElement2.TabIndex = 54;
-            this.textElement2.TabStop = false;
-            this.textElement2.Tag2 = null;
-            this.textElement2.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.textElement2.TextColour = System.Drawing.Color.Silver;
-            this.textElement2.TextColour2 = null;
-            this.textElement2.TextFont = new System.Drawing.Font("Verdana", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.textElement2.TextValue = ResourceLanguage.Translate("Address:");
+            this.AddressLabel.BackColor = System.Drawing.Color.Transparent;
+            this.AddressLabel.DisableFade = false;
+            this.AddressLabel.Highlight = false;
+            this.AddressLabel.Location = new System.Drawing.Point(3, 86);
+            this.AddressLabel.Name = "AddressLabel";
+            this.AddressLabel.Size = new System.Drawing.Size(68, 16);
+            this.AddressLabel.TabIndex = 54;
+            this.AddressLabel.TabStop = false;
+            this.AddressLabel.Tag2 = null;
+            this.AddressLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.AddressLabel.TextColour = System.Drawing.Color.Silver;
+            this.AddressLabel.TextColour2 = null;
+            this.AddressLabel.TextFont = new System.Drawing.Font("Verdana", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.AddressLabel.TextValue = ResourceLanguage.Translate("Address:");
             // 
-            // textElement3
+            // UserLabel
             // 
-            this.textElement3.BackColor = System.Drawing.Color.Transparent;
-            this.textElement3.DisableFade = false;
-            this.textElement3.Highlight = false;
-            this.textElement3.Location = new System.Drawing.Point(3, 112);
-            this.textElement3.Name = "textElement3";
-            this.textElement3.Size = new System.Drawing.Size(68, 16);
-            this.textElement3.TabIndex = 56;
-            this.textElement3.TabStop = false;
-            this.textElement3.Tag2 = null;
-            this.textElement3.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.textElement3.TextColour = System.Drawing.Color.Silver;
-            this.textElement3.TextColour2 = null;
-            this.textElement3.TextFont = new System.Drawing.Font("Verdana", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.textElement3.TextValue = ResourceLanguage.Translate("User:");
+            this.UserLabel.BackColor = System.Drawing.Color.Transparent;
+            this.UserLabel.DisableFade = false;
+            this.UserLabel.Highlight = false;
+            this.UserLabel.Location = new System.Drawing.Point(3, 112);
+            this.UserLabel.Name = "UserLabel";
+            this.UserLabel.Size = new System.Drawing.Size(68, 16);
+            this.UserLabel.TabIndex = 56;
+            this.UserLabel.TabStop = false;
+            this.UserLabel.Tag2 = null;
+            this.UserLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.UserLabel.TextColour = System.Drawing.Color.Silver;
+            this.UserLabel.TextColour2 = null;
+            this.UserLabel.TextFont = new System.Drawing.Font("Verdana", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.UserLabel.TextValue = ResourceLanguage.Translate("User:");
             // 
             // UserNameBox
             // 
@@ -352,22 +352,22 @@ namespace Zalralix.Data
             this.UserNameBox.Size = new System.Drawing.Size(168, 20);
             this.UserNameBox.TabIndex = 1;
             // 
-            // textElement4
+            // PasswordLabel
             // 
-            this.textElement4.BackColor = System.Drawing.Color.Transparent;
-            this.textElement4.DisableFade = false;
-            this.textElement4.Highlight = false;
-            this.textElement4.Location = new System.Drawing.Point(3, 138);
-            this.textElement4.Name = "textElement4";
-            this.textElement4.Size = new System.Drawing.Size(68, 16);
-            this.textElement4.TabIndex = 58;
-            this.textElement4.TabStop = false;
-            this.textElement4.Tag2 = null;
-            this.textElement4.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.textElement4.TextColour = System.Drawing.Color.Silver;
-            this.textElement4.TextColour2 = null;
-            this.textElement4.TextFont = new System.Drawing.Font("Verdana", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.textElement4.TextValue = ResourceLanguage.Translate("Password:");
+            this.PasswordLabel.BackColor = System.Drawing.Color.Transparent;
+            this.PasswordLabel.DisableFade = false;
+            this.PasswordLabel.Highlight = false;
+            this.PasswordLabel.Location = new System.Drawing.Point(3, 138);
+            this.PasswordLabel.Name = "PasswordLabel";
+            this.PasswordLabel.Size = new System.Drawing.Size(68, 16);
+            this.PasswordLabel.TabIndex = 58;
+            this.PasswordLabel.TabStop = false;
+            this.PasswordLabel.Tag2 = null;
+            this.PasswordLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.PasswordLabel.TextColour = System.Drawing.Color.Silver;
+            this.PasswordLabel.TextColour2 = null;
+            this.PasswordLabel.TextFont = new System.Drawing.Font("Verdana", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.PasswordLabel.TextValue = ResourceLanguage.Translate("Password:");
             // 
             // PasswordBox
             // 
@@ -380,22 +380,22 @@ namespace Zalralix.Data
             this.PasswordBox.TabIndex = 2;
             this.PasswordBox.UseSystemPasswordChar = true;
             // 
-            // textElement5
+            // DomainLabel
             // 
-            this.textElement5.BackColor = System.Drawing.Color.Transparent;
-            this.textElement5.DisableFade = false;
-            this.textElement5.Highlight = false;
-            this.textElement5.Location = new System.Drawing.Point(3, 164);
-            this.textElement5.Name = "textElement5";
-            this.textElement5.Size = new System.Drawing.Size(68, 16);
-            this.textElement5.TabIndex = 60;
-            this.textElement5.TabStop = false;
-            this.textElement5.Tag2 = null;
-            this.textElement5.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.textElement5.TextColour = System.Drawing.Color.Silver;
-            this.textElement5.TextColour2 = null;
-            this.textElement5.TextFont = new System.Drawing.Font("Verdana", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.textElement5.TextValue = ResourceLanguage.Translate("Domain:");
+            this.DomainLabel.BackColor = System.Drawing.Color.Transparent;
+            this.DomainLabel.DisableFade = false;
+            this.DomainLabel.Highlight = false;
+            this.DomainLabel.Location = new System.Drawing.Point(3, 164);
+            this.DomainLabel.Name = "DomainLabel";
+            this.DomainLabel.Size = new System.Drawing.Size(68, 16);
+            this.DomainLabel.TabIndex = 60;
+            this.DomainLabel.TabStop = false;
+            this.DomainLabel.Tag2 = null;
+            this.DomainLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.DomainLabel.TextColour = System.Drawing.Color.Silver;
+            this.DomainLabel.TextColour2 = null;
+            this.DomainLabel.TextFont = new System.Drawing.Font("Verdana", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.DomainLabel.TextValue = ResourceLanguage.Translate("Domain:");
             // 
             // DomainBox
             // 
@@ -411,19 +411,19 @@ namespace Zalralix.Data
             // 
             this.BackColor = System.Drawing.Color.FromArgb(68, 68, 68);
             this.ClientSize = new System.Drawing.Size(257, 246);
-            this.Controls.Add(this.textElement5);
+            this.Controls.Add(this.DomainLabel);
             this.Controls.Add(this.DomainBox);
-            this.Controls.Add(this.textElement4);
+            this.Controls.Add(this.PasswordLabel);
             this.Controls.Add(this.PasswordBox);
-            this.Controls.Add(this.textElement3);
+            this.Controls.Add(this.UserLabel);
             this.Controls.Add(this.UserNameBox);
-            this.Controls.Add(this.textElement2);
+            this.Controls.Add(this.AddressLabel);
             this.Controls.Add(this.proxyTextWarning);
-            this.Controls.Add(this.panel3);
-            this.Controls.Add(this.panel2);
-            this.Controls.Add(this.panel4);
-            this.Controls.Add(this.panel5);
-            this.Controls.Add(this.panel1);
+            this.Controls.Add(this.HeaderLineWhite);
+            this.Controls.Add(this.HeaderLineBlack);
+            this.Controls.Add(this.ControlsLineGrey);
+            this.Controls.Add(this.ControlsLineBlack);
+            this.Controls.Add(this.HeaderPanel);
             this.Controls.Add(this.ControlsPanel);
             this.Controls.Add(this.ProxyText);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -434,8 +434,8 @@ namespace Zalralix.Data
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Proxy";
             this.Load += new System.EventHandler(this.ProxySetup_Load);
-            this.panel1.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+            this.HeaderPanel.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.HeaderPicture)).EndInit();
             this.ControlsPanel.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -526,7 +526,7 @@ namespace Zalralix.Data
 
         private void ProxySetup_Load(object sender, EventArgs e)
         {
-            pictureBox1.Visible = false;
+            HeaderPicture.Visible = false;
         }	
     }
 }
