@@ -74,12 +74,12 @@ namespace Zalralix.Data
             InitializeComponent();
             this.connection = connection;
             // Enter in the address box runs the same check as the OK button.
-            ProxyText.KeyPress += new KeyPressEventHandler(PasswordText_KeyPress);
+            ProxyText.KeyPress += new KeyPressEventHandler(ProxyText_KeyPress);
             // Escape in any box closes the dialog as a cancel.
-            ProxyText.KeyUp += new KeyEventHandler(PasswordText_KeyUp);
-            UserNameBox.KeyUp += new KeyEventHandler(PasswordText_KeyUp);
-            PasswordBox.KeyUp += new KeyEventHandler(PasswordText_KeyUp);
-            DomainBox.KeyUp += new KeyEventHandler(PasswordText_KeyUp);
+            ProxyText.KeyUp += new KeyEventHandler(TextBox_KeyUp);
+            UserNameBox.KeyUp += new KeyEventHandler(TextBox_KeyUp);
+            PasswordBox.KeyUp += new KeyEventHandler(TextBox_KeyUp);
+            DomainBox.KeyUp += new KeyEventHandler(TextBox_KeyUp);
             if (!showReason) proxyTextWarning.Visible = false;
             try
             {
@@ -130,7 +130,7 @@ namespace Zalralix.Data
                 return;
             }
         }
-        private void PasswordText_KeyUp(object sender, KeyEventArgs e)
+        private void TextBox_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
@@ -516,7 +516,7 @@ namespace Zalralix.Data
             Close();
         }
 
-        private void PasswordText_KeyPress(object sender, KeyPressEventArgs e)
+        private void ProxyText_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar == '\n' || e.KeyChar == '\r')
             {
