@@ -465,7 +465,7 @@ namespace Zalralix.Data
         /// Returns true only when the response body is exactly "proxy_success"; in every other case
         /// the reason is written to the ref argument.
         /// </summary>
-        private bool ValidateProxy(ref string excetption)
+        private bool ValidateProxy(ref string problem)
         {
             // Cleared on every attempt, before the request and whether or not it succeeds.
             ImgPersistance.Instance.QueryCache.Clear();
@@ -500,13 +500,13 @@ namespace Zalralix.Data
             }
             catch (Exception e)
             {
-                excetption = e.Message;
+                problem = e.Message;
                 return false;
             }
             if (result == "proxy_success")
                 return true;
             // Any other body is shown to the user as it was received.
-            excetption = "Web server rejection:" + Environment.NewLine + Environment.NewLine + result;
+            problem = "Web server rejection:" + Environment.NewLine + Environment.NewLine + result;
             return false;
         }
 
