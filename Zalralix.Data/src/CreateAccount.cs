@@ -52,13 +52,13 @@ namespace Zalralix.Data {
 		private SkinnedButton CreateLoginButton;
 		private SkinnedButton LoginButton;
 		private TextElement UserLoginText;
-		private Panel panel1;
+		private Panel HeaderPanel;
 		private bool creatingUser;
-		private Panel panel2;
-		private Panel panel3;
-		private Panel panel4;
-		private Panel panel5;
-		private System.Windows.Forms.PictureBox pictureBox1;
+		private Panel HeaderLineBlack;
+		private Panel HeaderLineWhite;
+		private Panel ControlsLineGrey;
+		private Panel ControlsLineBlack;
+		private System.Windows.Forms.PictureBox HeaderPicture;
 		private SkinnedButton OK;
 		private SkinnedButton Cancel;
 		private TextElement create_password;
@@ -225,13 +225,13 @@ namespace Zalralix.Data {
 			this.R_AutoLoginText = new Zalralix.UI.TextElement();
 			this.R_AutoLogin = new Zalralix.UI.SkinnedCheckBox();
 			this.R_StorePassword = new Zalralix.UI.SkinnedCheckBox();
-			this.panel1 = new System.Windows.Forms.Panel();
-			this.pictureBox1 = new System.Windows.Forms.PictureBox();
+			this.HeaderPanel = new System.Windows.Forms.Panel();
+			this.HeaderPicture = new System.Windows.Forms.PictureBox();
 			this.UserLoginText = new Zalralix.UI.TextElement();
-			this.panel2 = new System.Windows.Forms.Panel();
-			this.panel3 = new System.Windows.Forms.Panel();
-			this.panel4 = new System.Windows.Forms.Panel();
-			this.panel5 = new System.Windows.Forms.Panel();
+			this.HeaderLineBlack = new System.Windows.Forms.Panel();
+			this.HeaderLineWhite = new System.Windows.Forms.Panel();
+			this.ControlsLineGrey = new System.Windows.Forms.Panel();
+			this.ControlsLineBlack = new System.Windows.Forms.Panel();
 			this.LoginButton = new Zalralix.UI.SkinnedButton();
 			this.CreateLoginButton = new Zalralix.UI.SkinnedButton();
 			this.LoginPanel.SuspendLayout();
@@ -239,8 +239,8 @@ namespace Zalralix.Data {
 			this.ControlsPanel.SuspendLayout();
 			this.CreateUserPanel.SuspendLayout();
 			this.LoginUserPanel.SuspendLayout();
-			this.panel1.SuspendLayout();
-			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+			this.HeaderPanel.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.HeaderPicture)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// C_ConfirmPassword
@@ -730,24 +730,24 @@ namespace Zalralix.Data {
 			this.R_StorePassword.Underlined = false;
 			this.R_StorePassword.UseVisualStyleBackColor = false;
 			// 
-			// panel1
+			// HeaderPanel
 			// 
-			this.panel1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(250)))), ((int)(((byte)(250)))), ((int)(((byte)(240)))));
-			this.panel1.Controls.Add(this.pictureBox1);
-			this.panel1.Controls.Add(this.UserLoginText);
-			this.panel1.Location = new System.Drawing.Point(0, 0);
-			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(380, 40);
-			this.panel1.TabIndex = 42;
+			this.HeaderPanel.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(250)))), ((int)(((byte)(250)))), ((int)(((byte)(240)))));
+			this.HeaderPanel.Controls.Add(this.HeaderPicture);
+			this.HeaderPanel.Controls.Add(this.UserLoginText);
+			this.HeaderPanel.Location = new System.Drawing.Point(0, 0);
+			this.HeaderPanel.Name = "HeaderPanel";
+			this.HeaderPanel.Size = new System.Drawing.Size(380, 40);
+			this.HeaderPanel.TabIndex = 42;
 			// 
-			// pictureBox1
+			// HeaderPicture
 			// 
-			this.pictureBox1.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-			this.pictureBox1.Location = new System.Drawing.Point(345, 5);
-			this.pictureBox1.Name = "pictureBox1";
-			this.pictureBox1.Size = new System.Drawing.Size(26, 30);
-			this.pictureBox1.TabIndex = 19;
-			this.pictureBox1.TabStop = false;
+			this.HeaderPicture.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
+			this.HeaderPicture.Location = new System.Drawing.Point(345, 5);
+			this.HeaderPicture.Name = "HeaderPicture";
+			this.HeaderPicture.Size = new System.Drawing.Size(26, 30);
+			this.HeaderPicture.TabIndex = 19;
+			this.HeaderPicture.TabStop = false;
 			// 
 			// UserLoginText
 			// 
@@ -766,37 +766,37 @@ namespace Zalralix.Data {
 			this.UserLoginText.TextFont = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 			this.UserLoginText.TextValue = "User Login";
 			// 
-			// panel2
+			// HeaderLineBlack
 			// 
-			this.panel2.BackColor = System.Drawing.Color.Black;
-			this.panel2.Location = new System.Drawing.Point(0, 41);
-			this.panel2.Name = "panel2";
-			this.panel2.Size = new System.Drawing.Size(380, 1);
-			this.panel2.TabIndex = 43;
+			this.HeaderLineBlack.BackColor = System.Drawing.Color.Black;
+			this.HeaderLineBlack.Location = new System.Drawing.Point(0, 41);
+			this.HeaderLineBlack.Name = "HeaderLineBlack";
+			this.HeaderLineBlack.Size = new System.Drawing.Size(380, 1);
+			this.HeaderLineBlack.TabIndex = 43;
 			// 
-			// panel3
+			// HeaderLineWhite
 			// 
-			this.panel3.BackColor = System.Drawing.Color.White;
-			this.panel3.Location = new System.Drawing.Point(0, 40);
-			this.panel3.Name = "panel3";
-			this.panel3.Size = new System.Drawing.Size(380, 1);
-			this.panel3.TabIndex = 44;
+			this.HeaderLineWhite.BackColor = System.Drawing.Color.White;
+			this.HeaderLineWhite.Location = new System.Drawing.Point(0, 40);
+			this.HeaderLineWhite.Name = "HeaderLineWhite";
+			this.HeaderLineWhite.Size = new System.Drawing.Size(380, 1);
+			this.HeaderLineWhite.TabIndex = 44;
 			// 
-			// panel4
+			// ControlsLineGrey
 			// 
-			this.panel4.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(120)))), ((int)(((byte)(120)))), ((int)(((byte)(120)))));
-			this.panel4.Location = new System.Drawing.Point(0, 253);
-			this.panel4.Name = "panel4";
-			this.panel4.Size = new System.Drawing.Size(380, 1);
-			this.panel4.TabIndex = 46;
+			this.ControlsLineGrey.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(120)))), ((int)(((byte)(120)))), ((int)(((byte)(120)))));
+			this.ControlsLineGrey.Location = new System.Drawing.Point(0, 253);
+			this.ControlsLineGrey.Name = "ControlsLineGrey";
+			this.ControlsLineGrey.Size = new System.Drawing.Size(380, 1);
+			this.ControlsLineGrey.TabIndex = 46;
 			// 
-			// panel5
+			// ControlsLineBlack
 			// 
-			this.panel5.BackColor = System.Drawing.Color.Black;
-			this.panel5.Location = new System.Drawing.Point(0, 252);
-			this.panel5.Name = "panel5";
-			this.panel5.Size = new System.Drawing.Size(380, 1);
-			this.panel5.TabIndex = 45;
+			this.ControlsLineBlack.BackColor = System.Drawing.Color.Black;
+			this.ControlsLineBlack.Location = new System.Drawing.Point(0, 252);
+			this.ControlsLineBlack.Name = "ControlsLineBlack";
+			this.ControlsLineBlack.Size = new System.Drawing.Size(380, 1);
+			this.ControlsLineBlack.TabIndex = 45;
 			// 
 			// LoginButton
 			// 
@@ -836,11 +836,11 @@ namespace Zalralix.Data {
 			this.ClientSize = new System.Drawing.Size(378, 307);
 			this.Controls.Add(this.LoginUserPanel);
 			this.Controls.Add(this.CreateUserPanel);
-			this.Controls.Add(this.panel4);
-			this.Controls.Add(this.panel5);
-			this.Controls.Add(this.panel3);
-			this.Controls.Add(this.panel2);
-			this.Controls.Add(this.panel1);
+			this.Controls.Add(this.ControlsLineGrey);
+			this.Controls.Add(this.ControlsLineBlack);
+			this.Controls.Add(this.HeaderLineWhite);
+			this.Controls.Add(this.HeaderLineBlack);
+			this.Controls.Add(this.HeaderPanel);
 			this.Controls.Add(this.LoginButton);
 			this.Controls.Add(this.CreateLoginButton);
 			this.Controls.Add(this.ControlsPanel);
@@ -860,8 +860,8 @@ namespace Zalralix.Data {
 			this.CreateUserPanel.ResumeLayout(false);
 			this.CreateUserPanel.PerformLayout();
 			this.LoginUserPanel.ResumeLayout(false);
-			this.panel1.ResumeLayout(false);
-			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+			this.HeaderPanel.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.HeaderPicture)).EndInit();
 			this.ResumeLayout(false);
 
 		}
@@ -1294,7 +1294,7 @@ namespace Zalralix.Data {
 		}
 
 		private void CreateAccount_Load(object sender, EventArgs e) {
-			pictureBox1.Visible = true;
+			HeaderPicture.Visible = true;
 			// The constructor hides this button and Load shows it again. In kiosk mode it stays
 			// disabled.
 			CreateLoginButton.Visible = true;
