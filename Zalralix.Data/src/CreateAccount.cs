@@ -964,7 +964,7 @@ namespace Zalralix.Data {
 			Cancel.Enabled = false;
 
 			try {
-				bool embeddedBrowserSupport = false;
+				bool modem = false;
 
 				//validate and analyse
 				if(!kioskMode) {
@@ -987,7 +987,7 @@ namespace Zalralix.Data {
 				}
 
 				//Check the user connection
-				if(!Connection.QueryUserConnection(ref embeddedBrowserSupport)) return;
+				if(!Connection.QueryUserConnection(ref modem)) return;
 
 				//Create new account or login?
 				if(creatingUser && !kioskMode) {
