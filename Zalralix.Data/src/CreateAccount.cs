@@ -1060,7 +1060,7 @@ namespace Zalralix.Data {
 
 					bool recoveredUser = false;
 					string email = R_Email.Text;
-					string user = R_Password.Text;
+					string pass = R_Password.Text;
 
 					Exception error = null;
 
@@ -1071,7 +1071,7 @@ namespace Zalralix.Data {
 							// the attempt counts as failed. kioskMode is passed as 1 and a normal
 							// login as 0.
 							salt = connection.RecoverUserSalt(email, out error2);
-							if(error2 == null) name = connection.RecoverUserIdent(email, user, kioskMode ? 1 : 0, out error2);
+							if(error2 == null) name = connection.RecoverUserIdent(email, pass, kioskMode ? 1 : 0, out error2);
 							if(name != null) {
 								recoveredUser = true;
 								if(!connection.ValidatePrivateUser(email, ImgPersistance.Instance.UserUnqiueHash, out error2)) {
@@ -1091,7 +1091,7 @@ namespace Zalralix.Data {
 						if(name == null) {
 							ThreadStart recoverName = delegate {
 								try {
-									name = connection.RecoverUserName(email, user, out error2);
+									name = connection.RecoverUserName(email, pass, out error2);
 								} catch(Exception e2) {
 									error = e2;
 								}
@@ -1116,7 +1116,7 @@ namespace Zalralix.Data {
 						if(connection.UserID == null) {
 							ThreadStart recoverID = delegate {
 								try {
-									recoveredUser = connection.RecoverUserID(email, user, out error2);
+									recoveredUser = connection.RecoverUserID(email, pass, out error2);
 								} catch(Exception e2) {
 									error = e2;
 								}
