@@ -1020,7 +1020,7 @@ namespace Zalralix.Data {
 					string pass = C_Password.Text;
 					string user = C_UserName.Text;
 					string error2 = null;
-					Thread recoverThread = new Thread(() => {
+					Thread createThread = new Thread(() => {
 						try {
 							// uid and salt are written on the worker thread. They are read only
 							// after Join returns, which makes the writes visible to this thread.
@@ -1030,8 +1030,8 @@ namespace Zalralix.Data {
 						}
 					});
 
-					recoverThread.Start();
-					while(!recoverThread.Join(25)) Application.DoEvents();
+					createThread.Start();
+					while(!createThread.Join(25)) Application.DoEvents();
 					if(error != null) throw new Exception("Inner exception", error);
 
 					if(!createdUser) {
