@@ -1140,7 +1140,7 @@ namespace Zalralix.Data {
 						uid = connection.UserID;
 
 						error2 = null;
-						ThreadStart thread = delegate {
+						ThreadStart recoverSubscription = delegate {
 							try {
 								userSubscription = connection.RecoverUserSubscription(email, out error2);
 							} catch(Exception e2) {
@@ -1148,7 +1148,7 @@ namespace Zalralix.Data {
 							}
 						};
 
-						recoverThread = new Thread(thread);
+						recoverThread = new Thread(recoverSubscription);
 						recoverThread.Start();
 						while(!recoverThread.Join(25)) Application.DoEvents();
 						if(error != null) throw new Exception("Inner exception", error);
