@@ -727,7 +727,7 @@ namespace Zalralix.Data
                     {
                         Byte[] data = new Byte[inStream.Length];
                         IAsyncResult r = inStream.BeginRead(data, 0, (int)inStream.Length, null, null);
-                        if (r.AsyncWaitHandle.WaitOne((int)2000, false))
+                        if (r.AsyncWaitHandle.WaitOne(2000, false))
                         {
                             try
                             {
@@ -781,7 +781,7 @@ namespace Zalralix.Data
                     {
                         Byte[] data = new Byte[inStream.Length];
                         IAsyncResult r = inStream.BeginRead(data, 0, (int)inStream.Length, null, null);
-                        if (r.AsyncWaitHandle.WaitOne((int)2000, false))
+                        if (r.AsyncWaitHandle.WaitOne(2000, false))
                         {
                             try
                             {
@@ -804,7 +804,7 @@ namespace Zalralix.Data
             {
                 if (Connection.InternetConnectionAvaliable)
                 {
-                    downloadThread = new Thread(new ThreadStart(ImageDownloadedThreadStart2));
+                    downloadThread = new Thread(new ThreadStart(ImageDownloadedThreadStart));
                     downloadThread.Start();
                     return null;
                 }
@@ -976,7 +976,7 @@ namespace Zalralix.Data
             }
         }
 
-        private void ImageDownloadedThreadStart2()
+        private void ImageDownloadedThreadStart()
         {
 
             try
