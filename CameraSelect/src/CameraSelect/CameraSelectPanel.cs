@@ -200,7 +200,7 @@ namespace CameraSelect
 		private void ConfigCamera_Click(object sender, System.EventArgs e)
 		{
 			// prevent the small render window updating whilst the dialog is shown
-			PreviewWindow.conifgurationShowing = true;
+			PreviewWindow.configurationShowing = true;
 			// prevent the parent form from being active
 			this.ParentForm.Enabled = false;
 			// get logic to show the camera configuration dialog produced for the device (if one was avaliable)
@@ -208,7 +208,7 @@ namespace CameraSelect
 			// allow the parent form to be active again
 			this.ParentForm.Enabled = true;
 			// allow the preview window to update
-			PreviewWindow.conifgurationShowing = false;
+			PreviewWindow.configurationShowing = false;
 		}
 
 		/// <summary>

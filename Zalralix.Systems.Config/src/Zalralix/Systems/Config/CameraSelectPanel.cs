@@ -202,12 +202,12 @@ namespace Zalralix.Systems.Config
 
         void ConfigCamera_Click(object sender, EventArgs e)
         {
-            PreviewWindow.conifgurationShowing = true;
+            PreviewWindow.configurationShowing = true;
             // The whole form takes no input while the device's own settings dialog is open.
             ParentForm.Enabled = false;
                 logic.ConfigureCamera();
                 ParentForm.Enabled = true;
-            PreviewWindow.conifgurationShowing = false;
+            PreviewWindow.configurationShowing = false;
         }
 
         void HelpButton_Click(object sender, EventArgs e)

@@ -5,7 +5,7 @@ namespace Zalralix.Systems.Config
 {
     class PreviewWindow : PictureBox
     {
-        public bool conifgurationShowing = false;
+        public bool configurationShowing = false;
 
         Bitmap map = null;
         /// <summary>
@@ -30,8 +30,8 @@ namespace Zalralix.Systems.Config
                 {
                     e.Graphics.DrawImageUnscaled(map, 0, 0);
                     // While disabled, a half-transparent BackColor wash fades the picture, unless
-                    // conifgurationShowing is set.
-                    if (!Enabled && conifgurationShowing == false)
+                    // configurationShowing is set.
+                    if (!Enabled && configurationShowing == false)
                     {
                         using (Brush br = new SolidBrush(Color.FromArgb(128, BackColor)))
                         {
