@@ -30,13 +30,13 @@ namespace CameraSelect
 		private FadedComboBox Configurations;
 		private FadedComboBox VideoDevices;
 		private Zalralix.Systems.CameraSelect.PreviewWindow PreviewWindow;
-		private Zalralix.UI.FancyLabel fancyLabel1;
+		private Zalralix.UI.FancyLabel TitleLabel;
 		private Zalralix.UI.SkinnedButton ConfigCamera;
 		private Zalralix.UI.SkinnedButton Help1;
 		private Zalralix.UI.SkinnedButton Help2;
 		private Zalralix.UI.SkinnedButton ConfigManual;
-		private Zalralix.UI.FancyLabel fancyLabel2;
-		private Zalralix.UI.FancyLabel fancyLabel3;
+		private Zalralix.UI.FancyLabel DeviceLabel;
+		private Zalralix.UI.FancyLabel CalibrationLabel;
 		private Zalralix.UI.SkinnedCheckBox CameraOpCheck;
 		private Zalralix.UI.TextElement CamOpText;
 		private Zalralix.UI.TextElement LowResCheckTxt;
@@ -298,14 +298,14 @@ namespace CameraSelect
 		private void EnableCamera_CheckedChanged(object sender, System.EventArgs e)
 		{
 			// Enable elements
-			this.fancyLabel2.Enabled = this.CameraOpCheck.Checked;
+			this.DeviceLabel.Enabled = this.CameraOpCheck.Checked;
 			// Every device-dependent control follows the enable checkbox, except ConfigManual,
 			// which the designer keeps disabled like Help1 and Help2.
 			this.VideoDevices.Enabled = this.CameraOpCheck.Checked;
 			this.ConfigCamera.Enabled = this.CameraOpCheck.Checked;
 			this.LowResCheck.Enabled = this.CameraOpCheck.Checked;
 			this.LowResCheckTxt.Enabled = this.CameraOpCheck.Checked;
-			this.fancyLabel3.Enabled = this.CameraOpCheck.Checked;
+			this.CalibrationLabel.Enabled = this.CameraOpCheck.Checked;
 			this.Configurations.Enabled = this.CameraOpCheck.Checked;
 			PreviewWindow.Enabled = this.CameraOpCheck.Checked;
 
@@ -340,13 +340,13 @@ namespace CameraSelect
 			LowResCheck = new Zalralix.UI.SkinnedCheckBox();
 			CamOpText = new Zalralix.UI.TextElement();
 			CameraOpCheck = new Zalralix.UI.SkinnedCheckBox();
-			fancyLabel3 = new Zalralix.UI.FancyLabel();
-			fancyLabel2 = new Zalralix.UI.FancyLabel();
+			CalibrationLabel = new Zalralix.UI.FancyLabel();
+			DeviceLabel = new Zalralix.UI.FancyLabel();
 			Help2 = new Zalralix.UI.SkinnedButton();
 			ConfigManual = new Zalralix.UI.SkinnedButton();
 			Help1 = new Zalralix.UI.SkinnedButton();
 			ConfigCamera = new Zalralix.UI.SkinnedButton();
-			fancyLabel1 = new Zalralix.UI.FancyLabel();
+			TitleLabel = new Zalralix.UI.FancyLabel();
 			PreviewWindow = new Zalralix.Systems.CameraSelect.PreviewWindow();
 			((System.ComponentModel.ISupportInitialize)(this.PreviewWindow)).BeginInit();
 			this.SuspendLayout();
@@ -441,29 +441,29 @@ namespace CameraSelect
 			this.CameraOpCheck.TabIndex = 31;
 			this.CameraOpCheck.Tag = "23, 22";
 			// 
-			// fancyLabel3
+			// CalibrationLabel
 			// 
-			this.fancyLabel3.DisableFade = true;
-			this.fancyLabel3.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.fancyLabel3.ForeColor = System.Drawing.Color.Gainsboro;
-			this.fancyLabel3.Location = new System.Drawing.Point(11, 186);
-			this.fancyLabel3.Name = "fancyLabel3";
-			this.fancyLabel3.Size = new System.Drawing.Size(240, 32);
-			this.fancyLabel3.TabIndex = 30;
-			this.fancyLabel3.Tag = "264, 32";
-			this.fancyLabel3.Text = "Please select the Calibration File that is the closest match to your Video Device";
+			this.CalibrationLabel.DisableFade = true;
+			this.CalibrationLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.CalibrationLabel.ForeColor = System.Drawing.Color.Gainsboro;
+			this.CalibrationLabel.Location = new System.Drawing.Point(11, 186);
+			this.CalibrationLabel.Name = "CalibrationLabel";
+			this.CalibrationLabel.Size = new System.Drawing.Size(240, 32);
+			this.CalibrationLabel.TabIndex = 30;
+			this.CalibrationLabel.Tag = "264, 32";
+			this.CalibrationLabel.Text = "Please select the Calibration File that is the closest match to your Video Device";
 			// 
-			// fancyLabel2
+			// DeviceLabel
 			// 
-			this.fancyLabel2.DisableFade = true;
-			this.fancyLabel2.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.fancyLabel2.ForeColor = System.Drawing.Color.Gainsboro;
-			this.fancyLabel2.Location = new System.Drawing.Point(11, 59);
-			this.fancyLabel2.Name = "fancyLabel2";
-			this.fancyLabel2.Size = new System.Drawing.Size(240, 19);
-			this.fancyLabel2.TabIndex = 29;
-			this.fancyLabel2.Tag = "264, 19";
-			this.fancyLabel2.Text = "Please select a Video Capture Device:";
+			this.DeviceLabel.DisableFade = true;
+			this.DeviceLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.DeviceLabel.ForeColor = System.Drawing.Color.Gainsboro;
+			this.DeviceLabel.Location = new System.Drawing.Point(11, 59);
+			this.DeviceLabel.Name = "DeviceLabel";
+			this.DeviceLabel.Size = new System.Drawing.Size(240, 19);
+			this.DeviceLabel.TabIndex = 29;
+			this.DeviceLabel.Tag = "264, 19";
+			this.DeviceLabel.Text = "Please select a Video Capture Device:";
 			// 
 			// Help2
 			// 
@@ -520,17 +520,17 @@ namespace CameraSelect
 			this.ConfigCamera.TabIndex = 25;
 			this.ConfigCamera.Tag = "128, 30";
 			// 
-			// fancyLabel1
+			// TitleLabel
 			// 
-			this.fancyLabel1.DisableFade = false;
-			this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
-			this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
-			this.fancyLabel1.Name = "fancyLabel1";
-			this.fancyLabel1.Size = new System.Drawing.Size(522, 44);
-			this.fancyLabel1.TabIndex = 22;
-			this.fancyLabel1.Tag = "522, 44";
-			this.fancyLabel1.Text = "Camera Setup";
+			this.TitleLabel.DisableFade = false;
+			this.TitleLabel.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.TitleLabel.ForeColor = System.Drawing.Color.Gainsboro;
+			this.TitleLabel.Location = new System.Drawing.Point(3, 6);
+			this.TitleLabel.Name = "TitleLabel";
+			this.TitleLabel.Size = new System.Drawing.Size(522, 44);
+			this.TitleLabel.TabIndex = 22;
+			this.TitleLabel.Tag = "522, 44";
+			this.TitleLabel.Text = "Camera Setup";
 			// 
 			// PreviewWindow
 			// 
@@ -552,13 +552,13 @@ namespace CameraSelect
 			this.Controls.Add(this.LowResCheck);
 			this.Controls.Add(this.CamOpText);
 			this.Controls.Add(this.CameraOpCheck);
-			this.Controls.Add(this.fancyLabel3);
-			this.Controls.Add(this.fancyLabel2);
+			this.Controls.Add(this.CalibrationLabel);
+			this.Controls.Add(this.DeviceLabel);
 			this.Controls.Add(this.Help2);
 			this.Controls.Add(this.ConfigManual);
 			this.Controls.Add(this.Help1);
 			this.Controls.Add(this.ConfigCamera);
-			this.Controls.Add(this.fancyLabel1);
+			this.Controls.Add(this.TitleLabel);
 			this.Controls.Add(Configurations);
 			this.Controls.Add(VideoDevices);
 			this.Controls.Add(this.PreviewWindow);

@@ -220,12 +220,12 @@ namespace Zalralix.Systems.Config
 
         void EnableCamera_CheckedChanged(object sender, EventArgs e)
         {
-            fancyLabel2.Enabled = CameraOpCheck.Checked;
+            DeviceLabel.Enabled = CameraOpCheck.Checked;
             CameraDevices.Enabled = CameraOpCheck.Checked;
             ConfigCamera.Enabled = CameraOpCheck.Checked;
             LowResCheck.Enabled = CameraOpCheck.Checked;
             LowResCheckTxt.Enabled = CameraOpCheck.Checked;
-            fancyLabel3.Enabled = CameraOpCheck.Checked;
+            CalibrationLabel.Enabled = CameraOpCheck.Checked;
             Configurations.Enabled = CameraOpCheck.Checked;
             PreviewWindow.Enabled = CameraOpCheck.Checked;
             // The controls are enabled or disabled first, then the logic is updated.
@@ -245,13 +245,13 @@ namespace Zalralix.Systems.Config
         private FadedComboBox Configurations;
         private FadedComboBox CameraDevices;
         private PreviewWindow PreviewWindow;
-        private Zalralix.UI.FancyLabel fancyLabel1;
+        private Zalralix.UI.FancyLabel TitleLabel;
         private Zalralix.UI.SkinnedButton ConfigCamera;
         private Zalralix.UI.SkinnedButton Help1;
         private Zalralix.UI.SkinnedButton Help2;
         private Zalralix.UI.SkinnedButton ConfigManual;
-        private Zalralix.UI.FancyLabel fancyLabel2;
-        private Zalralix.UI.FancyLabel fancyLabel3;
+        private Zalralix.UI.FancyLabel DeviceLabel;
+        private Zalralix.UI.FancyLabel CalibrationLabel;
         private Zalralix.UI.SkinnedCheckBox CameraOpCheck;
         private Zalralix.UI.TextElement CamOpText;
         private Zalralix.UI.TextElement LowResCheckTxt;
@@ -281,13 +281,13 @@ namespace Zalralix.Systems.Config
             this.LowResCheck = new Zalralix.UI.SkinnedCheckBox();
             this.CamOpText = new Zalralix.UI.TextElement();
             this.CameraOpCheck = new Zalralix.UI.SkinnedCheckBox();
-            this.fancyLabel3 = new Zalralix.UI.FancyLabel();
-            this.fancyLabel2 = new Zalralix.UI.FancyLabel();
+            this.CalibrationLabel = new Zalralix.UI.FancyLabel();
+            this.DeviceLabel = new Zalralix.UI.FancyLabel();
             this.Help2 = new Zalralix.UI.SkinnedButton();
             this.ConfigManual = new Zalralix.UI.SkinnedButton();
             this.Help1 = new Zalralix.UI.SkinnedButton();
             this.ConfigCamera = new Zalralix.UI.SkinnedButton();
-            this.fancyLabel1 = new Zalralix.UI.FancyLabel();
+            this.TitleLabel = new Zalralix.UI.FancyLabel();
             this.Configurations = new Zalralix.Systems.Config.FadedComboBox();
             this.CameraDevices = new Zalralix.Systems.Config.FadedComboBox();
             this.PreviewWindow = new PreviewWindow();
@@ -366,30 +366,30 @@ namespace Zalralix.Systems.Config
             this.CameraOpCheck.Tag = "23, 22";
             this.CameraOpCheck.Underlined = false;
             // 
-            // fancyLabel3
+            // CalibrationLabel
             // 
-            this.fancyLabel3.DisableFade = true;
-            this.fancyLabel3.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-            this.fancyLabel3.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel3.Location = new System.Drawing.Point(11, 186);
-            this.fancyLabel3.Name = "fancyLabel3";
-            this.fancyLabel3.Size = new System.Drawing.Size(240, 32);
-            this.fancyLabel3.TabIndex = 30;
-            this.fancyLabel3.Tag = "240, 32";
-            this.fancyLabel3.Text = "Please select the Calibration File that is the closest match to your Video Device" +
+            this.CalibrationLabel.DisableFade = true;
+            this.CalibrationLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.CalibrationLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.CalibrationLabel.Location = new System.Drawing.Point(11, 186);
+            this.CalibrationLabel.Name = "CalibrationLabel";
+            this.CalibrationLabel.Size = new System.Drawing.Size(240, 32);
+            this.CalibrationLabel.TabIndex = 30;
+            this.CalibrationLabel.Tag = "240, 32";
+            this.CalibrationLabel.Text = "Please select the Calibration File that is the closest match to your Video Device" +
                 "";
             // 
-            // fancyLabel2
+            // DeviceLabel
             // 
-            this.fancyLabel2.DisableFade = true;
-            this.fancyLabel2.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-            this.fancyLabel2.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel2.Location = new System.Drawing.Point(11, 59);
-            this.fancyLabel2.Name = "fancyLabel2";
-            this.fancyLabel2.Size = new System.Drawing.Size(240, 19);
-            this.fancyLabel2.TabIndex = 29;
-            this.fancyLabel2.Tag = "264, 19";
-            this.fancyLabel2.Text = "Please select a Video Capture Device:";
+            this.DeviceLabel.DisableFade = true;
+            this.DeviceLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.DeviceLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.DeviceLabel.Location = new System.Drawing.Point(11, 59);
+            this.DeviceLabel.Name = "DeviceLabel";
+            this.DeviceLabel.Size = new System.Drawing.Size(240, 19);
+            this.DeviceLabel.TabIndex = 29;
+            this.DeviceLabel.Tag = "264, 19";
+            this.DeviceLabel.Text = "Please select a Video Capture Device:";
             // 
             // Help2
             // 
@@ -458,17 +458,17 @@ namespace Zalralix.Systems.Config
             this.ConfigCamera.Tag = "128, 30";
             this.ConfigCamera.Underlined = false;
             // 
-            // fancyLabel1
+            // TitleLabel
             // 
-            this.fancyLabel1.DisableFade = false;
-            this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-            this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
-            this.fancyLabel1.Name = "fancyLabel1";
-            this.fancyLabel1.Size = new System.Drawing.Size(522, 44);
-            this.fancyLabel1.TabIndex = 22;
-            this.fancyLabel1.Tag = "522, 44";
-            this.fancyLabel1.Text = "Camera Setup";
+            this.TitleLabel.DisableFade = false;
+            this.TitleLabel.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.TitleLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.TitleLabel.Location = new System.Drawing.Point(3, 6);
+            this.TitleLabel.Name = "TitleLabel";
+            this.TitleLabel.Size = new System.Drawing.Size(522, 44);
+            this.TitleLabel.TabIndex = 22;
+            this.TitleLabel.Tag = "522, 44";
+            this.TitleLabel.Text = "Camera Setup";
             // 
             // Configurations
             // 
@@ -516,13 +516,13 @@ namespace Zalralix.Systems.Config
             this.Controls.Add(this.LowResCheck);
             this.Controls.Add(this.CamOpText);
             this.Controls.Add(this.CameraOpCheck);
-            this.Controls.Add(this.fancyLabel3);
-            this.Controls.Add(this.fancyLabel2);
+            this.Controls.Add(this.CalibrationLabel);
+            this.Controls.Add(this.DeviceLabel);
             this.Controls.Add(this.Help2);
             this.Controls.Add(this.ConfigManual);
             this.Controls.Add(this.Help1);
             this.Controls.Add(this.ConfigCamera);
-            this.Controls.Add(this.fancyLabel1);
+            this.Controls.Add(this.TitleLabel);
             this.Controls.Add(this.Configurations);
             this.Controls.Add(this.CameraDevices);
             this.Controls.Add(this.PreviewWindow);
