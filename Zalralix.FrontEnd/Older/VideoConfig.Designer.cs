@@ -32,27 +32,27 @@ namespace Zalralix.FrontEnd
             this.devices = new System.Windows.Forms.ComboBox();
             this.CompatibilityModeCheckText = new Zalralix.UI.TextElement();
             this.CompatibilityModeCheck = new Zalralix.UI.SkinnedCheckBox();
-            this.fancyLabel4 = new Zalralix.UI.FancyLabel();
-            this.fancyLabel3 = new Zalralix.UI.FancyLabel();
+            this.ResolutionLabel = new Zalralix.UI.FancyLabel();
+            this.ResolutionNoteLabel = new Zalralix.UI.FancyLabel();
             this.FullscreenTxt = new Zalralix.UI.TextElement();
             this.FullscreenCheck = new Zalralix.UI.SkinnedCheckBox();
             this.FlipHorizontalTxt = new Zalralix.UI.TextElement();
             this.FlipHorizontal = new Zalralix.UI.SkinnedCheckBox();
             this.DisableParticlesTxt = new Zalralix.UI.TextElement();
             this.DisableParticles = new Zalralix.UI.SkinnedCheckBox();
-            this.fancyLabel2 = new Zalralix.UI.FancyLabel();
-            this.fancyLabel1 = new Zalralix.UI.FancyLabel();
-            Zalralix.UI.PictureElement pictureElement4 = new Zalralix.UI.PictureElement();
+            this.DisplayLabel = new Zalralix.UI.FancyLabel();
+            this.TitleLabel = new Zalralix.UI.FancyLabel();
+            Zalralix.UI.PictureElement divider = new Zalralix.UI.PictureElement();
             this.SuspendLayout();
             // 
-            // pictureElement4
+            // divider
             // 
-            pictureElement4.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
-            pictureElement4.Location = new System.Drawing.Point(10, 208);
-            pictureElement4.Name = "pictureElement4";
-            pictureElement4.Size = new System.Drawing.Size(515, 2);
-            pictureElement4.TabIndex = 39;
-            pictureElement4.Tag = "515, 2";
+            divider.BackgroundImage = global::Zalralix.FrontEnd.Frontend2_res.horizontal_split;
+            divider.Location = new System.Drawing.Point(10, 208);
+            divider.Name = "divider";
+            divider.Size = new System.Drawing.Size(515, 2);
+            divider.TabIndex = 39;
+            divider.Tag = "515, 2";
             // 
             // modes
             // 
@@ -115,29 +115,29 @@ namespace Zalralix.FrontEnd
             this.CompatibilityModeCheck.TabIndex = 52;
             this.CompatibilityModeCheck.Tag = "23, 22";
             // 
-            // fancyLabel4
+            // ResolutionLabel
             // 
-            this.fancyLabel4.DisableFade = true;
-            this.fancyLabel4.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.fancyLabel4.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel4.Location = new System.Drawing.Point(10, 116);
-            this.fancyLabel4.Name = "fancyLabel4";
-            this.fancyLabel4.Size = new System.Drawing.Size(515, 19);
-            this.fancyLabel4.TabIndex = 51;
-            this.fancyLabel4.Tag = "515, 19";
-            this.fancyLabel4.Text = "Select the display size for the application:";
+            this.ResolutionLabel.DisableFade = true;
+            this.ResolutionLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.ResolutionLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.ResolutionLabel.Location = new System.Drawing.Point(10, 116);
+            this.ResolutionLabel.Name = "ResolutionLabel";
+            this.ResolutionLabel.Size = new System.Drawing.Size(515, 19);
+            this.ResolutionLabel.TabIndex = 51;
+            this.ResolutionLabel.Tag = "515, 19";
+            this.ResolutionLabel.Text = "Select the display size for the application:";
             // 
-            // fancyLabel3
+            // ResolutionNoteLabel
             // 
-            this.fancyLabel3.DisableFade = true;
-            this.fancyLabel3.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.fancyLabel3.ForeColor = System.Drawing.Color.DarkGray;
-            this.fancyLabel3.Location = new System.Drawing.Point(15, 173);
-            this.fancyLabel3.Name = "fancyLabel3";
-            this.fancyLabel3.Size = new System.Drawing.Size(509, 32);
-            this.fancyLabel3.TabIndex = 49;
-            this.fancyLabel3.Tag = "457, 40";
-            this.fancyLabel3.Text = "Higher resolutions are slower";
+            this.ResolutionNoteLabel.DisableFade = true;
+            this.ResolutionNoteLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.ResolutionNoteLabel.ForeColor = System.Drawing.Color.DarkGray;
+            this.ResolutionNoteLabel.Location = new System.Drawing.Point(15, 173);
+            this.ResolutionNoteLabel.Name = "ResolutionNoteLabel";
+            this.ResolutionNoteLabel.Size = new System.Drawing.Size(509, 32);
+            this.ResolutionNoteLabel.TabIndex = 49;
+            this.ResolutionNoteLabel.Tag = "457, 40";
+            this.ResolutionNoteLabel.Text = "Higher resolutions are slower";
             // 
             // FullscreenTxt
             // 
@@ -235,29 +235,29 @@ namespace Zalralix.FrontEnd
             this.DisableParticles.TabIndex = 40;
             this.DisableParticles.Tag = "23, 22";
             // 
-            // fancyLabel2
+            // DisplayLabel
             // 
-            this.fancyLabel2.DisableFade = true;
-            this.fancyLabel2.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.fancyLabel2.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel2.Location = new System.Drawing.Point(10, 59);
-            this.fancyLabel2.Name = "fancyLabel2";
-            this.fancyLabel2.Size = new System.Drawing.Size(514, 19);
-            this.fancyLabel2.TabIndex = 36;
-            this.fancyLabel2.Tag = "514, 19";
-            this.fancyLabel2.Text = "Select the display the application will appear on:";
+            this.DisplayLabel.DisableFade = true;
+            this.DisplayLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.DisplayLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.DisplayLabel.Location = new System.Drawing.Point(10, 59);
+            this.DisplayLabel.Name = "DisplayLabel";
+            this.DisplayLabel.Size = new System.Drawing.Size(514, 19);
+            this.DisplayLabel.TabIndex = 36;
+            this.DisplayLabel.Tag = "514, 19";
+            this.DisplayLabel.Text = "Select the display the application will appear on:";
             // 
-            // fancyLabel1
+            // TitleLabel
             // 
-            this.fancyLabel1.DisableFade = false;
-            this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
-            this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
-            this.fancyLabel1.Name = "fancyLabel1";
-            this.fancyLabel1.Size = new System.Drawing.Size(521, 44);
-            this.fancyLabel1.TabIndex = 34;
-            this.fancyLabel1.Tag = "521, 44";
-            this.fancyLabel1.Text = "Display Setup";
+            this.TitleLabel.DisableFade = false;
+            this.TitleLabel.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.TitleLabel.ForeColor = System.Drawing.Color.Gainsboro;
+            this.TitleLabel.Location = new System.Drawing.Point(3, 6);
+            this.TitleLabel.Name = "TitleLabel";
+            this.TitleLabel.Size = new System.Drawing.Size(521, 44);
+            this.TitleLabel.TabIndex = 34;
+            this.TitleLabel.Tag = "521, 44";
+            this.TitleLabel.Text = "Display Setup";
             // 
             // VideoConfig
             // 
@@ -266,9 +266,9 @@ namespace Zalralix.FrontEnd
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
             this.Controls.Add(this.CompatibilityModeCheckText);
             this.Controls.Add(this.CompatibilityModeCheck);
-            this.Controls.Add(this.fancyLabel4);
+            this.Controls.Add(this.ResolutionLabel);
             this.Controls.Add(this.devices);
-            this.Controls.Add(this.fancyLabel3);
+            this.Controls.Add(this.ResolutionNoteLabel);
             this.Controls.Add(this.modes);
             this.Controls.Add(this.FullscreenTxt);
             this.Controls.Add(this.FullscreenCheck);
@@ -276,9 +276,9 @@ namespace Zalralix.FrontEnd
             this.Controls.Add(this.FlipHorizontal);
             this.Controls.Add(this.DisableParticlesTxt);
             this.Controls.Add(this.DisableParticles);
-            this.Controls.Add(pictureElement4);
-            this.Controls.Add(this.fancyLabel2);
-            this.Controls.Add(this.fancyLabel1);
+            this.Controls.Add(divider);
+            this.Controls.Add(this.DisplayLabel);
+            this.Controls.Add(this.TitleLabel);
             this.Name = "VideoConfig";
             this.Size = new System.Drawing.Size(535, 300);
             this.Tag = "535, 300";
@@ -288,8 +288,8 @@ namespace Zalralix.FrontEnd
 
         #endregion
 
-        private Zalralix.UI.FancyLabel fancyLabel2;
-        private Zalralix.UI.FancyLabel fancyLabel1;
+        private Zalralix.UI.FancyLabel DisplayLabel;
+        private Zalralix.UI.FancyLabel TitleLabel;
         private Zalralix.UI.TextElement DisableParticlesTxt;
         private Zalralix.UI.SkinnedCheckBox DisableParticles;
         private Zalralix.UI.TextElement FlipHorizontalTxt;
@@ -297,9 +297,9 @@ namespace Zalralix.FrontEnd
         private Zalralix.UI.TextElement FullscreenTxt;
         private Zalralix.UI.SkinnedCheckBox FullscreenCheck;
         private System.Windows.Forms.ComboBox modes;
-        private Zalralix.UI.FancyLabel fancyLabel3;
+        private Zalralix.UI.FancyLabel ResolutionNoteLabel;
         private System.Windows.Forms.ComboBox devices;
-        private Zalralix.UI.FancyLabel fancyLabel4;
+        private Zalralix.UI.FancyLabel ResolutionLabel;
         private Zalralix.UI.TextElement CompatibilityModeCheckText;
         private Zalralix.UI.SkinnedCheckBox CompatibilityModeCheck;
     }

@@ -20,18 +20,18 @@ namespace Zalralix.Systems.Config {
 			this.cboDisplayDevices = new System.Windows.Forms.ComboBox();
 			this.ColorCheck = new Zalralix.UI.SkinnedCheckBox();
 			this.FullscreenTxt = new Zalralix.UI.TextElement();
-			this.textElement1 = new Zalralix.UI.TextElement();
+			this.ColorCheckTxt = new Zalralix.UI.TextElement();
 			this.CompatibilityModeCheckText = new Zalralix.UI.TextElement();
 			this.CompatibilityModeCheck = new Zalralix.UI.SkinnedCheckBox();
-			this.fancyLabel4 = new Zalralix.UI.FancyLabel();
-			this.fancyLabel3 = new Zalralix.UI.FancyLabel();
+			this.ResolutionLabel = new Zalralix.UI.FancyLabel();
+			this.ResolutionNoteLabel = new Zalralix.UI.FancyLabel();
 			this.FullscreenCheck = new Zalralix.UI.SkinnedCheckBox();
 			this.FlipHorizontalTxt = new Zalralix.UI.TextElement();
 			this.FlipHorizontal = new Zalralix.UI.SkinnedCheckBox();
 			this.DisableParticlesTxt = new Zalralix.UI.TextElement();
 			this.DisableParticles = new Zalralix.UI.SkinnedCheckBox();
-			this.fancyLabel2 = new Zalralix.UI.FancyLabel();
-			this.fancyLabel1 = new Zalralix.UI.FancyLabel();
+			this.DisplayLabel = new Zalralix.UI.FancyLabel();
+			this.TitleLabel = new Zalralix.UI.FancyLabel();
 			this.SuspendLayout();
 			// 
 			// modes
@@ -70,7 +70,7 @@ namespace Zalralix.Systems.Config {
 			this.ColorCheck.ButtonFont = null;
 			this.ColorCheck.ButtonText = null;
 			this.ColorCheck.Checked = true;
-			this.ColorCheck.CheckText = this.textElement1;
+			this.ColorCheck.CheckText = this.ColorCheckTxt;
 			this.ColorCheck.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.ColorCheck.DisableFade = true;
 			this.ColorCheck.Location = new System.Drawing.Point(15, 264);
@@ -100,22 +100,22 @@ namespace Zalralix.Systems.Config {
 			this.FullscreenTxt.TextValue = "Run Fullscreen";
 			this.FullscreenTxt.Click += new System.EventHandler(this.FullscreenCheck_Click);
 			// 
-			// textElement1
+			// ColorCheckTxt
 			// 
-			this.textElement1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
-			this.textElement1.DisableFade = false;
-			this.textElement1.Highlight = false;
-			this.textElement1.Location = new System.Drawing.Point(39, 271);
-			this.textElement1.Name = "textElement1";
-			this.textElement1.Size = new System.Drawing.Size(485, 15);
-			this.textElement1.TabIndex = 54;
-			this.textElement1.Tag = "485, 15";
-			this.textElement1.Tag2 = null;
-			this.textElement1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			this.textElement1.TextColour = System.Drawing.Color.Gainsboro;
-			this.textElement1.TextColour2 = null;
-			this.textElement1.TextFont = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.textElement1.TextValue = "32bit Color (Richer color but potentially slower)";
+			this.ColorCheckTxt.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
+			this.ColorCheckTxt.DisableFade = false;
+			this.ColorCheckTxt.Highlight = false;
+			this.ColorCheckTxt.Location = new System.Drawing.Point(39, 271);
+			this.ColorCheckTxt.Name = "ColorCheckTxt";
+			this.ColorCheckTxt.Size = new System.Drawing.Size(485, 15);
+			this.ColorCheckTxt.TabIndex = 54;
+			this.ColorCheckTxt.Tag = "485, 15";
+			this.ColorCheckTxt.Tag2 = null;
+			this.ColorCheckTxt.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.ColorCheckTxt.TextColour = System.Drawing.Color.Gainsboro;
+			this.ColorCheckTxt.TextColour2 = null;
+			this.ColorCheckTxt.TextFont = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.ColorCheckTxt.TextValue = "32bit Color (Richer color but potentially slower)";
 			// 
 			// CompatibilityModeCheckText
 			// 
@@ -151,29 +151,29 @@ namespace Zalralix.Systems.Config {
 			this.CompatibilityModeCheck.Tag = "23, 22";
 			this.CompatibilityModeCheck.Underlined = false;
 			// 
-			// fancyLabel4
+			// ResolutionLabel
 			// 
-			this.fancyLabel4.DisableFade = true;
-			this.fancyLabel4.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.fancyLabel4.ForeColor = System.Drawing.Color.Gainsboro;
-			this.fancyLabel4.Location = new System.Drawing.Point(10, 116);
-			this.fancyLabel4.Name = "fancyLabel4";
-			this.fancyLabel4.Size = new System.Drawing.Size(515, 19);
-			this.fancyLabel4.TabIndex = 51;
-			this.fancyLabel4.Tag = "515, 19";
-			this.fancyLabel4.Text = "Select the display size for the application:";
+			this.ResolutionLabel.DisableFade = true;
+			this.ResolutionLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.ResolutionLabel.ForeColor = System.Drawing.Color.Gainsboro;
+			this.ResolutionLabel.Location = new System.Drawing.Point(10, 116);
+			this.ResolutionLabel.Name = "ResolutionLabel";
+			this.ResolutionLabel.Size = new System.Drawing.Size(515, 19);
+			this.ResolutionLabel.TabIndex = 51;
+			this.ResolutionLabel.Tag = "515, 19";
+			this.ResolutionLabel.Text = "Select the display size for the application:";
 			// 
-			// fancyLabel3
+			// ResolutionNoteLabel
 			// 
-			this.fancyLabel3.DisableFade = true;
-			this.fancyLabel3.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.fancyLabel3.ForeColor = System.Drawing.Color.DarkGray;
-			this.fancyLabel3.Location = new System.Drawing.Point(15, 173);
-			this.fancyLabel3.Name = "fancyLabel3";
-			this.fancyLabel3.Size = new System.Drawing.Size(509, 32);
-			this.fancyLabel3.TabIndex = 49;
-			this.fancyLabel3.Tag = "515, 35";
-			this.fancyLabel3.Text = "Higher resolutions are slower";
+			this.ResolutionNoteLabel.DisableFade = true;
+			this.ResolutionNoteLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.ResolutionNoteLabel.ForeColor = System.Drawing.Color.DarkGray;
+			this.ResolutionNoteLabel.Location = new System.Drawing.Point(15, 173);
+			this.ResolutionNoteLabel.Name = "ResolutionNoteLabel";
+			this.ResolutionNoteLabel.Size = new System.Drawing.Size(509, 32);
+			this.ResolutionNoteLabel.TabIndex = 49;
+			this.ResolutionNoteLabel.Tag = "515, 35";
+			this.ResolutionNoteLabel.Text = "Higher resolutions are slower";
 			// 
 			// FullscreenCheck
 			// 
@@ -261,29 +261,29 @@ namespace Zalralix.Systems.Config {
 			this.DisableParticles.Tag = "23, 22";
 			this.DisableParticles.Underlined = false;
 			// 
-			// fancyLabel2
+			// DisplayLabel
 			// 
-			this.fancyLabel2.DisableFade = true;
-			this.fancyLabel2.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.fancyLabel2.ForeColor = System.Drawing.Color.Gainsboro;
-			this.fancyLabel2.Location = new System.Drawing.Point(10, 59);
-			this.fancyLabel2.Name = "fancyLabel2";
-			this.fancyLabel2.Size = new System.Drawing.Size(514, 19);
-			this.fancyLabel2.TabIndex = 36;
-			this.fancyLabel2.Tag = "514, 19";
-			this.fancyLabel2.Text = "Select the display the application will appear on:";
+			this.DisplayLabel.DisableFade = true;
+			this.DisplayLabel.Font = new System.Drawing.Font("Verdana", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.DisplayLabel.ForeColor = System.Drawing.Color.Gainsboro;
+			this.DisplayLabel.Location = new System.Drawing.Point(10, 59);
+			this.DisplayLabel.Name = "DisplayLabel";
+			this.DisplayLabel.Size = new System.Drawing.Size(514, 19);
+			this.DisplayLabel.TabIndex = 36;
+			this.DisplayLabel.Tag = "514, 19";
+			this.DisplayLabel.Text = "Select the display the application will appear on:";
 			// 
-			// fancyLabel1
+			// TitleLabel
 			// 
-			this.fancyLabel1.DisableFade = false;
-			this.fancyLabel1.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.fancyLabel1.ForeColor = System.Drawing.Color.Gainsboro;
-			this.fancyLabel1.Location = new System.Drawing.Point(3, 6);
-			this.fancyLabel1.Name = "fancyLabel1";
-			this.fancyLabel1.Size = new System.Drawing.Size(521, 44);
-			this.fancyLabel1.TabIndex = 34;
-			this.fancyLabel1.Tag = "521, 44";
-			this.fancyLabel1.Text = "Display Setup";
+			this.TitleLabel.DisableFade = false;
+			this.TitleLabel.Font = new System.Drawing.Font("Verdana", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.TitleLabel.ForeColor = System.Drawing.Color.Gainsboro;
+			this.TitleLabel.Location = new System.Drawing.Point(3, 6);
+			this.TitleLabel.Name = "TitleLabel";
+			this.TitleLabel.Size = new System.Drawing.Size(521, 44);
+			this.TitleLabel.TabIndex = 34;
+			this.TitleLabel.Tag = "521, 44";
+			this.TitleLabel.Text = "Display Setup";
 			// 
 			// VideoConfig
 			// 
@@ -291,12 +291,12 @@ namespace Zalralix.Systems.Config {
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(68)))), ((int)(((byte)(68)))), ((int)(((byte)(68)))));
 			this.Controls.Add(this.ColorCheck);
-			this.Controls.Add(this.textElement1);
+			this.Controls.Add(this.ColorCheckTxt);
 			this.Controls.Add(this.CompatibilityModeCheckText);
 			this.Controls.Add(this.CompatibilityModeCheck);
-			this.Controls.Add(this.fancyLabel4);
+			this.Controls.Add(this.ResolutionLabel);
 			this.Controls.Add(this.cboDisplayDevices);
-			this.Controls.Add(this.fancyLabel3);
+			this.Controls.Add(this.ResolutionNoteLabel);
 			this.Controls.Add(this.modes);
 			this.Controls.Add(this.FullscreenTxt);
 			this.Controls.Add(this.FullscreenCheck);
@@ -304,8 +304,8 @@ namespace Zalralix.Systems.Config {
 			this.Controls.Add(this.FlipHorizontal);
 			this.Controls.Add(this.DisableParticlesTxt);
 			this.Controls.Add(this.DisableParticles);
-			this.Controls.Add(this.fancyLabel2);
-			this.Controls.Add(this.fancyLabel1);
+			this.Controls.Add(this.DisplayLabel);
+			this.Controls.Add(this.TitleLabel);
 			this.Name = "VideoConfig";
 			this.Size = new System.Drawing.Size(495, 320);
 			this.Tag = "535, 300";
@@ -313,8 +313,8 @@ namespace Zalralix.Systems.Config {
 		}
 
 		#endregion
-		private Zalralix.UI.FancyLabel fancyLabel2;
-		private Zalralix.UI.FancyLabel fancyLabel1;
+		private Zalralix.UI.FancyLabel DisplayLabel;
+		private Zalralix.UI.FancyLabel TitleLabel;
 		private Zalralix.UI.TextElement DisableParticlesTxt;
 		private Zalralix.UI.SkinnedCheckBox DisableParticles;
 		private Zalralix.UI.TextElement FlipHorizontalTxt;
@@ -322,12 +322,12 @@ namespace Zalralix.Systems.Config {
 		private Zalralix.UI.TextElement FullscreenTxt;
 		private Zalralix.UI.SkinnedCheckBox FullscreenCheck;
 		private System.Windows.Forms.ComboBox modes;
-		private Zalralix.UI.FancyLabel fancyLabel3;
+		private Zalralix.UI.FancyLabel ResolutionNoteLabel;
 		private System.Windows.Forms.ComboBox cboDisplayDevices;
-		private Zalralix.UI.FancyLabel fancyLabel4;
+		private Zalralix.UI.FancyLabel ResolutionLabel;
 		private Zalralix.UI.TextElement CompatibilityModeCheckText;
 		private Zalralix.UI.SkinnedCheckBox CompatibilityModeCheck;
-		private Zalralix.UI.TextElement textElement1;
+		private Zalralix.UI.TextElement ColorCheckTxt;
 		private Zalralix.UI.SkinnedCheckBox ColorCheck;
 	}
 }
