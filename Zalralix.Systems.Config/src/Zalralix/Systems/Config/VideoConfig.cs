@@ -183,9 +183,9 @@ namespace Zalralix.Systems.Config {
 			List<VideoMode> supportedModes = new List<VideoMode>();
 
 			int index = 0;
-			// Despite the names, these hold the saved width and height.
-			int defaultIndex = m_Config.VideoWidth;
-			int defaultIndex2 = m_Config.VideoHeight;
+			// These hold the saved width and height.
+			int savedWidth = m_Config.VideoWidth;
+			int savedHeight = m_Config.VideoHeight;
 
 			int bpp = this.ColorCheck.Checked ? 32 : 16;
 			selectedMode = null;
@@ -208,7 +208,7 @@ namespace Zalralix.Systems.Config {
 						// other-depth ones not listed.
 						supportedModes.Add(mode);
 
-						if (mode.Width == defaultIndex && mode.Height == defaultIndex2 && mode.Bpp == bpp) {
+						if (mode.Width == savedWidth && mode.Height == savedHeight && mode.Bpp == bpp) {
 							modes.SelectedIndex = index;
 							selectedMode = mode;
 						}
