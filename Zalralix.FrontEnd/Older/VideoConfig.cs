@@ -14,7 +14,7 @@ namespace Zalralix.FrontEnd
     {
         bool canSaveData = false;
 
-        VideoDevice[] videoDevicse;
+        VideoDevice[] videoDevices;
         VideoMode[] videoModes;
 
         VideoMode selectedMode = null;
@@ -94,7 +94,7 @@ namespace Zalralix.FrontEnd
             // selectedMode is left as it is, so the save below still uses the user's choice after
             // the lists are cleared.
             devices.Items.Clear();
-            videoDevicse = null;
+            videoDevices = null;
 
             // Save data
             if (canSaveData)
@@ -141,16 +141,16 @@ namespace Zalralix.FrontEnd
             canSaveData = true;
 
             // Get the video device names.
-            videoDevicse = VideoDevice.Devices;
+            videoDevices = VideoDevice.Devices;
 
             // Add them to the combobox
             int activeDevice = Properties.Settings.Default.VideoDevice;
             int index=0;
-            foreach (VideoDevice vd in videoDevicse)
+            foreach (VideoDevice vd in videoDevices)
             {
                 devices.Items.Add(vd.DeviceName);
                 // Setting SelectedIndex runs devices_SelectedIndexChanged at once, which reads
-                // videoDevicse, so the array is assigned before this loop. A saved index outside
+                // videoDevices, so the array is assigned before this loop. A saved index outside
                 // the list selects no device and leaves the mode list empty.
                 if (activeDevice == index++)
                 {
@@ -180,10 +180,10 @@ namespace Zalralix.FrontEnd
         void videoMode_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Check circumstances.
-            if (videoDevicse == null) return;
+            if (videoDevices == null) return;
             // This handler can run while the lists are being cleared or refilled, when an index
             // may be -1.
-            if (devices.SelectedIndex >= videoDevicse.Length || devices.SelectedIndex < 0) return;
+            if (devices.SelectedIndex >= videoDevices.Length || devices.SelectedIndex < 0) return;
 
             // Check circumstances
             if (videoModes == null) return;
@@ -191,7 +191,7 @@ namespace Zalralix.FrontEnd
 
             // Retrieve the mode
             VideoMode vm = videoModes[modes.SelectedIndex];
-            VideoDevice vd = videoDevicse[devices.SelectedIndex];
+            VideoDevice vd = videoDevices[devices.SelectedIndex];
 
             // The a little fudge just in case we cant actually decide if this is in fullscreen mode
             VideoMode currentMode = vd.CurrentVideoMode;
@@ -215,14 +215,14 @@ namespace Zalralix.FrontEnd
         /// <param name="e"></param>
         void devices_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (videoDevicse == null) return;
-            if (devices.SelectedIndex >= videoDevicse.Length || devices.SelectedIndex < 0) return;
+            if (videoDevices == null) return;
+            if (devices.SelectedIndex >= videoDevices.Length || devices.SelectedIndex < 0) return;
 
             
             // Clear ready to go
             modes.Items.Clear();
 
-            VideoDevice selectedDevice = videoDevicse[devices.SelectedIndex];
+            VideoDevice selectedDevice = videoDevices[devices.SelectedIndex];
             
             // Grab the appropriate video modes
             VideoMode previousMode = null;
