@@ -90,8 +90,8 @@ namespace Zalralix.Systems.Config
             // device check fails.
             if (logic == null)
                 InitaliseCamera();
-            foreach(String filter in logic.CameraDevices)
-                CameraDevices.Items.Add(filter);
+            foreach(String device in logic.CameraDevices)
+                CameraDevices.Items.Add(device);
             foreach (String config in logic.Configurations)
                 Configurations.Items.Add(config);
             // The logic reports -1 when nothing is stored. Setting SelectedIndex fires the change
