@@ -164,10 +164,9 @@ namespace CameraSelect
 			timer.Start();
 
 			// config selection will have changed
-			int config = logic.Configuration;
 			// This fires Configurations_SelectedIndexChanged, which writes the same value back to
 			// logic.
-			Configurations.SelectedIndex = config;
+			Configurations.SelectedIndex = logic.Configuration;
 
 			// Checkbox stay the same
 			LowResCheck.Checked = logic.CameraLowRes;

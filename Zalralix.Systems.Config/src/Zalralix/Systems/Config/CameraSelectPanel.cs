@@ -180,8 +180,7 @@ namespace Zalralix.Systems.Config
             timer.Start();
             // Changing the device can change which configuration is selected, so the combo box is
             // synced from the logic.
-            int index = logic.Configuration;
-            Configurations.SelectedIndex = index;
+            Configurations.SelectedIndex = logic.Configuration;
             LowResCheck.Checked = logic.CameraLowRes; //forced 
         }
 
