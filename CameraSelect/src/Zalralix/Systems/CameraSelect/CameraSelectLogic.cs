@@ -150,32 +150,32 @@ namespace Zalralix.Systems.CameraSelect
                 this.configCreated = true;
 
                 this.config.AppendChild(this.config.CreateNode(XmlNodeType.Element, "cameras", ""));
-                XmlAttribute device = this.config.CreateAttribute("device");
-                device.Value = "-1";
-                this.config["cameras"].Attributes.Append(device);
+                XmlAttribute attr = this.config.CreateAttribute("device");
+                attr.Value = "-1";
+                this.config["cameras"].Attributes.Append(attr);
 
-                device = this.config.CreateAttribute("deviceName");
-                device.Value = "";
-                this.config["cameras"].Attributes.Append(device);
+                attr = this.config.CreateAttribute("deviceName");
+                attr.Value = "";
+                this.config["cameras"].Attributes.Append(attr);
 
-                device = this.config.CreateAttribute("config");
-                device.Value = "-1";
-                this.config["cameras"].Attributes.Append(device);
+                attr = this.config.CreateAttribute("config");
+                attr.Value = "-1";
+                this.config["cameras"].Attributes.Append(attr);
 
-                XmlNode dev = this.config.CreateNode(XmlNodeType.Element, "camera", "");
-                device = this.config.CreateAttribute("priority");
-                device.Value = "1";
-                dev.Attributes.Append(device);
-                device = this.config.CreateAttribute("name");
-                device.Value = "Generic Camera Calibration";
-                dev.Attributes.Append(device);
-                device = this.config.CreateAttribute("file");
-                device.Value = "";
-                dev.Attributes.Append(device);
-                device = this.config.CreateAttribute("device");
-                device.Value = "";
-                dev.Attributes.Append(device);
-                this.config["cameras"].AppendChild(dev);
+                XmlNode camera = this.config.CreateNode(XmlNodeType.Element, "camera", "");
+                attr = this.config.CreateAttribute("priority");
+                attr.Value = "1";
+                camera.Attributes.Append(attr);
+                attr = this.config.CreateAttribute("name");
+                attr.Value = "Generic Camera Calibration";
+                camera.Attributes.Append(attr);
+                attr = this.config.CreateAttribute("file");
+                attr.Value = "";
+                camera.Attributes.Append(attr);
+                attr = this.config.CreateAttribute("device");
+                attr.Value = "";
+                camera.Attributes.Append(attr);
+                this.config["cameras"].AppendChild(camera);
 
                 using (Stream fs = ImgPersistance.Instance.CreateMachinePublicFile("pub_cameras.xcam"))
                 {

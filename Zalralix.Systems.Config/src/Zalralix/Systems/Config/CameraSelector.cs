@@ -181,34 +181,34 @@ namespace Zalralix.Systems.Config
                 configCreated = true; 
 
                 this.config.AppendChild(this.config.CreateNode(XmlNodeType.Element, "cameras", ""));
-                XmlAttribute dev = this.config.CreateAttribute("device");
-                dev.Value = "-1";
-                this.config["cameras"].Attributes.Append(dev);
+                XmlAttribute attr = this.config.CreateAttribute("device");
+                attr.Value = "-1";
+                this.config["cameras"].Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("deviceName");
-                dev.Value = "";
-                this.config["cameras"].Attributes.Append(dev);
+                attr = this.config.CreateAttribute("deviceName");
+                attr.Value = "";
+                this.config["cameras"].Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("config");
-                dev.Value = "-1";
-                this.config["cameras"].Attributes.Append(dev);
+                attr = this.config.CreateAttribute("config");
+                attr.Value = "-1";
+                this.config["cameras"].Attributes.Append(attr);
 
                 XmlNode camera = this.config.CreateNode(XmlNodeType.Element, "camera", "");
-                dev = this.config.CreateAttribute("priority");
-                dev.Value = "1";
-                camera.Attributes.Append(dev);
+                attr = this.config.CreateAttribute("priority");
+                attr.Value = "1";
+                camera.Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("name");
-                dev.Value = "Generic Camera Calibration";
-                camera.Attributes.Append(dev);
+                attr = this.config.CreateAttribute("name");
+                attr.Value = "Generic Camera Calibration";
+                camera.Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("file");
-                dev.Value = "";
-                camera.Attributes.Append(dev);
+                attr = this.config.CreateAttribute("file");
+                attr.Value = "";
+                camera.Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("device");
-                dev.Value = "";
-                camera.Attributes.Append(dev);
+                attr = this.config.CreateAttribute("device");
+                attr.Value = "";
+                camera.Attributes.Append(attr);
 
                 this.config["cameras"].AppendChild(camera);
 
