@@ -452,11 +452,11 @@ namespace Zalralix.Systems.CameraSelect
             get
             {
                 XmlNodeList nodelist = this.config["cameras"].GetElementsByTagName("camera");
-                int[] configurations = new int[nodelist.Count];
+                int[] priorities = new int[nodelist.Count];
                 int x = 0;
                 foreach (XmlNode node in nodelist)
-                    configurations[x++] = int.Parse(node.Attributes["priority"].Value, CultureInfo.InvariantCulture);
-                return configurations;
+                    priorities[x++] = int.Parse(node.Attributes["priority"].Value, CultureInfo.InvariantCulture);
+                return priorities;
             }
         }
         /// <summary>

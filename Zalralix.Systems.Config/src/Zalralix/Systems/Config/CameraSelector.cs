@@ -578,15 +578,15 @@ namespace Zalralix.Systems.Config
             get
             {
                 var nodes = config["cameras"].GetElementsByTagName("camera");
-                int[] cfgs = new int[nodes.Count];
+                int[] priorities = new int[nodes.Count];
                 int count = 0;
 
                 foreach (XmlNode node in nodes)
                 {
-                    cfgs[count++] = int.Parse(node.Attributes["priority"].Value, System.Globalization.CultureInfo.InvariantCulture);
+                    priorities[count++] = int.Parse(node.Attributes["priority"].Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
-                return cfgs;
+                return priorities;
             }
         }
 
