@@ -858,10 +858,10 @@ namespace Zalralix.Systems.Config
                 // When scaling, the full-size frame is disposed and only the new bitmap is
                 // returned.
                 Bitmap bmp = new Bitmap(width, height);
-                Graphics ptr = Graphics.FromImage(bmp);
+                Graphics graphics = Graphics.FromImage(bmp);
 
-                ptr.DrawImage(frame, 0, 0, width, height);
-                ptr.Dispose();
+                graphics.DrawImage(frame, 0, 0, width, height);
+                graphics.Dispose();
 
                 frame.Dispose();
 
