@@ -756,18 +756,18 @@ namespace Zalralix.Systems.CameraSelect
         private void SaveCustomDistortionARToolKit()
         {
             string name = this.Devices[this.DeviceSelection];
-            string hash = this.Devices[this.DeviceSelection];
+            string safeName = this.Devices[this.DeviceSelection];
             // Characters that can't appear in file names, plus % and &, become '_'. Example: "Cam:
             // HD/1" gives the file pub_Cam_ HD_1.dat.
             char[] illegal = new char[] { '<', '>', '"', '*', '/', '\\', '|', '?', ':', '%', '&' };
             foreach (char c in illegal)
-                hash = hash.Replace(c, '_');
+                safeName = safeName.Replace(c, '_');
             
             // Distortion data is written only while a configurator is running, that is after
             // HighResolution was set true. The configurator is then ended.
             if (this.cameraConfig != null)
             {
-                using (Stream distortion = ImgPersistance.Instance.CreateMachinePublicFile("pub_" + hash + ".dat"))
+                using (Stream distortion = ImgPersistance.Instance.CreateMachinePublicFile("pub_" + safeName + ".dat"))
                 {
                     this.cameraConfig.Finish(distortion);
                     this.cameraConfig = null;
@@ -791,7 +791,7 @@ namespace Zalralix.Systems.CameraSelect
             priority.Value = name;
             node.Attributes.Append(priority);
             priority = this.config.CreateAttribute("file");
-            priority.Value = hash + ".dat";
+            priority.Value = safeName + ".dat";
             node.Attributes.Append(priority);
             priority = this.config.CreateAttribute("device");
             priority.Value = name;

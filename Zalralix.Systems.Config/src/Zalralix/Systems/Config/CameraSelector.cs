@@ -973,7 +973,7 @@ namespace Zalralix.Systems.Config
             String camName = this.CameraDevices[this.CameraDeviceSelection];
 
             // Check name of the camera for a valid path
-            String camManeMod = this.CameraDevices[this.CameraDeviceSelection];
+            String safeName = this.CameraDevices[this.CameraDeviceSelection];
             // Characters not allowed in file names are replaced with '_', for example "Cam: A/B"
             // becomes "Cam_ A_B". WriteCustomFile uses the same rule, so both write the same
             // "pub_" file for a camera.
@@ -981,14 +981,14 @@ namespace Zalralix.Systems.Config
            
             foreach (char rep in invalidPathChars)
             {
-                camManeMod = camManeMod.Replace(rep, '_');
+                safeName = safeName.Replace(rep, '_');
             }
 
             // A calibration file is written only while a configurator exists, which the
             // high-resolution mode provides. The configurator is consumed by Finish.
             if (this.cameraConfig != null)
             {
-                using (Stream saveFile = ImgPersistance.Instance.CreateMachinePublicFile("pub_" + camManeMod + ".dat"))
+                using (Stream saveFile = ImgPersistance.Instance.CreateMachinePublicFile("pub_" + safeName + ".dat"))
                 {
                     this.cameraConfig.Finish(saveFile);
                     this.cameraConfig = null;
@@ -1022,7 +1022,7 @@ namespace Zalralix.Systems.Config
             camera.Attributes.Append(attr);
 
             attr = this.config.CreateAttribute("file");
-            attr.Value = camManeMod + ".dat";
+            attr.Value = safeName + ".dat";
             camera.Attributes.Append(attr);
 
             attr = this.config.CreateAttribute("device");
