@@ -784,18 +784,18 @@ namespace Zalralix.Systems.CameraSelect
 
             XmlNode configs = this.config["cameras"];
             XmlNode node = this.config.CreateNode(XmlNodeType.Element, "camera", "");
-            XmlAttribute priority = this.config.CreateAttribute("priority");
-            priority.Value = "0";
-            node.Attributes.Append(priority);
-            priority = this.config.CreateAttribute("name");
-            priority.Value = name;
-            node.Attributes.Append(priority);
-            priority = this.config.CreateAttribute("file");
-            priority.Value = safeName + ".dat";
-            node.Attributes.Append(priority);
-            priority = this.config.CreateAttribute("device");
-            priority.Value = name;
-            node.Attributes.Append(priority);
+            XmlAttribute attr = this.config.CreateAttribute("priority");
+            attr.Value = "0";
+            node.Attributes.Append(attr);
+            attr = this.config.CreateAttribute("name");
+            attr.Value = name;
+            node.Attributes.Append(attr);
+            attr = this.config.CreateAttribute("file");
+            attr.Value = safeName + ".dat";
+            node.Attributes.Append(attr);
+            attr = this.config.CreateAttribute("device");
+            attr.Value = name;
+            node.Attributes.Append(attr);
             configs.AppendChild(node);
             this.Configuration = this.Configurations.Length - 1;
         }
