@@ -851,7 +851,7 @@ namespace Zalralix.Systems.CameraSelect
                 for (int y1 = 0; y1 < 4; y1++)
                     for (int x1 = 0; x1 < 4; x1++)
                     {
-                        byte[] value = BitConverter.GetBytes((double)newparam[y1][x1]);
+                        byte[] value = BitConverter.GetBytes(newparam[y1][x1]);
                         for (int loop = value.Length - 1; loop >= 0; loop--)
                             writer.Write(value[loop]);
                     }
@@ -873,7 +873,7 @@ namespace Zalralix.Systems.CameraSelect
         {
             // Rows 0 and 1 are multiplied by xsize / x, and row 2 is copied unchanged. All three
             // rows need at least 4 columns.
-            double ratio = (double)xsize / (double)x;
+            double ratio = xsize / x;
             for (int i = 0; i < 4; i++)
             {
                 newparam[0][i] = source[0][i] * ratio;

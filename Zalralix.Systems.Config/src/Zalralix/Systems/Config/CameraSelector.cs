@@ -1040,7 +1040,7 @@ namespace Zalralix.Systems.Config
 
             // Both rows are scaled by the width ratio only; ysize and y are not used. For example,
             // x = 320 and xsize = 640 give factor 2. Always returns 0.
-            s_factor = (double)xsize / (double)x;
+            s_factor = xsize / x;
             for (int i = 0; i < 4; i++)
             {
                 newparam[0][i] = source[0][i] * s_factor;
