@@ -889,10 +889,10 @@ namespace Zalralix.Systems.CameraSelect
         private int arParamDecompMat(double[][] source, double[][] cpara, double[][] trans)
         {
             int r, c;
-            double[][] Cpara = new double[3][];
+            double[][] sourceCopy = new double[3][];
 
             for (int loop = 0; loop < 3; loop++)
-                Cpara[loop] = new double[4];
+                sourceCopy[loop] = new double[4];
 
             // The copy is negated when source[2][3] is negative, so the decomposition always works
             // with [2][3] zero or positive. Source itself is not changed.
@@ -900,13 +900,13 @@ namespace Zalralix.Systems.CameraSelect
             {
                 for (r = 0; r < 3; r++)
                     for (c = 0; c < 4; c++)
-                        Cpara[r][c] = source[r][c];
+                        sourceCopy[r][c] = source[r][c];
             }
             else
             {
                 for (r = 0; r < 3; r++)
                     for (c = 0; c < 4; c++)
-                        Cpara[r][c] = -source[r][c];
+                        sourceCopy[r][c] = -source[r][c];
             }
 
             for (r = 0; r < 3; r++)
@@ -920,38 +920,38 @@ namespace Zalralix.Systems.CameraSelect
             // its part along it, then row 0 loses its parts along both. Each norm becomes a
             // diagonal or upper entry of cpara. A zero-length row makes these divisions give NaN
             // or infinity rather than throw.
-            cpara[2][2] = norm(Cpara[2][0], Cpara[2][1], Cpara[2][2]);
-            trans[2][0] = Cpara[2][0] / cpara[2][2];
-            trans[2][1] = Cpara[2][1] / cpara[2][2];
-            trans[2][2] = Cpara[2][2] / cpara[2][2];
-            trans[2][3] = Cpara[2][3] / cpara[2][2];
+            cpara[2][2] = norm(sourceCopy[2][0], sourceCopy[2][1], sourceCopy[2][2]);
+            trans[2][0] = sourceCopy[2][0] / cpara[2][2];
+            trans[2][1] = sourceCopy[2][1] / cpara[2][2];
+            trans[2][2] = sourceCopy[2][2] / cpara[2][2];
+            trans[2][3] = sourceCopy[2][3] / cpara[2][2];
 
             cpara[1][2] = dot(trans[2][0], trans[2][1], trans[2][2],
-                            Cpara[1][0], Cpara[1][1], Cpara[1][2]);
-            double temp1a = Cpara[1][0] - cpara[1][2] * trans[2][0];
-            double temp2a = Cpara[1][1] - cpara[1][2] * trans[2][1];
-            double temp3a = Cpara[1][2] - cpara[1][2] * trans[2][2];
-            cpara[1][1] = norm(temp1a, temp2a, temp3a);
-            trans[1][0] = temp1a / cpara[1][1];
-            trans[1][1] = temp2a / cpara[1][1];
-            trans[1][2] = temp3a / cpara[1][1];
+                            sourceCopy[1][0], sourceCopy[1][1], sourceCopy[1][2]);
+            double rem1X = sourceCopy[1][0] - cpara[1][2] * trans[2][0];
+            double rem1Y = sourceCopy[1][1] - cpara[1][2] * trans[2][1];
+            double rem1Z = sourceCopy[1][2] - cpara[1][2] * trans[2][2];
+            cpara[1][1] = norm(rem1X, rem1Y, rem1Z);
+            trans[1][0] = rem1X / cpara[1][1];
+            trans[1][1] = rem1Y / cpara[1][1];
+            trans[1][2] = rem1Z / cpara[1][1];
 
             cpara[0][2] = dot(trans[2][0], trans[2][1], trans[2][2],
-                            Cpara[0][0], Cpara[0][1], Cpara[0][2]);
+                            sourceCopy[0][0], sourceCopy[0][1], sourceCopy[0][2]);
             cpara[0][1] = dot(trans[1][0], trans[1][1], trans[1][2],
-                            Cpara[0][0], Cpara[0][1], Cpara[0][2]);
-            double temp1b = Cpara[0][0] - cpara[0][1] * trans[1][0]
+                            sourceCopy[0][0], sourceCopy[0][1], sourceCopy[0][2]);
+            double rem0X = sourceCopy[0][0] - cpara[0][1] * trans[1][0]
             - cpara[0][2] * trans[2][0];
-            double temp2b = Cpara[0][1] - cpara[0][1] * trans[1][1]
+            double rem0Y = sourceCopy[0][1] - cpara[0][1] * trans[1][1]
             - cpara[0][2] * trans[2][1];
-            double temp3b = Cpara[0][2] - cpara[0][1] * trans[1][2]
+            double rem0Z = sourceCopy[0][2] - cpara[0][1] * trans[1][2]
             - cpara[0][2] * trans[2][2];
-            cpara[0][0] = norm(temp1b, temp2b, temp3b);
-            trans[0][0] = temp1b / cpara[0][0];
-            trans[0][1] = temp2b / cpara[0][0];
-            trans[0][2] = temp3b / cpara[0][0];
-            trans[1][3] = (Cpara[1][3] - cpara[1][2] * trans[2][3]) / cpara[1][1];
-            trans[0][3] = (Cpara[0][3] - cpara[0][1] * trans[1][3] - cpara[0][2] * trans[2][3])
+            cpara[0][0] = norm(rem0X, rem0Y, rem0Z);
+            trans[0][0] = rem0X / cpara[0][0];
+            trans[0][1] = rem0Y / cpara[0][0];
+            trans[0][2] = rem0Z / cpara[0][0];
+            trans[1][3] = (sourceCopy[1][3] - cpara[1][2] * trans[2][3]) / cpara[1][1];
+            trans[0][3] = (sourceCopy[0][3] - cpara[0][1] * trans[1][3] - cpara[0][2] * trans[2][3])
             / cpara[0][0];
             // Only the 3x3 part is divided by cpara[2][2], which leaves cpara[2][2] at 1. Column 3
             // of cpara keeps the zero set above.

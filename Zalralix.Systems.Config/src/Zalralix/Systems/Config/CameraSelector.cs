@@ -1055,23 +1055,23 @@ namespace Zalralix.Systems.Config
         {
             int r, c;
 
-            double[][] Ss = new double[3][];
+            double[][] sourceCopy = new double[3][];
 
             for (int i = 0; i < 3; i++)
             {
-                Ss[i] = new double[4];
+                sourceCopy[i] = new double[4];
             }
 
             // Splits a 3x4 projection into upper-triangular intrinsics (cpara) and a rotation and
             // translation (trans), working row by row from the bottom. The sign is flipped first
-            // so that Ss[2][3] is not negative.
+            // so that sourceCopy[2][3] is not negative.
             if (source[2][3] >= 0)
             {
                 for (r = 0; r < 3; r++)
                 {
                     for (c = 0; c < 4; c++)
                     {
-                        Ss[r][c] = source[r][c];
+                        sourceCopy[r][c] = source[r][c];
                     }
                 }
             }
@@ -1081,7 +1081,7 @@ namespace Zalralix.Systems.Config
                 {
                     for (c = 0; c < 4; c++)
                     {
-                        Ss[r][c] = -source[r][c];
+                        sourceCopy[r][c] = -source[r][c];
                     }
                 }
             }
@@ -1096,37 +1096,37 @@ namespace Zalralix.Systems.Config
 
             // A zero-length row gives a zero norm here and in the later steps, and the divisions
             // then produce infinities or NaN.
-            cpara[2][2] = norm(Ss[2][0], Ss[2][1], Ss[2][2]);
-            trans[2][0] = Ss[2][0] / cpara[2][2];
-            trans[2][1] = Ss[2][1] / cpara[2][2];
-            trans[2][2] = Ss[2][2] / cpara[2][2];
-            trans[2][3] = Ss[2][3] / cpara[2][2];
+            cpara[2][2] = norm(sourceCopy[2][0], sourceCopy[2][1], sourceCopy[2][2]);
+            trans[2][0] = sourceCopy[2][0] / cpara[2][2];
+            trans[2][1] = sourceCopy[2][1] / cpara[2][2];
+            trans[2][2] = sourceCopy[2][2] / cpara[2][2];
+            trans[2][3] = sourceCopy[2][3] / cpara[2][2];
 
-            cpara[1][2] = dot(trans[2][0], trans[2][1], trans[2][2], Ss[1][0], Ss[1][1], Ss[1][2]);
+            cpara[1][2] = dot(trans[2][0], trans[2][1], trans[2][2], sourceCopy[1][0], sourceCopy[1][1], sourceCopy[1][2]);
 
-            double temp1 = Ss[1][0] - cpara[1][2] * trans[2][0];
-            double temp2 = Ss[1][1] - cpara[1][2] * trans[2][1];
-            double temp3 = Ss[1][2] - cpara[1][2] * trans[2][2];
+            double remX = sourceCopy[1][0] - cpara[1][2] * trans[2][0];
+            double remY = sourceCopy[1][1] - cpara[1][2] * trans[2][1];
+            double remZ = sourceCopy[1][2] - cpara[1][2] * trans[2][2];
 
-            cpara[1][1] = norm(temp1, temp2, temp3);
+            cpara[1][1] = norm(remX, remY, remZ);
 
-            trans[1][0] = temp1 / cpara[1][1];
-            trans[1][1] = temp2 / cpara[1][1];
-            trans[1][2] = temp3 / cpara[1][1];
+            trans[1][0] = remX / cpara[1][1];
+            trans[1][1] = remY / cpara[1][1];
+            trans[1][2] = remZ / cpara[1][1];
 
-            cpara[0][2] = dot(trans[2][0], trans[2][1], trans[2][2], Ss[0][0], Ss[0][1], Ss[0][2]);
-            cpara[0][1] = dot(trans[1][0], trans[1][1], trans[1][2], Ss[0][0], Ss[0][1], Ss[0][2]);
-            temp1 = Ss[0][0] - cpara[0][1] * trans[1][0] - cpara[0][2] * trans[2][0];
-            temp2 = Ss[0][1] - cpara[0][1] * trans[1][1] - cpara[0][2] * trans[2][1];
-            temp3 = Ss[0][2] - cpara[0][1] * trans[1][2] - cpara[0][2] * trans[2][2];
-            cpara[0][0] = norm(temp1, temp2, temp3);
+            cpara[0][2] = dot(trans[2][0], trans[2][1], trans[2][2], sourceCopy[0][0], sourceCopy[0][1], sourceCopy[0][2]);
+            cpara[0][1] = dot(trans[1][0], trans[1][1], trans[1][2], sourceCopy[0][0], sourceCopy[0][1], sourceCopy[0][2]);
+            remX = sourceCopy[0][0] - cpara[0][1] * trans[1][0] - cpara[0][2] * trans[2][0];
+            remY = sourceCopy[0][1] - cpara[0][1] * trans[1][1] - cpara[0][2] * trans[2][1];
+            remZ = sourceCopy[0][2] - cpara[0][1] * trans[1][2] - cpara[0][2] * trans[2][2];
+            cpara[0][0] = norm(remX, remY, remZ);
 
-            trans[0][0] = temp1 / cpara[0][0];
-            trans[0][1] = temp2 / cpara[0][0];
-            trans[0][2] = temp3 / cpara[0][0];
+            trans[0][0] = remX / cpara[0][0];
+            trans[0][1] = remY / cpara[0][0];
+            trans[0][2] = remZ / cpara[0][0];
 
-            trans[1][3] = (Ss[1][3] - cpara[1][2] * trans[2][3]) / cpara[1][1];
-            trans[0][3] = (Ss[0][3] - cpara[0][1] * trans[1][3] - cpara[0][2] * trans[2][3]) / cpara[0][0];
+            trans[1][3] = (sourceCopy[1][3] - cpara[1][2] * trans[2][3]) / cpara[1][1];
+            trans[0][3] = (sourceCopy[0][3] - cpara[0][1] * trans[1][3] - cpara[0][2] * trans[2][3]) / cpara[0][0];
 
             // Normalises the intrinsics so that cpara[2][2] ends as 1. The fourth column of cpara
             // stays 0.
