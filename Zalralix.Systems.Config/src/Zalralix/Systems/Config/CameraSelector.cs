@@ -1192,18 +1192,18 @@ namespace Zalralix.Systems.Config
                     // Each int and double is written with its bytes reversed, which gives
                     // big-endian order on little-endian Windows. The file holds two 4-byte ints
                     // followed by 16 doubles, 136 bytes in total.
-                    byte[] currentShort = BitConverter.GetBytes(magic_word);
+                    byte[] currentInt = BitConverter.GetBytes(magic_word);
 
-                    for (int i = currentShort.Length - 1; i >= 0; i--)
+                    for (int i = currentInt.Length - 1; i >= 0; i--)
                     {
-                        writer.Write(currentShort[i]);
+                        writer.Write(currentInt[i]);
                     }
 
-                    currentShort = BitConverter.GetBytes(struct_ver);
+                    currentInt = BitConverter.GetBytes(struct_ver);
 
-                    for (int i = currentShort.Length - 1; i >= 0; i--)
+                    for (int i = currentInt.Length - 1; i >= 0; i--)
                     {
-                        writer.Write(currentShort[i]);
+                        writer.Write(currentInt[i]);
                     }
 
                     // The matrix is written row by row, all four rows of four values.
