@@ -184,13 +184,13 @@ namespace Zalralix.Systems.Config
                 if (FullScreen)
                 {
                     // Make up for the height of the task bar.
-                    Rectangle s = Screen.PrimaryScreen.WorkingArea;
-                    Rectangle r = GetMaximizedClientRectangle();
+                    Rectangle workingArea = Screen.PrimaryScreen.WorkingArea;
+                    Rectangle maximizedClient = GetMaximizedClientRectangle();
                     // The two terms reduce to height minus the maximized client height, so the
                     // result is that client height. Example: with a 1080 screen, a 1040 working
                     // area and a 1017 client, the terms are 40 + (1040 - 1017) = 63, and 1080 - 63
                     // = 1017.
-                    taskBarHeight = (height - s.Height) + ((height - (height - s.Height)) - r.Height);
+                    taskBarHeight = (height - workingArea.Height) + ((height - (height - workingArea.Height)) - maximizedClient.Height);
                     return height - taskBarHeight;
                 }
                 else
@@ -222,7 +222,7 @@ namespace Zalralix.Systems.Config
         /// </summary>
         static Rectangle GetMaximizedClientRectangle()
         {
-            Rectangle temp = Rectangle.Empty;
+            Rectangle clientRectangle = Rectangle.Empty;
             // The form is shown so that its maximized state is applied before ClientRectangle is
             // read. Opacity 0 keeps it from being seen, and each full-screen height read creates
             // and closes one such form.
@@ -230,11 +230,11 @@ namespace Zalralix.Systems.Config
             f.WindowState = FormWindowState.Maximized;
             f.Opacity = 0;
             f.Show();
-            temp = f.ClientRectangle;
+            clientRectangle = f.ClientRectangle;
             // Closing a form that was opened with Show also disposes it.
             f.Close();
 
-            return temp;
+            return clientRectangle;
         }
         
         
