@@ -150,32 +150,32 @@ namespace Zalralix.Systems.CameraSelect
                 this.configCreated = true;
 
                 this.config.AppendChild(this.config.CreateNode(XmlNodeType.Element, "cameras", ""));
-                XmlAttribute device = this.config.CreateAttribute("device");
-                device.Value = "-1";
-                this.config["cameras"].Attributes.Append(device);
+                XmlAttribute attr = this.config.CreateAttribute("device");
+                attr.Value = "-1";
+                this.config["cameras"].Attributes.Append(attr);
 
-                device = this.config.CreateAttribute("deviceName");
-                device.Value = "";
-                this.config["cameras"].Attributes.Append(device);
+                attr = this.config.CreateAttribute("deviceName");
+                attr.Value = "";
+                this.config["cameras"].Attributes.Append(attr);
 
-                device = this.config.CreateAttribute("config");
-                device.Value = "-1";
-                this.config["cameras"].Attributes.Append(device);
+                attr = this.config.CreateAttribute("config");
+                attr.Value = "-1";
+                this.config["cameras"].Attributes.Append(attr);
 
-                XmlNode dev = this.config.CreateNode(XmlNodeType.Element, "camera", "");
-                device = this.config.CreateAttribute("priority");
-                device.Value = "1";
-                dev.Attributes.Append(device);
-                device = this.config.CreateAttribute("name");
-                device.Value = "Generic Camera Calibration";
-                dev.Attributes.Append(device);
-                device = this.config.CreateAttribute("file");
-                device.Value = "";
-                dev.Attributes.Append(device);
-                device = this.config.CreateAttribute("device");
-                device.Value = "";
-                dev.Attributes.Append(device);
-                this.config["cameras"].AppendChild(dev);
+                XmlNode camera = this.config.CreateNode(XmlNodeType.Element, "camera", "");
+                attr = this.config.CreateAttribute("priority");
+                attr.Value = "1";
+                camera.Attributes.Append(attr);
+                attr = this.config.CreateAttribute("name");
+                attr.Value = "Generic Camera Calibration";
+                camera.Attributes.Append(attr);
+                attr = this.config.CreateAttribute("file");
+                attr.Value = "";
+                camera.Attributes.Append(attr);
+                attr = this.config.CreateAttribute("device");
+                attr.Value = "";
+                camera.Attributes.Append(attr);
+                this.config["cameras"].AppendChild(camera);
 
                 using (Stream fs = ImgPersistance.Instance.CreateMachinePublicFile("pub_cameras.xcam"))
                 {
@@ -452,11 +452,11 @@ namespace Zalralix.Systems.CameraSelect
             get
             {
                 XmlNodeList nodelist = this.config["cameras"].GetElementsByTagName("camera");
-                int[] configurations = new int[nodelist.Count];
+                int[] priorities = new int[nodelist.Count];
                 int x = 0;
                 foreach (XmlNode node in nodelist)
-                    configurations[x++] = int.Parse(node.Attributes["priority"].Value, CultureInfo.InvariantCulture);
-                return configurations;
+                    priorities[x++] = int.Parse(node.Attributes["priority"].Value, CultureInfo.InvariantCulture);
+                return priorities;
             }
         }
         /// <summary>
@@ -756,18 +756,18 @@ namespace Zalralix.Systems.CameraSelect
         private void SaveCustomDistortionARToolKit()
         {
             string name = this.Devices[this.DeviceSelection];
-            string hash = this.Devices[this.DeviceSelection];
+            string safeName = this.Devices[this.DeviceSelection];
             // Characters that can't appear in file names, plus % and &, become '_'. Example: "Cam:
             // HD/1" gives the file pub_Cam_ HD_1.dat.
             char[] illegal = new char[] { '<', '>', '"', '*', '/', '\\', '|', '?', ':', '%', '&' };
             foreach (char c in illegal)
-                hash = hash.Replace(c, '_');
+                safeName = safeName.Replace(c, '_');
             
             // Distortion data is written only while a configurator is running, that is after
             // HighResolution was set true. The configurator is then ended.
             if (this.cameraConfig != null)
             {
-                using (Stream distortion = ImgPersistance.Instance.CreateMachinePublicFile("pub_" + hash + ".dat"))
+                using (Stream distortion = ImgPersistance.Instance.CreateMachinePublicFile("pub_" + safeName + ".dat"))
                 {
                     this.cameraConfig.Finish(distortion);
                     this.cameraConfig = null;
@@ -784,18 +784,18 @@ namespace Zalralix.Systems.CameraSelect
 
             XmlNode configs = this.config["cameras"];
             XmlNode node = this.config.CreateNode(XmlNodeType.Element, "camera", "");
-            XmlAttribute priority = this.config.CreateAttribute("priority");
-            priority.Value = "0";
-            node.Attributes.Append(priority);
-            priority = this.config.CreateAttribute("name");
-            priority.Value = name;
-            node.Attributes.Append(priority);
-            priority = this.config.CreateAttribute("file");
-            priority.Value = hash + ".dat";
-            node.Attributes.Append(priority);
-            priority = this.config.CreateAttribute("device");
-            priority.Value = name;
-            node.Attributes.Append(priority);
+            XmlAttribute attr = this.config.CreateAttribute("priority");
+            attr.Value = "0";
+            node.Attributes.Append(attr);
+            attr = this.config.CreateAttribute("name");
+            attr.Value = name;
+            node.Attributes.Append(attr);
+            attr = this.config.CreateAttribute("file");
+            attr.Value = safeName + ".dat";
+            node.Attributes.Append(attr);
+            attr = this.config.CreateAttribute("device");
+            attr.Value = name;
+            node.Attributes.Append(attr);
             configs.AppendChild(node);
             this.Configuration = this.Configurations.Length - 1;
         }
@@ -851,7 +851,7 @@ namespace Zalralix.Systems.CameraSelect
                 for (int y1 = 0; y1 < 4; y1++)
                     for (int x1 = 0; x1 < 4; x1++)
                     {
-                        byte[] value = BitConverter.GetBytes((double)newparam[y1][x1]);
+                        byte[] value = BitConverter.GetBytes(newparam[y1][x1]);
                         for (int loop = value.Length - 1; loop >= 0; loop--)
                             writer.Write(value[loop]);
                     }
@@ -873,7 +873,7 @@ namespace Zalralix.Systems.CameraSelect
         {
             // Rows 0 and 1 are multiplied by xsize / x, and row 2 is copied unchanged. All three
             // rows need at least 4 columns.
-            double ratio = (double)xsize / (double)x;
+            double ratio = xsize / x;
             for (int i = 0; i < 4; i++)
             {
                 newparam[0][i] = source[0][i] * ratio;
@@ -889,10 +889,10 @@ namespace Zalralix.Systems.CameraSelect
         private int arParamDecompMat(double[][] source, double[][] cpara, double[][] trans)
         {
             int r, c;
-            double[][] Cpara = new double[3][];
+            double[][] sourceCopy = new double[3][];
 
             for (int loop = 0; loop < 3; loop++)
-                Cpara[loop] = new double[4];
+                sourceCopy[loop] = new double[4];
 
             // The copy is negated when source[2][3] is negative, so the decomposition always works
             // with [2][3] zero or positive. Source itself is not changed.
@@ -900,13 +900,13 @@ namespace Zalralix.Systems.CameraSelect
             {
                 for (r = 0; r < 3; r++)
                     for (c = 0; c < 4; c++)
-                        Cpara[r][c] = source[r][c];
+                        sourceCopy[r][c] = source[r][c];
             }
             else
             {
                 for (r = 0; r < 3; r++)
                     for (c = 0; c < 4; c++)
-                        Cpara[r][c] = -source[r][c];
+                        sourceCopy[r][c] = -source[r][c];
             }
 
             for (r = 0; r < 3; r++)
@@ -920,38 +920,38 @@ namespace Zalralix.Systems.CameraSelect
             // its part along it, then row 0 loses its parts along both. Each norm becomes a
             // diagonal or upper entry of cpara. A zero-length row makes these divisions give NaN
             // or infinity rather than throw.
-            cpara[2][2] = norm(Cpara[2][0], Cpara[2][1], Cpara[2][2]);
-            trans[2][0] = Cpara[2][0] / cpara[2][2];
-            trans[2][1] = Cpara[2][1] / cpara[2][2];
-            trans[2][2] = Cpara[2][2] / cpara[2][2];
-            trans[2][3] = Cpara[2][3] / cpara[2][2];
+            cpara[2][2] = norm(sourceCopy[2][0], sourceCopy[2][1], sourceCopy[2][2]);
+            trans[2][0] = sourceCopy[2][0] / cpara[2][2];
+            trans[2][1] = sourceCopy[2][1] / cpara[2][2];
+            trans[2][2] = sourceCopy[2][2] / cpara[2][2];
+            trans[2][3] = sourceCopy[2][3] / cpara[2][2];
 
             cpara[1][2] = dot(trans[2][0], trans[2][1], trans[2][2],
-                            Cpara[1][0], Cpara[1][1], Cpara[1][2]);
-            double temp1a = Cpara[1][0] - cpara[1][2] * trans[2][0];
-            double temp2a = Cpara[1][1] - cpara[1][2] * trans[2][1];
-            double temp3a = Cpara[1][2] - cpara[1][2] * trans[2][2];
-            cpara[1][1] = norm(temp1a, temp2a, temp3a);
-            trans[1][0] = temp1a / cpara[1][1];
-            trans[1][1] = temp2a / cpara[1][1];
-            trans[1][2] = temp3a / cpara[1][1];
+                            sourceCopy[1][0], sourceCopy[1][1], sourceCopy[1][2]);
+            double rem1X = sourceCopy[1][0] - cpara[1][2] * trans[2][0];
+            double rem1Y = sourceCopy[1][1] - cpara[1][2] * trans[2][1];
+            double rem1Z = sourceCopy[1][2] - cpara[1][2] * trans[2][2];
+            cpara[1][1] = norm(rem1X, rem1Y, rem1Z);
+            trans[1][0] = rem1X / cpara[1][1];
+            trans[1][1] = rem1Y / cpara[1][1];
+            trans[1][2] = rem1Z / cpara[1][1];
 
             cpara[0][2] = dot(trans[2][0], trans[2][1], trans[2][2],
-                            Cpara[0][0], Cpara[0][1], Cpara[0][2]);
+                            sourceCopy[0][0], sourceCopy[0][1], sourceCopy[0][2]);
             cpara[0][1] = dot(trans[1][0], trans[1][1], trans[1][2],
-                            Cpara[0][0], Cpara[0][1], Cpara[0][2]);
-            double temp1b = Cpara[0][0] - cpara[0][1] * trans[1][0]
+                            sourceCopy[0][0], sourceCopy[0][1], sourceCopy[0][2]);
+            double rem0X = sourceCopy[0][0] - cpara[0][1] * trans[1][0]
             - cpara[0][2] * trans[2][0];
-            double temp2b = Cpara[0][1] - cpara[0][1] * trans[1][1]
+            double rem0Y = sourceCopy[0][1] - cpara[0][1] * trans[1][1]
             - cpara[0][2] * trans[2][1];
-            double temp3b = Cpara[0][2] - cpara[0][1] * trans[1][2]
+            double rem0Z = sourceCopy[0][2] - cpara[0][1] * trans[1][2]
             - cpara[0][2] * trans[2][2];
-            cpara[0][0] = norm(temp1b, temp2b, temp3b);
-            trans[0][0] = temp1b / cpara[0][0];
-            trans[0][1] = temp2b / cpara[0][0];
-            trans[0][2] = temp3b / cpara[0][0];
-            trans[1][3] = (Cpara[1][3] - cpara[1][2] * trans[2][3]) / cpara[1][1];
-            trans[0][3] = (Cpara[0][3] - cpara[0][1] * trans[1][3] - cpara[0][2] * trans[2][3])
+            cpara[0][0] = norm(rem0X, rem0Y, rem0Z);
+            trans[0][0] = rem0X / cpara[0][0];
+            trans[0][1] = rem0Y / cpara[0][0];
+            trans[0][2] = rem0Z / cpara[0][0];
+            trans[1][3] = (sourceCopy[1][3] - cpara[1][2] * trans[2][3]) / cpara[1][1];
+            trans[0][3] = (sourceCopy[0][3] - cpara[0][1] * trans[1][3] - cpara[0][2] * trans[2][3])
             / cpara[0][0];
             // Only the 3x3 part is divided by cpara[2][2], which leaves cpara[2][2] at 1. Column 3
             // of cpara keeps the zero set above.

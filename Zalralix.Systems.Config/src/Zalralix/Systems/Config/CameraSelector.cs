@@ -181,34 +181,34 @@ namespace Zalralix.Systems.Config
                 configCreated = true; 
 
                 this.config.AppendChild(this.config.CreateNode(XmlNodeType.Element, "cameras", ""));
-                XmlAttribute dev = this.config.CreateAttribute("device");
-                dev.Value = "-1";
-                this.config["cameras"].Attributes.Append(dev);
+                XmlAttribute attr = this.config.CreateAttribute("device");
+                attr.Value = "-1";
+                this.config["cameras"].Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("deviceName");
-                dev.Value = "";
-                this.config["cameras"].Attributes.Append(dev);
+                attr = this.config.CreateAttribute("deviceName");
+                attr.Value = "";
+                this.config["cameras"].Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("config");
-                dev.Value = "-1";
-                this.config["cameras"].Attributes.Append(dev);
+                attr = this.config.CreateAttribute("config");
+                attr.Value = "-1";
+                this.config["cameras"].Attributes.Append(attr);
 
                 XmlNode camera = this.config.CreateNode(XmlNodeType.Element, "camera", "");
-                dev = this.config.CreateAttribute("priority");
-                dev.Value = "1";
-                camera.Attributes.Append(dev);
+                attr = this.config.CreateAttribute("priority");
+                attr.Value = "1";
+                camera.Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("name");
-                dev.Value = "Generic Camera Calibration";
-                camera.Attributes.Append(dev);
+                attr = this.config.CreateAttribute("name");
+                attr.Value = "Generic Camera Calibration";
+                camera.Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("file");
-                dev.Value = "";
-                camera.Attributes.Append(dev);
+                attr = this.config.CreateAttribute("file");
+                attr.Value = "";
+                camera.Attributes.Append(attr);
 
-                dev = this.config.CreateAttribute("device");
-                dev.Value = "";
-                camera.Attributes.Append(dev);
+                attr = this.config.CreateAttribute("device");
+                attr.Value = "";
+                camera.Attributes.Append(attr);
 
                 this.config["cameras"].AppendChild(camera);
 
@@ -578,15 +578,15 @@ namespace Zalralix.Systems.Config
             get
             {
                 var nodes = config["cameras"].GetElementsByTagName("camera");
-                int[] cfgs = new int[nodes.Count];
+                int[] priorities = new int[nodes.Count];
                 int count = 0;
 
                 foreach (XmlNode node in nodes)
                 {
-                    cfgs[count++] = int.Parse(node.Attributes["priority"].Value, System.Globalization.CultureInfo.InvariantCulture);
+                    priorities[count++] = int.Parse(node.Attributes["priority"].Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
-                return cfgs;
+                return priorities;
             }
         }
 
@@ -858,10 +858,10 @@ namespace Zalralix.Systems.Config
                 // When scaling, the full-size frame is disposed and only the new bitmap is
                 // returned.
                 Bitmap bmp = new Bitmap(width, height);
-                Graphics ptr = Graphics.FromImage(bmp);
+                Graphics graphics = Graphics.FromImage(bmp);
 
-                ptr.DrawImage(frame, 0, 0, width, height);
-                ptr.Dispose();
+                graphics.DrawImage(frame, 0, 0, width, height);
+                graphics.Dispose();
 
                 frame.Dispose();
 
@@ -973,7 +973,7 @@ namespace Zalralix.Systems.Config
             String camName = this.CameraDevices[this.CameraDeviceSelection];
 
             // Check name of the camera for a valid path
-            String camManeMod = this.CameraDevices[this.CameraDeviceSelection];
+            String safeName = this.CameraDevices[this.CameraDeviceSelection];
             // Characters not allowed in file names are replaced with '_', for example "Cam: A/B"
             // becomes "Cam_ A_B". WriteCustomFile uses the same rule, so both write the same
             // "pub_" file for a camera.
@@ -981,14 +981,14 @@ namespace Zalralix.Systems.Config
            
             foreach (char rep in invalidPathChars)
             {
-                camManeMod = camManeMod.Replace(rep, '_');
+                safeName = safeName.Replace(rep, '_');
             }
 
             // A calibration file is written only while a configurator exists, which the
             // high-resolution mode provides. The configurator is consumed by Finish.
             if (this.cameraConfig != null)
             {
-                using (Stream saveFile = ImgPersistance.Instance.CreateMachinePublicFile("pub_" + camManeMod + ".dat"))
+                using (Stream saveFile = ImgPersistance.Instance.CreateMachinePublicFile("pub_" + safeName + ".dat"))
                 {
                     this.cameraConfig.Finish(saveFile);
                     this.cameraConfig = null;
@@ -1022,7 +1022,7 @@ namespace Zalralix.Systems.Config
             camera.Attributes.Append(attr);
 
             attr = this.config.CreateAttribute("file");
-            attr.Value = camManeMod + ".dat";
+            attr.Value = safeName + ".dat";
             camera.Attributes.Append(attr);
 
             attr = this.config.CreateAttribute("device");
@@ -1040,7 +1040,7 @@ namespace Zalralix.Systems.Config
 
             // Both rows are scaled by the width ratio only; ysize and y are not used. For example,
             // x = 320 and xsize = 640 give factor 2. Always returns 0.
-            s_factor = (double)xsize / (double)x;
+            s_factor = xsize / x;
             for (int i = 0; i < 4; i++)
             {
                 newparam[0][i] = source[0][i] * s_factor;
@@ -1055,23 +1055,23 @@ namespace Zalralix.Systems.Config
         {
             int r, c;
 
-            double[][] Ss = new double[3][];
+            double[][] sourceCopy = new double[3][];
 
             for (int i = 0; i < 3; i++)
             {
-                Ss[i] = new double[4];
+                sourceCopy[i] = new double[4];
             }
 
             // Splits a 3x4 projection into upper-triangular intrinsics (cpara) and a rotation and
             // translation (trans), working row by row from the bottom. The sign is flipped first
-            // so that Ss[2][3] is not negative.
+            // so that sourceCopy[2][3] is not negative.
             if (source[2][3] >= 0)
             {
                 for (r = 0; r < 3; r++)
                 {
                     for (c = 0; c < 4; c++)
                     {
-                        Ss[r][c] = source[r][c];
+                        sourceCopy[r][c] = source[r][c];
                     }
                 }
             }
@@ -1081,7 +1081,7 @@ namespace Zalralix.Systems.Config
                 {
                     for (c = 0; c < 4; c++)
                     {
-                        Ss[r][c] = -source[r][c];
+                        sourceCopy[r][c] = -source[r][c];
                     }
                 }
             }
@@ -1096,37 +1096,37 @@ namespace Zalralix.Systems.Config
 
             // A zero-length row gives a zero norm here and in the later steps, and the divisions
             // then produce infinities or NaN.
-            cpara[2][2] = norm(Ss[2][0], Ss[2][1], Ss[2][2]);
-            trans[2][0] = Ss[2][0] / cpara[2][2];
-            trans[2][1] = Ss[2][1] / cpara[2][2];
-            trans[2][2] = Ss[2][2] / cpara[2][2];
-            trans[2][3] = Ss[2][3] / cpara[2][2];
+            cpara[2][2] = norm(sourceCopy[2][0], sourceCopy[2][1], sourceCopy[2][2]);
+            trans[2][0] = sourceCopy[2][0] / cpara[2][2];
+            trans[2][1] = sourceCopy[2][1] / cpara[2][2];
+            trans[2][2] = sourceCopy[2][2] / cpara[2][2];
+            trans[2][3] = sourceCopy[2][3] / cpara[2][2];
 
-            cpara[1][2] = dot(trans[2][0], trans[2][1], trans[2][2], Ss[1][0], Ss[1][1], Ss[1][2]);
+            cpara[1][2] = dot(trans[2][0], trans[2][1], trans[2][2], sourceCopy[1][0], sourceCopy[1][1], sourceCopy[1][2]);
 
-            double temp1 = Ss[1][0] - cpara[1][2] * trans[2][0];
-            double temp2 = Ss[1][1] - cpara[1][2] * trans[2][1];
-            double temp3 = Ss[1][2] - cpara[1][2] * trans[2][2];
+            double remX = sourceCopy[1][0] - cpara[1][2] * trans[2][0];
+            double remY = sourceCopy[1][1] - cpara[1][2] * trans[2][1];
+            double remZ = sourceCopy[1][2] - cpara[1][2] * trans[2][2];
 
-            cpara[1][1] = norm(temp1, temp2, temp3);
+            cpara[1][1] = norm(remX, remY, remZ);
 
-            trans[1][0] = temp1 / cpara[1][1];
-            trans[1][1] = temp2 / cpara[1][1];
-            trans[1][2] = temp3 / cpara[1][1];
+            trans[1][0] = remX / cpara[1][1];
+            trans[1][1] = remY / cpara[1][1];
+            trans[1][2] = remZ / cpara[1][1];
 
-            cpara[0][2] = dot(trans[2][0], trans[2][1], trans[2][2], Ss[0][0], Ss[0][1], Ss[0][2]);
-            cpara[0][1] = dot(trans[1][0], trans[1][1], trans[1][2], Ss[0][0], Ss[0][1], Ss[0][2]);
-            temp1 = Ss[0][0] - cpara[0][1] * trans[1][0] - cpara[0][2] * trans[2][0];
-            temp2 = Ss[0][1] - cpara[0][1] * trans[1][1] - cpara[0][2] * trans[2][1];
-            temp3 = Ss[0][2] - cpara[0][1] * trans[1][2] - cpara[0][2] * trans[2][2];
-            cpara[0][0] = norm(temp1, temp2, temp3);
+            cpara[0][2] = dot(trans[2][0], trans[2][1], trans[2][2], sourceCopy[0][0], sourceCopy[0][1], sourceCopy[0][2]);
+            cpara[0][1] = dot(trans[1][0], trans[1][1], trans[1][2], sourceCopy[0][0], sourceCopy[0][1], sourceCopy[0][2]);
+            remX = sourceCopy[0][0] - cpara[0][1] * trans[1][0] - cpara[0][2] * trans[2][0];
+            remY = sourceCopy[0][1] - cpara[0][1] * trans[1][1] - cpara[0][2] * trans[2][1];
+            remZ = sourceCopy[0][2] - cpara[0][1] * trans[1][2] - cpara[0][2] * trans[2][2];
+            cpara[0][0] = norm(remX, remY, remZ);
 
-            trans[0][0] = temp1 / cpara[0][0];
-            trans[0][1] = temp2 / cpara[0][0];
-            trans[0][2] = temp3 / cpara[0][0];
+            trans[0][0] = remX / cpara[0][0];
+            trans[0][1] = remY / cpara[0][0];
+            trans[0][2] = remZ / cpara[0][0];
 
-            trans[1][3] = (Ss[1][3] - cpara[1][2] * trans[2][3]) / cpara[1][1];
-            trans[0][3] = (Ss[0][3] - cpara[0][1] * trans[1][3] - cpara[0][2] * trans[2][3]) / cpara[0][0];
+            trans[1][3] = (sourceCopy[1][3] - cpara[1][2] * trans[2][3]) / cpara[1][1];
+            trans[0][3] = (sourceCopy[0][3] - cpara[0][1] * trans[1][3] - cpara[0][2] * trans[2][3]) / cpara[0][0];
 
             // Normalises the intrinsics so that cpara[2][2] ends as 1. The fourth column of cpara
             // stays 0.
@@ -1192,18 +1192,18 @@ namespace Zalralix.Systems.Config
                     // Each int and double is written with its bytes reversed, which gives
                     // big-endian order on little-endian Windows. The file holds two 4-byte ints
                     // followed by 16 doubles, 136 bytes in total.
-                    byte[] currentShort = BitConverter.GetBytes(magic_word);
+                    byte[] currentInt = BitConverter.GetBytes(magic_word);
 
-                    for (int i = currentShort.Length - 1; i >= 0; i--)
+                    for (int i = currentInt.Length - 1; i >= 0; i--)
                     {
-                        writer.Write(currentShort[i]);
+                        writer.Write(currentInt[i]);
                     }
 
-                    currentShort = BitConverter.GetBytes(struct_ver);
+                    currentInt = BitConverter.GetBytes(struct_ver);
 
-                    for (int i = currentShort.Length - 1; i >= 0; i--)
+                    for (int i = currentInt.Length - 1; i >= 0; i--)
                     {
-                        writer.Write(currentShort[i]);
+                        writer.Write(currentInt[i]);
                     }
 
                     // The matrix is written row by row, all four rows of four values.
