@@ -50,7 +50,7 @@ namespace Zalralix.FrontEnd
 
         #region Events and properties
         public event EventHandler ProductClicked;
-        public event EventHandler ProductDoubleClicked { add { ao += value; } remove { ao -= value; } }
+        public event EventHandler ProductDoubleClicked { add { productDoubleClicked += value; } remove { productDoubleClicked -= value; } }
         public event EventHandler SelectedTabChanged;
         public event EventHandler BrowserNavigating;
         public event CancelEventHandler OnWindowClosed;
@@ -145,7 +145,7 @@ namespace Zalralix.FrontEnd
         Frontend2Logic logic;
         ProductSort productSorter;
         VideoSampleControl videoControl;
-        EventHandler ao;
+        EventHandler productDoubleClicked;
         Product displayProduct;
         Product[] products = new Product[0];
         Dictionary<string, System.Reflection.Assembly> trials = new Dictionary<string, System.Reflection.Assembly>();

@@ -352,15 +352,15 @@ namespace Zalralix.FrontEnd
 
         private void ModuleRunButton_Click(object sender, EventArgs e)
         {
-            // Does nothing until a product is shown and ao is assigned.
-            if (ao != null && displayProduct != null)
-                ao(displayProduct, EventArgs.Empty);
+            // Does nothing until a product is shown and productDoubleClicked is assigned.
+            if (productDoubleClicked != null && displayProduct != null)
+                productDoubleClicked(displayProduct, EventArgs.Empty);
         }
 
         private void ModuleInstallButton_Click(object sender, EventArgs e)
         {
-            // Any failure from ao is shown to the user, not thrown.
-            try { if (ao != null && displayProduct != null)ao(displayProduct, EventArgs.Empty); }
+            // Any failure from productDoubleClicked is shown to the user, not thrown.
+            try { if (productDoubleClicked != null && displayProduct != null)productDoubleClicked(displayProduct, EventArgs.Empty); }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);

@@ -59,8 +59,8 @@ namespace Zalralix.FrontEnd
                 {
                     row = new ModuleItemContainer(shown[i]);
                     row.Click += delegate(object s, EventArgs e) { if (ProductClicked != null) ProductClicked(((ModuleItemContainer)s).Product, e); };
-                    row.DoubleClick += delegate(object s, EventArgs e) { if (ao != null) ao(((ModuleItemContainer)s).Product, e); };
-                    row.KeyClick += delegate(object s, EventArgs e) { if (ao != null) ao(s, e); };
+                    row.DoubleClick += delegate(object s, EventArgs e) { if (productDoubleClicked != null) productDoubleClicked(((ModuleItemContainer)s).Product, e); };
+                    row.KeyClick += delegate(object s, EventArgs e) { if (productDoubleClicked != null) productDoubleClicked(s, e); };
                     row.GotFocus += LeftPanelItem_GotFocus;
                     row.MouseWheel += LeftPanel_MouseWheel;
                     ModulesLeftPanel.Controls.Add(row);
