@@ -154,7 +154,7 @@ namespace Zalralix.FrontEnd
         bool logOut;
         bool fadeIn = true;
         bool logOffButtonHover;
-        bool disableScrollLgic;
+        bool disableScrollLogic;
         bool showingModulesScroller;
         bool helpControlsEnabled;
         volatile bool refreshing;

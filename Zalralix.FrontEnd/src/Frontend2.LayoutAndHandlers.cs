@@ -28,7 +28,7 @@ namespace Zalralix.FrontEnd
 
 
             // While this is true, SizeContents keeps both scroll bars hidden.
-            disableScrollLgic = true;
+            disableScrollLogic = true;
 
             foreach (Control c in allControls)
                 c.SuspendLayout();
@@ -115,7 +115,7 @@ namespace Zalralix.FrontEnd
                 else
                     contentHeight = LeftScrollTarget.Height;
 
-                if (contentHeight > LeftMainContentPanel.Height && !disableScrollLgic)//Scroll for module panel
+                if (contentHeight > LeftMainContentPanel.Height && !disableScrollLogic)//Scroll for module panel
                 {
                     LeftPanelScrollBar.Visible = true;
                     ModuleItemContainer.scrollVisible = true;
@@ -143,7 +143,7 @@ namespace Zalralix.FrontEnd
             if (RightScrollTarget != null)
             {
                 int contentHeight = RightScrollTarget.Height;
-                if (contentHeight > RightMainContentPanel.Height && !disableScrollLgic)
+                if (contentHeight > RightMainContentPanel.Height && !disableScrollLogic)
                 {
                     RightPanelScrollBar.Visible = true;
                 }

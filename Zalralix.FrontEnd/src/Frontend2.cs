@@ -517,7 +517,7 @@ namespace Zalralix.FrontEnd
 
         private void SetScrollRange()
         {
-            if (disableScrollLgic) return;
+            if (disableScrollLogic) return;
 
             if (LeftScrollTarget != null)
             {
@@ -572,7 +572,7 @@ namespace Zalralix.FrontEnd
 
         private void Application_Idle(object sender, EventArgs e)
         {
-            disableScrollLgic = false;
+            disableScrollLogic = false;
             if (state != WindowState)
             {
                 state = WindowState;
@@ -851,7 +851,7 @@ namespace Zalralix.FrontEnd
 		protected override void OnResizeEnd(EventArgs e)
 		{
 			// resume scroll buttons logic after resizing
-			disableScrollLgic = false;
+			disableScrollLogic = false;
 			SetScrollRange();
 
 			SizeContents();
