@@ -142,7 +142,7 @@ namespace Zalralix.FrontEnd
 
             // Coming back from the store browser (-1) to a tab refreshes the list, but only if the
             // browser last showed the server address.
-            if (previousTab == -1 && portal.SelectedTab != -1 && portal.LastModuelsURL == ImgPersistance.Instance.Server)
+            if (previousTab == -1 && portal.SelectedTab != -1 && portal.LastModulesURL == ImgPersistance.Instance.Server)
                 ModulesRefresh(false);
             previousTab = portal.SelectedTab; 
         }

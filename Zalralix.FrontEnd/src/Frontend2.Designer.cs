@@ -117,7 +117,7 @@ namespace Zalralix.FrontEnd
             }
         }
 
-        public string LastModuelsURL
+        public string LastModulesURL
         {
             get { return lastModulesURL; }
         }

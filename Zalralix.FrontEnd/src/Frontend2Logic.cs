@@ -137,7 +137,7 @@ namespace Zalralix.FrontEnd
 
             }
 
-            if (previousTab == -1 && portal.SelectedTab != -1 && portal.LastModuelsURL == ImgPersistance.Instance.Server)
+            if (previousTab == -1 && portal.SelectedTab != -1 && portal.LastModulesURL == ImgPersistance.Instance.Server)
             {
                 ModulesRefresh(false);
             }
