@@ -72,7 +72,7 @@ namespace Zalralix.FrontEnd
             {
                 SizeHelpLeftPanel();
                 // 485 px at 800 wide, so 727 px at 1200 wide.
-                HelpLeftPanel.Width = (int)((float)485f * scaleFactor);
+                HelpLeftPanel.Width = (int)(485f * scaleFactor);
             }
 
 
@@ -319,7 +319,7 @@ namespace Zalralix.FrontEnd
             int k = i - j * 16;
             char left = (char)(j < 10 ? (char)48 + j : (char)65 + j - (char)10);
             char right = (char)(k < 10 ? (char)48 + k : (char)65 + k - (char)10);
-            return ((string)(left.ToString() + right.ToString()));
+            return left.ToString() + right.ToString();
         }
 
         private void websiteLogo_Click(object sender, EventArgs e)

@@ -281,7 +281,7 @@ namespace Zalralix.FrontEnd
         {
             try // Failsafe
             {
-                SkinnedButton skbtn = (SkinnedButton)(Control)sender;
+                SkinnedButton skbtn = (SkinnedButton)sender;
                 Control ctl = (Control)sender;
                 if (ctl.InvokeRequired)
                 {

@@ -392,10 +392,10 @@ namespace Zalralix.FrontEnd
 
             if((imgRegKey.GetValue("Builder") == null || imgRegKey.GetValue("Builder").ToString() != ImgPersistance.Instance.UserName)
                 && ImgPersistance.Instance.UserName != null)
-                imgRegKey.SetValue("Builder", (string)ImgPersistance.Instance.UserName, RegistryValueKind.String);//Change Builder
+                imgRegKey.SetValue("Builder", ImgPersistance.Instance.UserName, RegistryValueKind.String);//Change Builder
             if ((imgRegKey.GetValue("ComputerName") == null
                 || imgRegKey.GetValue("ComputerName").ToString() != ImgPersistance.Instance.UserID) && ImgPersistance.Instance.UserName != null)
-                imgRegKey.SetValue("ComputerName", (string)ImgPersistance.Instance.UserID, RegistryValueKind.String);//Change ComputerName
+                imgRegKey.SetValue("ComputerName", ImgPersistance.Instance.UserID, RegistryValueKind.String);//Change ComputerName
         }
 
 
