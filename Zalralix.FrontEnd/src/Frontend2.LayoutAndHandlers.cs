@@ -51,10 +51,7 @@ namespace Zalralix.FrontEnd
             }
             foreach (KeyValuePair<Control, Point> p in controlLocations)
             {
-                float f3, f4;
-                f3 = p.Value.X * scaleFactor;
-                f4 = p.Value.Y * scaleFactor;
-                p.Key.Location = new Point((int)f3, (int)f4);
+                p.Key.Location = new Point((int)(p.Value.X * scaleFactor), (int)(p.Value.Y * scaleFactor));
             }
 
             // Tab buttons sit left to right along the bottom of TitlePanel. They are placed after
@@ -306,8 +303,7 @@ namespace Zalralix.FrontEnd
         public static string ColourToHex(Color c)
         {
             // Gives RRGGBB with no '#'. Alpha is ignored.
-            string s = IntToHex(c.R) + IntToHex(c.G) + IntToHex(c.B);
-            return s;
+            return IntToHex(c.R) + IntToHex(c.G) + IntToHex(c.B);
         }
 
         /// <summary>

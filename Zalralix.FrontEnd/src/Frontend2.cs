@@ -233,7 +233,6 @@ namespace Zalralix.FrontEnd
                         SetControlText(btnWorkSheet, "Worksheet");
                         authorUrl = p.GetAuthorUrl();
                         SetControlEnabled(ModuleWebsiteButton, !(authorUrl == null));
-                        System.DateTime d = p.Date;
                         string copyright = ResourceLanguage.Translate("Copyright (C)") + " " + p.Date.Year.ToString() + " " + p.GetAuthorName();
                         // The copyright line is set on the UI thread, and only while p is still shown.
                         try // Failsafe, as in SetControlText: the form may close meanwhile
