@@ -389,14 +389,14 @@ namespace Zalralix.FrontEnd
             {
                 // The match's focus runs through Invoke, so this may be called from a worker
                 // thread.
-                System.Collections.IEnumerator myEnum = this.ModulesLeftPanel.Controls.GetEnumerator();
+                System.Collections.IEnumerator rowEnumerator = this.ModulesLeftPanel.Controls.GetEnumerator();
                 try
                 {
                     EventHandler eh = null;
                     ModuleItemContainer mic;
-                    while (myEnum.MoveNext())
+                    while (rowEnumerator.MoveNext())
                     {
-                        mic = (ModuleItemContainer)myEnum.Current;
+                        mic = (ModuleItemContainer)rowEnumerator.Current;
                         if (mic != null && mic.Product.UID == p.UID)
                         {
                             if ((!this.IsDisposed || !this.Disposing) && this.Visible)
@@ -418,7 +418,7 @@ namespace Zalralix.FrontEnd
                 }
                 finally
                 {
-                    IDisposable disposable = myEnum as IDisposable;
+                    IDisposable disposable = rowEnumerator as IDisposable;
                     if (disposable != null)
                         disposable.Dispose();
                 }
