@@ -285,10 +285,10 @@ namespace Zalralix.FrontEnd
                         return;
                     }
 
-                    Module1  m;
+                    Module1  module;
                     try
                     {
-                        m = GetModuleObject((Product)sender);
+                        module = GetModuleObject((Product)sender);
                     }
                     catch (ModuleDllLoadException )
                     {
@@ -301,7 +301,7 @@ namespace Zalralix.FrontEnd
                         return;
                     }
                     
-                    if(m == null)
+                    if(module == null)
                     {
                         MessageBox.Show(
                             ResourceLanguage.Translate(FRONTEND_MESSAGEBOX_ERROR_RUNMODULE),
@@ -327,7 +327,7 @@ namespace Zalralix.FrontEnd
                         m_Config = new ConfigurationManager();
 
                         Unleashed.Entry.EntryPoint(
-                            m,
+                            module,
                             ((Product)sender).Name,
                             ((Product)sender).UID,
                             ((Product)sender).ReadLanguageFile(),
@@ -352,7 +352,7 @@ namespace Zalralix.FrontEnd
 
                     ((Product)sender).DisposeModuleStream();
 
-                    m = null;
+                    module = null;
                     Zalralix.Systems.HelpSystem.Help.LoadingDialog = false;
                     portal.MainPanelEnabled = true;
                     
