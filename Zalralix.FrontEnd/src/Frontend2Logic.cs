@@ -484,7 +484,7 @@ namespace Zalralix.FrontEnd
                         if (this_portal.Disposing || this_portal.IsDisposed || !this_portal.Visible)
                             break;
 
-                        this_portal.BeginInvoke(new EventHandler(delegate(object a, EventArgs b)
+                        this_portal.BeginInvoke(new EventHandler(delegate(object s, EventArgs e)
                         {
                             // A frame queued after the idle image is dropped once the refresh is over.
                             if (this_portal.ModulesRefreshButton != null && this_portal.Refreshing)
@@ -521,7 +521,7 @@ namespace Zalralix.FrontEnd
                             if (this_portal == null)
                                 return;
                             if (this_portal.Disposing == false && this_portal.IsDisposed == false)
-                                this_portal.BeginInvoke(new EventHandler(delegate(object a, EventArgs b)
+                                this_portal.BeginInvoke(new EventHandler(delegate(object s, EventArgs e)
                                     {
                                         this_portal.AddProducts(persistence.AllProducts);
                                     }));
@@ -533,7 +533,7 @@ namespace Zalralix.FrontEnd
                         this_portal.Refreshing = false;
 
                         if (this_portal.Disposing == false && this_portal.IsDisposed == false)
-                            this_portal.BeginInvoke(new EventHandler(delegate(object a, EventArgs b)
+                            this_portal.BeginInvoke(new EventHandler(delegate(object s, EventArgs e)
                                 {
                                     this_portal.AddProducts(persistence.AllProducts);
                                     if (this_portal.ModulesRefreshButton != null)
