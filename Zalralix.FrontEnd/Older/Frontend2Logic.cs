@@ -379,12 +379,12 @@ namespace Zalralix.FrontEnd
 
                         Frontend2 this_portal = portal;
 
-                        Product[] products1 = null;
-                        Product[] products2 = null;
+                        Product[] newProducts = null;
+                        Product[] newlyOwned = null;
 
                         if (updateAll)
                         {
-                            products1 = persistence.UpdateAllProducts();
+                            newProducts = persistence.UpdateAllProducts();
 
                             if (this_portal == null)
                                 return;
@@ -397,7 +397,7 @@ namespace Zalralix.FrontEnd
                         }
 
                         if (ImgPersistance.UserLoggedIn && !ImgPersistance.UserLoggedInWithoutPassword)
-                            products2 = persistence.UpdateAccountProducts();
+                            newlyOwned = persistence.UpdateAccountProducts();
 
                         // Clearing the flag stops the animation loop and lets the next refresh
                         // start. The queued update then restores the idle button image.
@@ -415,11 +415,11 @@ namespace Zalralix.FrontEnd
 
                         // Catalogue results are focused first, so the first account product, if
                         // any, gets the final focus.
-                        if (products1 != null && products1.Length > 0)
-                            portal.FocusProduct(products1[0]);
+                        if (newProducts != null && newProducts.Length > 0)
+                            portal.FocusProduct(newProducts[0]);
 
-                        if (products2 != null && products2.Length > 0)
-                            portal.FocusProduct(products2[0]);
+                        if (newlyOwned != null && newlyOwned.Length > 0)
+                            portal.FocusProduct(newlyOwned[0]);
                     }
                     catch (Exception e)
                     {

@@ -512,11 +512,11 @@ namespace Zalralix.FrontEnd
                         Frontend2 this_portal = portal;
 
 
-                        Product[] new_owns = null;
-                        Product[] new_owned = null;
+                        Product[] newProducts = null;
+                        Product[] newlyOwned = null;
                         if (updateAll)
                         {
-                            new_owns = persistence.UpdateAllProducts();
+                            newProducts = persistence.UpdateAllProducts();
                             // Exit early if the referenced member has disappeared.
                             if (this_portal == null)
                                 return;
@@ -528,7 +528,7 @@ namespace Zalralix.FrontEnd
                         }
 
                         if (ImgPersistance.UserLoggedIn && !ImgPersistance.UserLoggedInWithoutPassword)
-                            new_owned = persistence.UpdateAccountProducts();
+                            newlyOwned = persistence.UpdateAccountProducts();
 
                         this_portal.Refreshing = false;
 
@@ -540,10 +540,10 @@ namespace Zalralix.FrontEnd
                                         this_portal.ModulesRefreshButton.BackgroundImage = Frontend2_res.refresh;
                                 }));
 
-                        if(new_owns != null && new_owns.Length > 0)
-                            portal.FocusProduct(new_owns[0]);
-                        if(new_owned != null && new_owned.Length > 0)
-                            portal.FocusProduct(new_owned[0]);
+                        if(newProducts != null && newProducts.Length > 0)
+                            portal.FocusProduct(newProducts[0]);
+                        if(newlyOwned != null && newlyOwned.Length > 0)
+                            portal.FocusProduct(newlyOwned[0]);
 
                         ImgPersistance.Instance.WriteChangesToFile();
                     }
