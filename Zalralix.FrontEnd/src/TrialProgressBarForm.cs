@@ -205,7 +205,7 @@ namespace Zalralix.FrontEnd
         };
         internal CommandLineArguments GetCommandLineArgumentsFromStringArray(string[] args)
         {
-            List<string> ls = new List<string>();
+            List<string> pieces = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 string s = args[i];
@@ -215,26 +215,26 @@ namespace Zalralix.FrontEnd
                 }
                 // Pieces are split on "--" with empty ones dropped, for example "GUID=x--a=1"
                 // gives "GUID=x" and "a=1".
-                string[] l = s.Split(new string[]{"--"}, StringSplitOptions.RemoveEmptyEntries);
-                foreach (string j in l)
+                string[] split = s.Split(new string[]{"--"}, StringSplitOptions.RemoveEmptyEntries);
+                foreach (string piece in split)
                 {
-                    ls.Add(j);
+                    pieces.Add(piece);
                 }
             }
             {
                 CommandLineArguments cla = new CommandLineArguments();
                 cla.guid = "";
-                foreach (string j in ls)
+                foreach (string piece in pieces)
                 {
                     // The value after "GUID=" must be at least 32 characters and only the first 32
                     // are kept. A later GUID= entry overwrites an earlier one, and with none the
                     // guid stays "".
-                    if (j.StartsWith("GUID="))
+                    if (piece.StartsWith("GUID="))
                     {
-                        string x = j.Substring(5);
-                        if (x.Length >= 32)
+                        string value = piece.Substring(5);
+                        if (value.Length >= 32)
                         {
-                            cla.guid = x.Substring(0, 32);
+                            cla.guid = value.Substring(0, 32);
                         }
                         else
                         {
