@@ -233,7 +233,6 @@ namespace Zalralix.FrontEnd
                         SetControlText(btnWorkSheet, "Worksheet");
                         authorUrl = p.GetAuthorUrl();
                         SetControlEnabled(ModuleWebsiteButton, !(authorUrl == null));
-                        System.DateTime d = p.Date;
                         string copyright = ResourceLanguage.Translate("Copyright (C)") + " " + p.Date.Year.ToString() + " " + p.GetAuthorName();
                         // The copyright line is set on the UI thread, and only while p is still shown.
                         try // Failsafe, as in SetControlText: the form may close meanwhile
@@ -281,7 +280,7 @@ namespace Zalralix.FrontEnd
         {
             try // Failsafe
             {
-                SkinnedButton skbtn = (SkinnedButton)(Control)sender;
+                SkinnedButton skbtn = (SkinnedButton)sender;
                 Control ctl = (Control)sender;
                 if (ctl.InvokeRequired)
                 {
@@ -517,7 +516,7 @@ namespace Zalralix.FrontEnd
 
         private void SetScrollRange()
         {
-            if (disableScrollLgic) return;
+            if (disableScrollLogic) return;
 
             if (LeftScrollTarget != null)
             {
@@ -572,7 +571,7 @@ namespace Zalralix.FrontEnd
 
         private void Application_Idle(object sender, EventArgs e)
         {
-            disableScrollLgic = false;
+            disableScrollLogic = false;
             if (state != WindowState)
             {
                 state = WindowState;
@@ -851,7 +850,7 @@ namespace Zalralix.FrontEnd
 		protected override void OnResizeEnd(EventArgs e)
 		{
 			// resume scroll buttons logic after resizing
-			disableScrollLgic = false;
+			disableScrollLogic = false;
 			SetScrollRange();
 
 			SizeContents();

@@ -137,7 +137,7 @@ namespace Zalralix.FrontEnd
 
             }
 
-            if (previousTab == -1 && portal.SelectedTab != -1 && portal.LastModuelsURL == ImgPersistance.Instance.Server)
+            if (previousTab == -1 && portal.SelectedTab != -1 && portal.LastModulesURL == ImgPersistance.Instance.Server)
             {
                 ModulesRefresh(false);
             }
@@ -285,10 +285,10 @@ namespace Zalralix.FrontEnd
                         return;
                     }
 
-                    Module1  m;
+                    Module1  module;
                     try
                     {
-                        m = GetModuleObject((Product)sender);
+                        module = GetModuleObject((Product)sender);
                     }
                     catch (ModuleDllLoadException )
                     {
@@ -301,7 +301,7 @@ namespace Zalralix.FrontEnd
                         return;
                     }
                     
-                    if(m == null)
+                    if(module == null)
                     {
                         MessageBox.Show(
                             ResourceLanguage.Translate(FRONTEND_MESSAGEBOX_ERROR_RUNMODULE),
@@ -327,7 +327,7 @@ namespace Zalralix.FrontEnd
                         m_Config = new ConfigurationManager();
 
                         Unleashed.Entry.EntryPoint(
-                            m,
+                            module,
                             ((Product)sender).Name,
                             ((Product)sender).UID,
                             ((Product)sender).ReadLanguageFile(),
@@ -352,7 +352,7 @@ namespace Zalralix.FrontEnd
 
                     ((Product)sender).DisposeModuleStream();
 
-                    m = null;
+                    module = null;
                     Zalralix.Systems.HelpSystem.Help.LoadingDialog = false;
                     portal.MainPanelEnabled = true;
                     
@@ -392,10 +392,10 @@ namespace Zalralix.FrontEnd
 
             if((imgRegKey.GetValue("Builder") == null || imgRegKey.GetValue("Builder").ToString() != ImgPersistance.Instance.UserName)
                 && ImgPersistance.Instance.UserName != null)
-                imgRegKey.SetValue("Builder", (string)ImgPersistance.Instance.UserName, RegistryValueKind.String);//Change Builder
+                imgRegKey.SetValue("Builder", ImgPersistance.Instance.UserName, RegistryValueKind.String);//Change Builder
             if ((imgRegKey.GetValue("ComputerName") == null
                 || imgRegKey.GetValue("ComputerName").ToString() != ImgPersistance.Instance.UserID) && ImgPersistance.Instance.UserName != null)
-                imgRegKey.SetValue("ComputerName", (string)ImgPersistance.Instance.UserID, RegistryValueKind.String);//Change ComputerName
+                imgRegKey.SetValue("ComputerName", ImgPersistance.Instance.UserID, RegistryValueKind.String);//Change ComputerName
         }
 
 
@@ -484,7 +484,7 @@ namespace Zalralix.FrontEnd
                         if (this_portal.Disposing || this_portal.IsDisposed || !this_portal.Visible)
                             break;
 
-                        this_portal.BeginInvoke(new EventHandler(delegate(object a, EventArgs b)
+                        this_portal.BeginInvoke(new EventHandler(delegate(object s, EventArgs e)
                         {
                             // A frame queued after the idle image is dropped once the refresh is over.
                             if (this_portal.ModulesRefreshButton != null && this_portal.Refreshing)
@@ -512,38 +512,38 @@ namespace Zalralix.FrontEnd
                         Frontend2 this_portal = portal;
 
 
-                        Product[] new_owns = null;
-                        Product[] new_owned = null;
+                        Product[] newProducts = null;
+                        Product[] newlyOwned = null;
                         if (updateAll)
                         {
-                            new_owns = persistence.UpdateAllProducts();
+                            newProducts = persistence.UpdateAllProducts();
                             // Exit early if the referenced member has disappeared.
                             if (this_portal == null)
                                 return;
                             if (this_portal.Disposing == false && this_portal.IsDisposed == false)
-                                this_portal.BeginInvoke(new EventHandler(delegate(object a, EventArgs b)
+                                this_portal.BeginInvoke(new EventHandler(delegate(object s, EventArgs e)
                                     {
                                         this_portal.AddProducts(persistence.AllProducts);
                                     }));
                         }
 
                         if (ImgPersistance.UserLoggedIn && !ImgPersistance.UserLoggedInWithoutPassword)
-                            new_owned = persistence.UpdateAccountProducts();
+                            newlyOwned = persistence.UpdateAccountProducts();
 
                         this_portal.Refreshing = false;
 
                         if (this_portal.Disposing == false && this_portal.IsDisposed == false)
-                            this_portal.BeginInvoke(new EventHandler(delegate(object a, EventArgs b)
+                            this_portal.BeginInvoke(new EventHandler(delegate(object s, EventArgs e)
                                 {
                                     this_portal.AddProducts(persistence.AllProducts);
                                     if (this_portal.ModulesRefreshButton != null)
                                         this_portal.ModulesRefreshButton.BackgroundImage = Frontend2_res.refresh;
                                 }));
 
-                        if(new_owns != null && new_owns.Length > 0)
-                            portal.FocusProduct(new_owns[0]);
-                        if(new_owned != null && new_owned.Length > 0)
-                            portal.FocusProduct(new_owned[0]);
+                        if(newProducts != null && newProducts.Length > 0)
+                            portal.FocusProduct(newProducts[0]);
+                        if(newlyOwned != null && newlyOwned.Length > 0)
+                            portal.FocusProduct(newlyOwned[0]);
 
                         ImgPersistance.Instance.WriteChangesToFile();
                     }

@@ -28,7 +28,7 @@ namespace Zalralix.FrontEnd
 
 
             // While this is true, SizeContents keeps both scroll bars hidden.
-            disableScrollLgic = true;
+            disableScrollLogic = true;
 
             foreach (Control c in allControls)
                 c.SuspendLayout();
@@ -51,10 +51,7 @@ namespace Zalralix.FrontEnd
             }
             foreach (KeyValuePair<Control, Point> p in controlLocations)
             {
-                float f3, f4;
-                f3 = p.Value.X * scaleFactor;
-                f4 = p.Value.Y * scaleFactor;
-                p.Key.Location = new Point((int)f3, (int)f4);
+                p.Key.Location = new Point((int)(p.Value.X * scaleFactor), (int)(p.Value.Y * scaleFactor));
             }
 
             // Tab buttons sit left to right along the bottom of TitlePanel. They are placed after
@@ -72,7 +69,7 @@ namespace Zalralix.FrontEnd
             {
                 SizeHelpLeftPanel();
                 // 485 px at 800 wide, so 727 px at 1200 wide.
-                HelpLeftPanel.Width = (int)((float)485f * scaleFactor);
+                HelpLeftPanel.Width = (int)(485f * scaleFactor);
             }
 
 
@@ -115,7 +112,7 @@ namespace Zalralix.FrontEnd
                 else
                     contentHeight = LeftScrollTarget.Height;
 
-                if (contentHeight > LeftMainContentPanel.Height && !disableScrollLgic)//Scroll for module panel
+                if (contentHeight > LeftMainContentPanel.Height && !disableScrollLogic)//Scroll for module panel
                 {
                     LeftPanelScrollBar.Visible = true;
                     ModuleItemContainer.scrollVisible = true;
@@ -143,7 +140,7 @@ namespace Zalralix.FrontEnd
             if (RightScrollTarget != null)
             {
                 int contentHeight = RightScrollTarget.Height;
-                if (contentHeight > RightMainContentPanel.Height && !disableScrollLgic)
+                if (contentHeight > RightMainContentPanel.Height && !disableScrollLogic)
                 {
                     RightPanelScrollBar.Visible = true;
                 }
@@ -306,8 +303,7 @@ namespace Zalralix.FrontEnd
         public static string ColourToHex(Color c)
         {
             // Gives RRGGBB with no '#'. Alpha is ignored.
-            string s = IntToHex(c.R) + IntToHex(c.G) + IntToHex(c.B);
-            return s;
+            return IntToHex(c.R) + IntToHex(c.G) + IntToHex(c.B);
         }
 
         /// <summary>
@@ -319,7 +315,7 @@ namespace Zalralix.FrontEnd
             int k = i - j * 16;
             char left = (char)(j < 10 ? (char)48 + j : (char)65 + j - (char)10);
             char right = (char)(k < 10 ? (char)48 + k : (char)65 + k - (char)10);
-            return ((string)(left.ToString() + right.ToString()));
+            return left.ToString() + right.ToString();
         }
 
         private void websiteLogo_Click(object sender, EventArgs e)
@@ -352,15 +348,15 @@ namespace Zalralix.FrontEnd
 
         private void ModuleRunButton_Click(object sender, EventArgs e)
         {
-            // Does nothing until a product is shown and ao is assigned.
-            if (ao != null && displayProduct != null)
-                ao(displayProduct, EventArgs.Empty);
+            // Does nothing until a product is shown and productDoubleClicked is assigned.
+            if (productDoubleClicked != null && displayProduct != null)
+                productDoubleClicked(displayProduct, EventArgs.Empty);
         }
 
         private void ModuleInstallButton_Click(object sender, EventArgs e)
         {
-            // Any failure from ao is shown to the user, not thrown.
-            try { if (ao != null && displayProduct != null)ao(displayProduct, EventArgs.Empty); }
+            // Any failure from productDoubleClicked is shown to the user, not thrown.
+            try { if (productDoubleClicked != null && displayProduct != null)productDoubleClicked(displayProduct, EventArgs.Empty); }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
@@ -393,14 +389,14 @@ namespace Zalralix.FrontEnd
             {
                 // The match's focus runs through Invoke, so this may be called from a worker
                 // thread.
-                System.Collections.IEnumerator myEnum = this.ModulesLeftPanel.Controls.GetEnumerator();
+                System.Collections.IEnumerator rowEnumerator = this.ModulesLeftPanel.Controls.GetEnumerator();
                 try
                 {
                     EventHandler eh = null;
                     ModuleItemContainer mic;
-                    while (myEnum.MoveNext())
+                    while (rowEnumerator.MoveNext())
                     {
-                        mic = (ModuleItemContainer)myEnum.Current;
+                        mic = (ModuleItemContainer)rowEnumerator.Current;
                         if (mic != null && mic.Product.UID == p.UID)
                         {
                             if ((!this.IsDisposed || !this.Disposing) && this.Visible)
@@ -422,7 +418,7 @@ namespace Zalralix.FrontEnd
                 }
                 finally
                 {
-                    IDisposable disposable = myEnum as IDisposable;
+                    IDisposable disposable = rowEnumerator as IDisposable;
                     if (disposable != null)
                         disposable.Dispose();
                 }
